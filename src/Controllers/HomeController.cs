@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Web.Mvc;
+using zallaza.BussinesLogic;
+using zallaza.Models;
+
+namespace zallaza.Controllers
+{
+    [zallaza.Attributes.Autenticado]
+
+    public class HomeController : Controller
+    {
+        // GET: Home
+        public ActionResult Index()
+        {
+            UsuariosBL OProyectoBL = new UsuariosBL();
+
+            List<Usuarios> ListaProyecto = OProyectoBL.Listar();
+            return View(ListaProyecto);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace zallaza.Models.Request
+{
+    public class cnxSesionRequest
+    {
+        public EntradaRequest oEntrada { get; set; }
+    }
+}

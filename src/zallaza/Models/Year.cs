@@ -1,0 +1,8 @@
+namespace zallaza.Models
+{
+    public class Year
+    {
+        public int Id { get; set; }
+        public int Num_Ano { get; set; }
+    }
+}
