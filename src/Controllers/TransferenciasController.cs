@@ -5,7 +5,6 @@ using System.Web.Mvc;
 using zallaza.BussinesLogic;
 using zallaza.Helpers;
 using zallaza.Models;
-using PagedList;
 using static zallaza.BussinesLogic.TransferenciasBL;
 
 

@@ -1,6 +1,5 @@
 using zallaza.Models;
 using zallaza.Models.Request;
-using zallaza.Models.Responses;
 using zallaza.Clases;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using zallaza.Clases;
 using zallaza.Models;
 using zallaza.Models.Request;
 using Newtonsoft.Json;
-using PagedList;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -1,4 +1,3 @@
-using PagedList;
 using zallaza.BussinesLogic;
 using zallaza.Models;
 using System;

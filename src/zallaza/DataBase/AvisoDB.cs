@@ -6,8 +6,6 @@ using System.Linq;
 using System.Web;
 using zallaza.Clases;
 using zallaza.Models.Request;
-using zallaza.Models.Response;
-using zallaza.Models.SetupAmbiente;
 using zallaza.Models;
 using Newtonsoft.Json;
 

@@ -1,0 +1,59 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace zallaza.Helpers
+{
+    /// <summary>
+    /// Hash con sal de las contraseñas: Base64(hash(texto + sal) + sal)
+    /// </summary>
+    public static class CryproHelper
+    {
+        public enum Supported_HA { SHA512 }
+
+        private const int TamañoSal = 8;
+
+        public static string ComputeHash(string texto, Supported_HA algoritmo, byte[] sal = null)
+        {
+            if (sal == null)
+            {
+                sal = new byte[TamañoSal];
+                using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
+                    rng.GetBytes(sal);
+            }
+
+            byte[] bytesTexto = Encoding.UTF8.GetBytes(texto);
+            byte[] conSal = new byte[bytesTexto.Length + sal.Length];
+            Buffer.BlockCopy(bytesTexto, 0, conSal, 0, bytesTexto.Length);
+            Buffer.BlockCopy(sal, 0, conSal, bytesTexto.Length, sal.Length);
+
+            byte[] hash;
+            using (HashAlgorithm ha = SHA512.Create())
+                hash = ha.ComputeHash(conSal);
+
+            byte[] resultado = new byte[hash.Length + sal.Length];
+            Buffer.BlockCopy(hash, 0, resultado, 0, hash.Length);
+            Buffer.BlockCopy(sal, 0, resultado, hash.Length, sal.Length);
+            return Convert.ToBase64String(resultado);
+        }
+
+        public static bool Confirm(string texto, string hashGuardado, Supported_HA algoritmo)
+        {
+            byte[] guardado;
+            try
+            {
+                guardado = Convert.FromBase64String(hashGuardado);
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+            if (guardado.Length <= TamañoSal)
+                return false;
+
+            byte[] sal = new byte[TamañoSal];
+            Buffer.BlockCopy(guardado, guardado.Length - TamañoSal, sal, 0, TamañoSal);
+            return ComputeHash(texto, algoritmo, sal) == hashGuardado;
+        }
+    }
+}
