@@ -1,6 +1,9 @@
 using System.Net;
 using System.Text.Json;
 
+// One running application and one stand-in for all tests; the password test changes the administrator for a moment.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ZallaZa.Tests
 {
     /// <summary>A browser of the running application: keeps its cookies, logs in, posts forms, reads JSON and HTML.</summary>
