@@ -68,7 +68,7 @@ namespace WebApiStub
                 }
                 ds[i == 0 ? "Table" : "Table" + i] = arr;
             }
-            return ds.ToJsonString();
+            return ds.ToJsonString(new JsonSerializerOptions(JsonSerializerOptions.Default) { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }); // the app removes every backslash: no \u escapes
         }
 
         /// <summary>
