@@ -30,6 +30,15 @@ espera() { # port: waits until something listens on it
     echo "nothing answers on port $1" >&2; return 1
 }
 
+correo_tls() { # the mail sink's STARTTLS certificate (Correo.cs sends with EnableSsl), trusted by the machine and by Mono's store
+    local confianza=/usr/local/share/ca-certificates/zallaza-correo-$O.crt
+    [ -f "$RUN/correo.key" ] && cmp -s "$RUN/correo.crt" "$confianza" && return 0
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=localhost -addext subjectAltName=DNS:localhost,IP:127.0.0.1 \
+        -keyout "$RUN/correo.key" -out "$RUN/correo.crt" 2>/dev/null
+    cp "$RUN/correo.crt" "$confianza"
+    update-ca-certificates >/dev/null 2>&1 && cert-sync /etc/ssl/certs/ca-certificates.crt >/dev/null
+}
+
 start() {
     stop 2>/dev/null || true
     mkdir -p "$RUN"
@@ -50,7 +59,8 @@ CONF
         n=$(basename "$p" .csproj)
         fondo "$n" dotnet "$(dirname "$p")/bin/out/$n.dll"
     done
-    fondo correo /usr/bin/python3 -u -m aiosmtpd -n -l 127.0.0.1:$ZZ_SMTP_PORT
+    correo_tls
+    fondo correo /usr/bin/python3 -u -W ignore "$ROOT/stubs/Correo/correo.py" "$RUN/correo.crt" "$RUN/correo.key" "$ZZ_SMTP_PORT"
     fondo xvfb Xvfb "$DISPLAY" -screen 0 1280x1024x24 -nolisten tcp
     fondo fastcgi fastcgi-mono-server4 /applications=/:"$ROOT/src" /socket=tcp:127.0.0.1:$ZZ_FCGI_PORT
     cat >"$RUN/nginx.conf" <<CONF
