@@ -45,7 +45,7 @@ function subirArchivo(form, url, campo, despues) {
     fetch(url, { method: "POST", body: datos, credentials: "same-origin" })
         .then(function (r) { return r.json(); })
         .then(function (r) {
-            form.elements[campo].value = r.ArchivoGrabado || r.Message || "";
+            form.elements[campo].value = r.ArchivoGrabado || r.name || r.nombrefile || r.Mensaje || r.Message || "";
             despues(form);
         });
     return false;

@@ -543,7 +543,7 @@ namespace zallaza.DataBase
                 req.eMail = residente.eMail;
                 req.Telefono_Fijo = residente.Telefono_Fijo;
                 req.Telefono_Celular = residente.Telefono_Celular;
-                req.Archivos_IMG = "";
+                req.Archivos_IMG = Archivos_IMG;
                 req.Bit_Renta = residente.Bit_Renta;
                 req.Bit_Datos = residente.Bit_Datos;
 
