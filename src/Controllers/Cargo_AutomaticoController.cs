@@ -207,5 +207,36 @@ namespace zallaza.Controllers
 
             return Json(new Response { IsSuccess = isSuccess, Message = strResultMessage, Id = iResultCode }, JsonRequestBehavior.AllowGet);
         }
+        public ActionResult Plan_Ejecucion()
+        {
+            ConsultaBL oConsultaBL = new ConsultaBL();
+            Acceso oAcceso = SessionHelper.DatosEntrada();
+            if (oAcceso == null) return RedirectToAction("Index", "Acceso");
+
+            try
+            {
+                return View(oConsultaBL.Listado_PlanEjecucion(oAcceso));
+            }
+            catch
+            {
+                return View(new List<Ejecuta>());
+            }
+        }
+        [HttpPost]
+        public ActionResult Plan_Ejecucion(bool Genera_Cargos)
+        {
+            ConsultaBL oConsultaBL = new ConsultaBL();
+            Acceso oAcceso = SessionHelper.DatosEntrada();
+            bool isSuccess = false;
+            try
+            {
+                isSuccess = Genera_Cargos ? oConsultaBL.GeneraCargosEnBasePlanEjecucion(oAcceso) : oConsultaBL.GeneraPlanEjecucion(oAcceso);
+            }
+            catch (Exception ex)
+            {
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = 0 }, JsonRequestBehavior.AllowGet);
+            }
+            return Json(new Response { IsSuccess = isSuccess, Message = Genera_Cargos ? "Se generaron los cargos" : "Se generó el plan de ejecución", Id = 0 }, JsonRequestBehavior.AllowGet);
+        }
     }
 }

@@ -6,7 +6,7 @@ using System.Reflection;
 namespace zallaza.Controllers
 {
     /// <summary>
-    /// Pasa una lista de objetos a un DataTable: una columna por cada propiedad publica
+    /// Pasa una lista de objetos a un DataTable: una columna por cada campo y propiedad publica
     /// </summary>
     public class ObjectShredder<T>
     {
@@ -15,6 +15,12 @@ namespace zallaza.Controllers
             if (table == null)
                 table = new DataTable(typeof(T).Name);
 
+            FieldInfo[] campos = typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance);
+            foreach (FieldInfo f in campos)
+            {
+                if (!table.Columns.Contains(f.Name))
+                    table.Columns.Add(f.Name, Nullable.GetUnderlyingType(f.FieldType) ?? f.FieldType);
+            }
             PropertyInfo[] propiedades = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance);
             foreach (PropertyInfo p in propiedades)
             {
@@ -26,6 +32,8 @@ namespace zallaza.Controllers
             foreach (T item in source)
             {
                 object[] valores = new object[table.Columns.Count];
+                foreach (FieldInfo f in campos)
+                    valores[table.Columns[f.Name].Ordinal] = f.GetValue(item) ?? DBNull.Value;
                 foreach (PropertyInfo p in propiedades)
                     valores[table.Columns[p.Name].Ordinal] = p.GetValue(item, null) ?? DBNull.Value;
                 if (options != null)

@@ -994,7 +994,7 @@ namespace zallaza.DataBase
                 file_imagen = String.Empty;
                 foreach (String imagen in imagenes)
                 {
-                    if (imagen.Contains("User"))
+                    if (imagen.Contains("Abono"))
                     {
                         if (imagen.Contains("/"))
                         {
