@@ -33,7 +33,7 @@ espera() { # port: waits until something listens on it
 correo_tls() { # the mail sink's STARTTLS certificate (Correo.cs sends with EnableSsl), trusted by the machine and by Mono's store
     local confianza=/usr/local/share/ca-certificates/zallaza-correo-$O.crt
     [ -f "$RUN/correo.key" ] && cmp -s "$RUN/correo.crt" "$confianza" && return 0
-    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=localhost -addext subjectAltName=DNS:localhost,IP:127.0.0.1 \
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=zallaza-correo-$O -addext subjectAltName=DNS:localhost,IP:127.0.0.1 \
         -keyout "$RUN/correo.key" -out "$RUN/correo.crt" 2>/dev/null
     cp "$RUN/correo.crt" "$confianza"
     update-ca-certificates >/dev/null 2>&1 && cert-sync /etc/ssl/certs/ca-certificates.crt >/dev/null
