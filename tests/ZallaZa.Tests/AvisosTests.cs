@@ -42,14 +42,14 @@ namespace ZallaZa.Tests
             using var c = Cliente.Entrar();
             string titulo = Cliente.Unico("Aviso"), nuevo = Cliente.Unico("Cambio");
             string img = Publicacion.Subir(c, "Aviso");
-            Publicacion.Exito(c.Post("Aviso/Add", ("Titulo_Aviso", titulo), ("Desc_Aviso", "Corte de agua"), ("PiePagina_Aviso", "La administracion"),
+            Publicacion.Exito(c.Post("Aviso/Add", ("Titulo_Aviso", titulo), ("Desc_Aviso", "Corte de agua el miércoles, señores"), ("PiePagina_Aviso", "La administración"),
                 ("FEV_Aviso", "2024-01-01"), ("FSV_Aviso", "2099-12-31"), ("Archivos_IMG_add", "|" + img)), "Se ingreso la información");
             string lista = c.Html("Aviso/Lista_Aviso");
             Assert.Contains("/Archivos/Imagenes/" + img, lista);
             string id = Publicacion.Id(lista, titulo);
 
             JsonElement dato = c.GetJson("Aviso/Datos_Aviso?ID=" + id)[0];
-            Assert.Equal("Corte de agua", dato.GetProperty("Desc_Aviso").GetString());
+            Assert.Equal("Corte de agua el miércoles, señores", dato.GetProperty("Desc_Aviso").GetString());
             Assert.Equal("2099-12-31", dato.GetProperty("FSV_Avisomod").GetString());
             string img2 = Publicacion.Subir(c, "Aviso");
             Publicacion.Exito(c.Post("Aviso/Modify", ("Id_Aviso_mod", id), ("Titulo_Aviso", nuevo), ("Desc_Aviso", "Sin agua"), ("PiePagina_Aviso", ""),
