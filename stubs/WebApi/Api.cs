@@ -68,8 +68,7 @@ namespace WebApiStub
                 }
                 ds[i == 0 ? "Table" : "Table" + i] = arr;
             }
-            // non-ASCII text (ñ, á) and apostrophes unescaped: the application removes every backslash of the answer
-            return ds.ToJsonString(new JsonSerializerOptions(JsonSerializerOptions.Default) { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+            return ds.ToJsonString();
         }
 
         /// <summary>
