@@ -7,7 +7,7 @@ namespace ZallaZa.Tests
         [Fact]
         public void Administra_activos_con_imagenes()
         {
-            using var c = Cliente.Entrar();
+            using var c = Cliente.Entrar("admincol", "admincol123");
             string desc = Cliente.Unico("Bomba"), nuevo = Cliente.Unico("Porton");
             string img = Publicacion.Subir(c, "Activo");
             Publicacion.Exito(c.Post("Activo/Add", ("Desc_Activo", desc), ("Archivos_IMG_add", "|" + img)), "Se ingreso la información");

@@ -27,6 +27,25 @@ namespace ZallaZa.Tests
             Assert.Equal(mensaje, r.GetProperty("Message").GetString());
         }
 
+        /// <summary>A new colony (by the general administrator) and its Id, from the combo of the notices' screen.</summary>
+        public static string Colonia(Cliente admin)
+        {
+            string nombre = Cliente.Unico("Colonia");
+            Exito(admin.Post("Colonia/Add", ("Nom_Colonia", nombre), ("Desc_Colonia", "Casas"), ("Ciudad_Colonia", "Monterrey"), ("Estado_Colonia", "NL"),
+                ("Imp_Inicial", "0"), ("CP_Colonia", "64000"), ("Id_TipoColonia", "1")), "Se ingreso la información");
+            return admin.GetJson("Aviso/Combo_Colonia").EnumerateArray().Single(c => c.GetProperty("DescCombo").GetString() == nombre).GetProperty("IdCombo").GetString();
+        }
+
+        /// <summary>A resident of a new residence of the colony, logged in.</summary>
+        public static Cliente Residente(Cliente admin, string colonia, string nombre)
+        {
+            string calle = Cliente.Unico("Calle"), login = Cliente.Unico("res");
+            Exito(admin.Post("Residencia/Add", ("Id_Colonia", colonia), ("Calle", calle), ("No_Externo", "7")), "Se ingreso la información");
+            Exito(admin.Post("Residente/Add", ("Nombre", nombre), ("Ap_Paterno", "Vecino"), ("eMail", login + "@zallaza.local"),
+                ("cbResidenciaadd", calle + " 7"), ("Login_Usuario", login), ("Clave_Usuario", "clave123")), "Se ingreso la información");
+            return Cliente.Entrar(login, "clave123");
+        }
+
         public static void Falla(JsonElement r, string mensaje)
         {
             Assert.False(r.GetProperty("IsSuccess").GetBoolean(), r.ToString());
@@ -39,7 +58,7 @@ namespace ZallaZa.Tests
         [Fact]
         public void Publica_cambia_y_retira_un_aviso_con_imagen()
         {
-            using var c = Cliente.Entrar();
+            using var c = Cliente.Entrar("admincol", "admincol123");
             string titulo = Cliente.Unico("Aviso"), nuevo = Cliente.Unico("Cambio");
             string img = Publicacion.Subir(c, "Aviso");
             Publicacion.Exito(c.Post("Aviso/Add", ("Titulo_Aviso", titulo), ("Desc_Aviso", "Corte de agua el miércoles, señores"), ("PiePagina_Aviso", "La administración"),
