@@ -176,7 +176,7 @@ namespace zallaza.Controllers
             string message = "";
             int id = 0;
             List<Usuarios> usuarios = usuariosBL.DatosUsuarioToken(tkn);
-            if (usuarios != null)
+            if (usuarios != null && usuarios.Count > 0)
             {
                 var pass = CryproHelper.ComputeHash(Password, CryproHelper.Supported_HA.SHA512);
 
