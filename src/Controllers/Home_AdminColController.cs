@@ -1,3 +1,5 @@
+using zallaza.BussinesLogic;
+using zallaza.Helpers;
 using System;
 using System.Web;
 using System.Web.Mvc;
@@ -9,9 +11,13 @@ namespace zallaza.Controllers
         // GET: Home_AdminCol
         public ActionResult Index()
         {
+            var _Usuario = SessionHelper.DatosEntrada();
+            if (_Usuario == null)
+                return RedirectToAction("Index", "Acceso");
 
-
-           
+            ConsultaBL _Datos = new ConsultaBL();
+            ViewBag.Avance_Pagos = _Datos.Avance_Pagos(_Usuario, DateTime.Now.Year, DateTime.Now.Month);
+            ViewBag.Gasto_vs_Ingreso = _Datos.Gasto_vs_Ingreso(_Usuario, DateTime.Now.Year, DateTime.Now.Month);
             return View();
         }
     }

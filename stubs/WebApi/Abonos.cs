@@ -65,22 +65,17 @@ namespace WebApiStub
                 return Api.Error("operacion desconocida " + req.Cve());
             };
 
-            // The report codes of the payments; the others go on to the handler registered before, if any.
-            Func<JsonObject, string> otros = Api.Handlers.GetValueOrDefault("Reporte/Consultas_pUP");
-            Api.Handlers["Reporte/Consultas_pUP"] = req =>
+            // The report codes of the payments, beside the others of Reporte.Codigos.
+            IEnumerable<Fila> Pagos(JsonObject req, int estado)
             {
                 List<Fila> cargos = Cargos_De(req);
-                IEnumerable<Fila> Pagos(int estado) => Db.Tabla("Abono").Where(a => a.Int("Id_Abono_Stat") == estado)
+                return Db.Tabla("Abono").Where(a => a.Int("Id_Abono_Stat") == estado)
                     .Select(a => (a, c: cargos.FirstOrDefault(c => c.Int("Id_Cnsc_Cargo") == a.Int("Id_Cnsc_Cargo")))).Where(x => x.c != null)
                     .Select(x => DeAbono(x.a, x.c)).ToList();
-                switch (req.Cve())
-                {
-                    case "PagPend": return Api.DataSet(cargos.Where(c => !c.Bool("Bit_Pagado")).Select(DeCargo).ToList());
-                    case "PagPendAut": return Api.DataSet(Pagos(1));
-                    case "PagAut": return Api.DataSet(Pagos(2));
-                }
-                return otros != null ? otros(req) : Api.Error("operacion desconocida " + req.Cve());
-            };
+            }
+            Reporte.Codigos["PagPend"] = req => Api.DataSet(Cargos_De(req).Where(c => !c.Bool("Bit_Pagado")).Select(DeCargo).ToList());
+            Reporte.Codigos["PagPendAut"] = req => Api.DataSet(Pagos(req, 1));
+            Reporte.Codigos["PagAut"] = req => Api.DataSet(Pagos(req, 2));
         }
 
         /// <summary>The live charges to residences the user sees: those of the resident's residence, or of the administrator's colony.</summary>
