@@ -28,6 +28,9 @@ namespace WebApiStub
                 (Gastos(req.Colonia()).Where(c => Es(c["Fec_Movimiento"], año, mes)).ToList(), Autorizados(req.Colonia()).Where(a => Es(a["Fec_Abono"], año, mes)).ToList()));
         }
 
+        /// <summary>An amount with two decimals, written so (1000.00) that the app's DataSet reads the column as a fraction even when its first row is whole.</summary>
+        private static decimal Importe(decimal d) => Math.Round(d, 2) + 0.00m;
+
         private static bool Es(object fecha, int año, int mes) => fecha is DateTime d && d.Year == año && d.Month == mes;
 
         private static bool DelMes(JsonObject req, object fecha) => Es(fecha, req.Int("Año"), req.Int("Mes"));
@@ -82,10 +85,10 @@ namespace WebApiStub
                     f["Id_Cnsc_EdoCta"] = filas.Count + 1;
                     f["Fec_Movimiento"] = m.fecha;
                     f["Id_Colonia"] = req.Colonia();
-                    f["Saldo_Inicial"] = saldo;
-                    f["Abono"] = m.abono;
-                    f["Gasto"] = m.gasto;
-                    f["Saldo_Final"] = saldo + m.abono - m.gasto;
+                    f["Saldo_Inicial"] = Importe(saldo);
+                    f["Abono"] = Importe(m.abono);
+                    f["Gasto"] = Importe(m.gasto);
+                    f["Saldo_Final"] = Importe(saldo + m.abono - m.gasto);
                     filas.Add(f);
                 }
                 saldo += m.abono - m.gasto;
@@ -116,7 +119,7 @@ namespace WebApiStub
                 ["Año"] = fecha.Year, ["Mes"] = fecha.Month, ["Dia"] = fecha.Day,
                 ["Id_AbonoStat"] = a.Int("Id_Abono_Stat"), ["Desc_AbonoStat"] = new[] { "", "Capturado", "Autorizado", "Rechazado" }[a.Int("Id_Abono_Stat")],
                 ["Id_TipoPago"] = a.Int("Id_TipoPago"), ["Desc_TipoPago"] = pago, ["Id_TipoAbono"] = a.Int("Id_TipoPago"), ["Desc_TipoAbono"] = pago,
-                ["Imp_Abono"] = a.Dec("Imp_Abono"), ["Fec_Abono"] = fecha, ["Referencia"] = a.Str("Referencia"), ["observaciones"] = a.Str("Observaciones"),
+                ["Imp_Abono"] = Importe(a.Dec("Imp_Abono")), ["Fec_Abono"] = fecha, ["Referencia"] = a.Str("Referencia"), ["observaciones"] = a.Str("Observaciones"),
                 ["Id_Archivo"] = i + 1, ["Nom_Archivo"] = Path.GetFileName(ruta), ["Ruta_Archivo"] = ruta, ["Id_Archivo_GD"] = 0,
                 ["Bit_PDF"] = pdf, ["Bit_XML"] = xml, ["Bit_Imagen"] = img, ["Referencia_Archivo"] = a.Str("Referencia")
             };
@@ -132,10 +135,10 @@ namespace WebApiStub
             return new Fila
             {
                 ["Id_Cnsc_Cargo"] = c.Int("Id_Cnsc_Cargo"), ["Año"] = fecha.Year, ["Mes"] = fecha.Month, ["Dia"] = fecha.Day,
-                ["Id_TipoCargo"] = c.Int("Id_TipoCargo"), ["Imp_Cargo"] = c.Dec("Imp_Cargo"), ["Id_Factura"] = 0, ["Id_Usuario"] = c.Int("Id_Usuario"),
+                ["Id_TipoCargo"] = c.Int("Id_TipoCargo"), ["Imp_Cargo"] = Importe(c.Dec("Imp_Cargo")), ["Id_Factura"] = 0, ["Id_Usuario"] = c.Int("Id_Usuario"),
                 ["RFC_Proveedor"] = "", ["Desc_Proveedor"] = "", ["No_Factura"] = "", ["Clave_factura"] = "",
-                ["Desc_Concepto"] = Cargos.Desc("Tipo_Cargo", "Id_TipoCargo", c.Int("Id_TipoCargo"), "Desc_TipoCargo") + " " + c.Str("Referencia"),
-                ["SubTotal"] = c.Dec("Imp_Cargo"), ["IEPS"] = 0m, ["IVA"] = 0m, ["Total"] = c.Dec("Imp_Cargo"),
+                ["Desc_Concepto"] = (Cargos.Desc("Tipo_Cargo", "Id_TipoCargo", c.Int("Id_TipoCargo"), "Desc_TipoCargo") + " " + c.Str("Referencia")).Trim(),
+                ["SubTotal"] = Importe(c.Dec("Imp_Cargo")), ["IEPS"] = Importe(0), ["IVA"] = Importe(0), ["Total"] = Importe(c.Dec("Imp_Cargo")),
                 ["Id_Archivo"] = i + 1, ["Nom_Archivo"] = Path.GetFileName(ruta), ["Ruta_Archivo"] = ruta, ["Id_Archivo_GD"] = 0,
                 ["Bit_PDF"] = pdf, ["Bit_XML"] = xml, ["Bit_Imagen"] = img, ["Referencia_Archivo"] = c.Str("Referencia")
             };
@@ -154,9 +157,9 @@ namespace WebApiStub
                 decimal importeCargos = cargos.Sum(c => c.Dec("Imp_Cargo")), importeAbonos = abonos.Sum(a => a.Dec("Imp_Abono"));
                 filas.Add(new Fila
                 {
-                    ["Año"] = req.Int("Año"), ["Mes"] = mes, ["Total_Cargos"] = cargos.Count, ["Importe_Cargos"] = importeCargos,
-                    ["Total_Abonos"] = abonos.Count, ["Importe_Abonos"] = importeAbonos,
-                    ["Porc_Avance"] = importeCargos == 0 ? 0 : Math.Round(importeAbonos * 100 / importeCargos, 2)
+                    ["Año"] = req.Int("Año"), ["Mes"] = mes, ["Total_Cargos"] = cargos.Count, ["Importe_Cargos"] = Importe(importeCargos),
+                    ["Total_Abonos"] = abonos.Count, ["Importe_Abonos"] = Importe(importeAbonos),
+                    ["Porc_Avance"] = Importe(importeCargos == 0 ? 0 : importeAbonos * 100 / importeCargos)
                 });
             }
             return Api.DataSet(filas);
