@@ -8,7 +8,7 @@ namespace WebApiStub
     /// A payment not rejected lowers the charge's balance (Imp_Saldo); the authorised ones, once they reach the
     /// charge, make it paid (Bit_Pagado, Fec_PagoFinal). Lists: LAPA captured to authorise, LCCS/LCCSD charges
     /// with balance, LCAR/LCARD payments of the charges, LCP/LCPD the charges of the resident's residence.
-    /// Also the report codes PagPend, PagPendAut and PagAut of api/Reporte/Consultas_pUP (Reporte.Codigos).
+    /// Also the report codes PagPend, PagPendAut and PagAut of api/Reporte/Consultas_pUP.
     /// </summary>
     public static class Abonos
     {
@@ -65,7 +65,7 @@ namespace WebApiStub
                 return Api.Error("operacion desconocida " + req.Cve());
             };
 
-            // The report codes of the payments
+            // The report codes of the payments, beside the others of Reporte.Codigos.
             IEnumerable<Fila> Pagos(JsonObject req, int estado)
             {
                 List<Fila> cargos = Cargos_De(req);
