@@ -100,6 +100,7 @@ namespace zallaza.Clases
 
             Bitmap Resultado = new Bitmap(img_Panel_Salida.Width, img_Panel_Salida.Height);
             img_Panel_Salida.DrawToBitmap(Resultado, img_Panel_Salida.ClientRectangle);
+            foreach (Control c in img_Panel_Salida.Controls) c.DrawToBitmap(Resultado, c.Bounds); // Mono's Panel does not draw its children
             img_se_aplico = true;
             return Resultado;
         }
@@ -251,6 +252,7 @@ namespace zallaza.Clases
 
             Bitmap Resultado = new Bitmap(img_Panel_Salida.Width, img_Panel_Salida.Height);
             img_Panel_Salida.DrawToBitmap(Resultado, img_Panel_Salida.ClientRectangle);
+            foreach (Control c in img_Panel_Salida.Controls) c.DrawToBitmap(Resultado, c.Bounds); // Mono's Panel does not draw its children
             img_se_aplico = true;
             return Resultado;
         }
@@ -380,6 +382,7 @@ namespace zallaza.Clases
 
             Bitmap Resultado = new Bitmap(img_Panel_Salida.Width, img_Panel_Salida.Height);
             img_Panel_Salida.DrawToBitmap(Resultado, img_Panel_Salida.ClientRectangle);
+            foreach (Control c in img_Panel_Salida.Controls) c.DrawToBitmap(Resultado, c.Bounds); // Mono's Panel does not draw its children
             img_se_aplico = true;
             return Resultado;
         }

@@ -429,7 +429,7 @@ namespace zallaza.DataBase
             try
             {
                 int Id_Residencia = 0;
-                if (empleado.cbResidenciaadd != null) Id_Residencia = GetIdResidencia(entrada, empleado.cbResidenciamod);
+                if (empleado.cbResidenciamod != null) Id_Residencia = GetIdResidencia(entrada, empleado.cbResidenciamod);
 
                 string Archivos_IMG_mod = string.Empty;
                 string foto_IMG_mod = string.Empty;
