@@ -26,6 +26,8 @@ namespace zallaza
 
         protected void Application_Start(object sender, EventArgs e)
         {
+            System.Threading.ThreadPool.SetMinThreads(32, 32); // Mono starts with one thread per core: the synchronous calls to the Web API starve it
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false; // the badges' controls must not leave the request thread a context without a message loop
             AreaRegistration.RegisterAllAreas();
             GlobalConfiguration.Configure(WebApiConfig.Register);
             RouteConfig.RegisterRoutes(RouteTable.Routes);

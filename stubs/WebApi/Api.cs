@@ -68,7 +68,8 @@ namespace WebApiStub
                 }
                 ds[i == 0 ? "Table" : "Table" + i] = arr;
             }
-            return ds.ToJsonString();
+            // unescaped, since RequestWebApi removes every backslash (a "+" of a password, an accent)
+            return ds.ToJsonString(new JsonSerializerOptions(JsonSerializerOptions.Default) { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
         }
 
         /// <summary>
