@@ -751,6 +751,7 @@ namespace zallaza.DataBase
                 Req.Año = 0;
                 Req.Mes = 0;
                 Req.Bit_CajaChica = false;
+                Req.Valor_Combo = iValor;
 
                 replyWS = oRequest.Send(URL_Base + "api/Reporte/Consultas_pUP", Req, "POST");
 

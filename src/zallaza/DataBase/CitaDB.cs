@@ -344,7 +344,7 @@ namespace zallaza.DataBase
                     {
                         Id_Cita = Convert.ToInt32(row["Id_Cita"]),
                         Nom_Persona = row["Nom_Persona"].ToString(),
-                        Celular = row["Nom_Persona"].ToString(),
+                        Celular = row["Celular"].ToString(),
                         eMail = row["eMail"].ToString()
 
                     };
