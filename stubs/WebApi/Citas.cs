@@ -206,7 +206,7 @@ namespace WebApiStub
                 .Select(c =>
                 {
                     Fila f = c.Con("Id_Cita", "Fec_Cita", "Hora_Cita", "Desc_Motivo", "Bit_Terminada");
-                    Fila r = Db.Buscar("Usuario", "Id_Residente", c.Int("Id_Residente"));
+                    Fila r = Db.Buscar("Residente", "Id_Residente", c.Int("Id_Residente"));
                     f["Desc_Residencia"] = Db.Buscar("Residencia", "Id_Residencia", c.Int("Id_Residencia"))?.Str("Desc_Residencia") ?? "";
                     f["Residente"] = r == null ? "" : (r.Str("Nombre") + " " + r.Str("Ap_Paterno")).Trim();
                     f["Desc_TipoCita"] = Tipo(c)?.Str("Desc_TipoCita") ?? "";
