@@ -13,7 +13,6 @@ namespace zallaza.Clases
         {
             img_se_genero_qr = false;
             img_se_aplico = false;
-            WindowsFormsSynchronizationContext.AutoInstall = false; // the controls would leave it on the server's thread, where HttpWebRequest then waits on it
         }
 
         public Bitmap GenerarQR(string CadenaQR)
