@@ -74,7 +74,14 @@ namespace zallaza.Helpers
                 Pantalla = datos[6],
                 Id_Usuario = Convert.ToInt32(datos[7])
             };
-            acceso = new AccesoBL().Datos_Usuario_x_Sesion(request);
+            try
+            {
+                acceso = new AccesoBL().Datos_Usuario_x_Sesion(request);
+            }
+            catch (Exception)
+            {
+                return null; // la sesion ya no esta activa
+            }
             acceso.Usuario = request.Usuario;
             acceso.Clave = request.Clave;
             DatosGlobales(acceso);

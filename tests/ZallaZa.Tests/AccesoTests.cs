@@ -50,12 +50,13 @@ namespace ZallaZa.Tests
         }
 
         [Fact]
-        public void Salida_cierra_la_sesion_en_la_web_api()
+        public void Salida_cierra_la_sesion()
         {
             using var c = Cliente.Entrar();
             JsonElement r = c.GetJson("Acceso/Salida");
             Assert.True(r.GetProperty("IsSuccess").GetBoolean());
             Assert.Equal("Salida OK", r.GetProperty("Message").GetString());
+            Assert.Equal(HttpStatusCode.Redirect, c.Get("Acceso/Cambio_Clave").StatusCode);
         }
     }
 }

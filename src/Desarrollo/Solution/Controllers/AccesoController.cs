@@ -93,6 +93,7 @@ namespace zallaza.Controllers
             try
             {
                 result = accesoBL.Salida(acceso);
+                Session.Clear();
 
                 message = "Salida OK";
 
