@@ -1,3 +1,4 @@
+// Part of the stand-in for ZallaZa's outside Web API (Direccion_wa); see Program.cs.
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;

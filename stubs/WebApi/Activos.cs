@@ -1,3 +1,4 @@
+// Part of the stand-in for ZallaZa's outside Web API (Direccion_wa); see Program.cs.
 using System.Text.Json.Nodes;
 
 namespace WebApiStub

@@ -1,3 +1,4 @@
+// Part of the stand-in for ZallaZa's outside Web API (Direccion_wa); see Program.cs.
 namespace WebApiStub
 {
     /// <summary>The plain catalogs: payment, colony, appointment, charge and credit types, board positions; and their combo lists.</summary>

@@ -1,3 +1,4 @@
+// Part of the stand-in for ZallaZa's outside Web API (Direccion_wa); see Program.cs.
 namespace WebApiStub
 {
     /// <summary>api/Consulta/ContadoresPortal_pUP: what the user has not yet seen (notices, ads) and the residents waiting for authorisation.</summary>

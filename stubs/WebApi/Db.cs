@@ -1,3 +1,4 @@
+// Part of the stand-in for ZallaZa's outside Web API (Direccion_wa); see Program.cs.
 using System.Globalization;
 
 namespace WebApiStub

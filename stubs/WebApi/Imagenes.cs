@@ -1,3 +1,4 @@
+// Part of the stand-in for ZallaZa's outside Web API (Direccion_wa); see Program.cs.
 namespace WebApiStub
 {
     /// <summary>The images of notices, ads and assets: one row per file (Ruta_Archivo and Nom_Archivo hold the saved name).</summary>
