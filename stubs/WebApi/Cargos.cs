@@ -35,12 +35,12 @@ namespace WebApiStub
                     case "IC":
                         Fila nueva = Llenar(req, new Fila { ["Id_Colonia"] = colonia, ["Bit_Pagado"] = false, ["Fec_PagoFinal"] = SinPago, ["Bit_Anulado"] = false, ["Id_CargoAuto"] = 0 }, residencia);
                         if (!residencia) { nueva["Bit_Pagado"] = true; nueva["Fec_PagoFinal"] = nueva["Fec_Movimiento"]; }
-                        GuardarArchivos(Db.Insertar("Cargos", "Id_Cnsc_Cargo", nueva), req.Str("Archivos_IMG"));
+                        Imagenes.Guardar("Cargos_Archivo", "Id_Cnsc_Cargo", Db.Insertar("Cargos", "Id_Cnsc_Cargo", nueva), req.Str("Archivos_IMG"));
                         return Api.Ok();
                     case "UR":
                     case "UC":
                         Fila fila = Llenar(req, Propio(), residencia);
-                        if (!residencia) { fila["Fec_PagoFinal"] = fila["Fec_Movimiento"]; GuardarArchivos(fila.Int("Id_Cnsc_Cargo"), req.Str("Archivos_IMG")); }
+                        if (!residencia) { fila["Fec_PagoFinal"] = fila["Fec_Movimiento"]; Imagenes.Guardar("Cargos_Archivo", "Id_Cnsc_Cargo", fila.Int("Id_Cnsc_Cargo"), req.Str("Archivos_IMG")); }
                         else Abonos.Recalcular(fila);
                         return Api.Ok();
                     case "DR":
@@ -96,12 +96,5 @@ namespace WebApiStub
 
         private static IEnumerable<Fila> Archivos(IEnumerable<Fila> cargos) =>
             Db.Tabla("Cargos_Archivo").Where(a => cargos.Any(c => c.Int("Id_Cnsc_Cargo") == a.Int("Id_Cnsc_Cargo"))).ToList();
-
-        private static void GuardarArchivos(int id, string lista)
-        {
-            Db.Tabla("Cargos_Archivo").RemoveAll(a => a.Int("Id_Cnsc_Cargo") == id);
-            foreach (string archivo in lista.Split('|', StringSplitOptions.RemoveEmptyEntries))
-                Db.Tabla("Cargos_Archivo").Add(new Fila { ["Id_Cnsc_Cargo"] = id, ["Ruta_Archivo"] = archivo });
-        }
     }
 }

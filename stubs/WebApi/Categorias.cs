@@ -43,9 +43,7 @@ namespace WebApiStub
             int id = categoria.Int("Id_Categoria");
             categoria["Desc_Categoria"] = req.Str("Desc_Categoria");
             categoria["Abrev_Categoria"] = req.Str("Abrev_Categoria");
-            Db.Tabla("Categoria_Imagen").RemoveAll(f => f.Int("Id_Categoria") == id);
-            foreach (string archivo in req.Str("Archivos_IMG").Split('|', StringSplitOptions.RemoveEmptyEntries))
-                Db.Tabla("Categoria_Imagen").Add(new Fila { ["Id_Categoria"] = id, ["Ruta_Archivo"] = archivo });
+            Imagenes.Guardar("Categoria_Imagen", "Id_Categoria", id, req.Str("Archivos_IMG"));
         }
     }
 }

@@ -23,18 +23,18 @@ namespace WebApiStub
                     case "LP": return Lista(Db.Tabla("Empleado").Where(e => e.Int("Id_Empleado") == id));
                     case "I":
                         id = Db.Insertar("Empleado", "Id_Empleado", Copiar(req, new Fila { ["Id_Colonia"] = req.Colonia(), ["Bit_Dentro"] = false }));
-                        Archivos("Empleado_Archivo", id, req.Str("Archivos_IMG"));
+                        Imagenes.Guardar("Empleado_Archivo", "Id_Empleado", id, req.Str("Archivos_IMG"));
                         return Api.DataSet(new[] { new Fila { ["Id_Empleado"] = id } });
                     case "U":
                         Copiar(req, Buscar(id));
-                        Archivos("Empleado_Archivo", id, req.Str("Archivos_IMG"));
+                        Imagenes.Guardar("Empleado_Archivo", "Id_Empleado", id, req.Str("Archivos_IMG"));
                         return Api.Ok();
                     case "D":
                         if (Db.Tabla("Empleado").RemoveAll(f => f.Int("Id_Empleado") == id) == 0) throw new Exception("No existe el empleado " + id);
-                        foreach (string t in new[] { "Empleado_Archivo", "Empleado_Foto", "Empleado_Gafete" }) Archivos(t, id, "");
+                        foreach (string t in new[] { "Empleado_Archivo", "Empleado_Foto", "Empleado_Gafete" }) Imagenes.Guardar(t, "Id_Empleado", id, "");
                         return Api.Ok();
-                    case "FF": Archivos("Empleado_Foto", id, req.Str("Archivos_IMG")); return Api.Ok();
-                    case "GF": Archivos("Empleado_Gafete", id, req.Str("Archivos_IMG")); return Api.Ok();
+                    case "FF": Imagenes.Guardar("Empleado_Foto", "Id_Empleado", id, req.Str("Archivos_IMG")); return Api.Ok();
+                    case "GF": Imagenes.Guardar("Empleado_Gafete", "Id_Empleado", id, req.Str("Archivos_IMG")); return Api.Ok();
                     case "ES":
                         Fila e = Buscar(id);
                         if (!e.Bool(dias[(int)DateTime.Now.DayOfWeek])) throw new Exception("El empleado no tiene acceso el día de hoy");
@@ -56,13 +56,6 @@ namespace WebApiStub
             foreach (string c in dias) e[c] = req.Bool(c);
             e["Id_Residencia"] = req.Int("Id_Residencia");
             return e;
-        }
-
-        private static void Archivos(string tabla, int id, string nombres)
-        {
-            Db.Tabla(tabla).RemoveAll(f => f.Int("Id_Empleado") == id);
-            foreach (string n in nombres.Split('|', StringSplitOptions.RemoveEmptyEntries))
-                Db.Tabla(tabla).Add(new Fila { ["Id_Empleado"] = id, ["Ruta_Archivo"] = n });
         }
 
         private static string Lista(IEnumerable<Fila> empleados)

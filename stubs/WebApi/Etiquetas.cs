@@ -20,15 +20,15 @@ namespace WebApiStub
                     case "LP": return Lista(Db.Tabla("Etiqueta").Where(e => e.Int("Id_Etiqueta") == id));
                     case "I":
                         id = Db.Insertar("Etiqueta", "Id_Etiqueta", Copiar(req, new Fila { ["Id_Colonia"] = req.Colonia() }));
-                        Archivos(id, req.Str("Archivos_IMG"));
+                        Imagenes.Guardar("Etiqueta_Archivo", "Id_Etiqueta", id, req.Str("Archivos_IMG"));
                         return Api.Ok();
                     case "U":
                         Copiar(req, Db.Buscar("Etiqueta", "Id_Etiqueta", id) ?? throw new Exception("No existe la etiqueta " + id));
-                        Archivos(id, req.Str("Archivos_IMG"));
+                        Imagenes.Guardar("Etiqueta_Archivo", "Id_Etiqueta", id, req.Str("Archivos_IMG"));
                         return Api.Ok();
                     case "D":
                         if (Db.Tabla("Etiqueta").RemoveAll(f => f.Int("Id_Etiqueta") == id) == 0) throw new Exception("No existe la etiqueta " + id);
-                        Archivos(id, "");
+                        Imagenes.Guardar("Etiqueta_Archivo", "Id_Etiqueta", id, "");
                         return Api.Ok();
                 }
                 return Api.Error("operacion desconocida " + req.Cve());
@@ -40,13 +40,6 @@ namespace WebApiStub
             foreach (string c in new[] { "Desc_Etiqueta", "Abrev_Etiqueta", "Color_Etiqueta" }) e[c] = req.Str(c);
             e["Id_Categoria"] = req.Int("Id_Categoria");
             return e;
-        }
-
-        private static void Archivos(int id, string nombres)
-        {
-            Db.Tabla("Etiqueta_Archivo").RemoveAll(f => f.Int("Id_Etiqueta") == id);
-            foreach (string n in nombres.Split('|', StringSplitOptions.RemoveEmptyEntries))
-                Db.Tabla("Etiqueta_Archivo").Add(new Fila { ["Id_Etiqueta"] = id, ["Ruta_Archivo"] = n });
         }
 
         private static string Lista(IEnumerable<Fila> etiquetas)

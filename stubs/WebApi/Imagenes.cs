@@ -1,7 +1,7 @@
 // Part of the stand-in for ZallaZa's outside Web API (Direccion_wa); see Program.cs.
 namespace WebApiStub
 {
-    /// <summary>The images of notices, ads and assets: one row per file (Ruta_Archivo and Nom_Archivo hold the saved name).</summary>
+    /// <summary>The files of a row (images, photos, badges, receipts): one row per file (Ruta_Archivo and Nom_Archivo hold the saved name).</summary>
     public static class Imagenes
     {
         /// <summary>Replaces the images of a row by the files of Archivos_IMG ("|name|name").</summary>

@@ -31,21 +31,21 @@ namespace WebApiStub
                             ["Bit_Autorizado"] = true, ["Bit_Rechazado"] = false, ["Bit_Activo"] = true, ["Bit_CambioClave"] = true
                         });
                         id = Db.Insertar("Usuario", "Id_Usuario", nuevo);
-                        Archivos("Usuario_Archivo", id, req.Str("Archivos_IMG"));
+                        Imagenes.Guardar("Usuario_Archivo", "Id_Usuario", id, req.Str("Archivos_IMG"));
                         return Api.DataSet(new[] { new Fila { ["Id_Usuario"] = id } });
                     case "U":
                         Fila u = Db.Buscar("Usuario", "Id_Usuario", id) ?? throw new Exception("No existe el usuario " + id);
                         Fila otro = Acceso.PorLogin(req.Str("Login_Usuario"));
                         if (otro != null && otro != u) throw new Exception("El usuario ya existe");
                         Copiar(req, u);
-                        Archivos("Usuario_Archivo", id, req.Str("Archivos_IMG"));
+                        Imagenes.Guardar("Usuario_Archivo", "Id_Usuario", id, req.Str("Archivos_IMG"));
                         return Api.Ok();
                     case "D":
                         if (Db.Tabla("Usuario").RemoveAll(f => f.Int("Id_Usuario") == id) == 0) throw new Exception("No existe el usuario " + id);
-                        foreach (string t in new[] { "Usuario_Archivo", "Usuario_Foto", "Usuario_Gafete" }) Archivos(t, id, "");
+                        foreach (string t in new[] { "Usuario_Archivo", "Usuario_Foto", "Usuario_Gafete" }) Imagenes.Guardar(t, "Id_Usuario", id, "");
                         return Api.Ok();
-                    case "FF": Archivos("Usuario_Foto", id, req.Str("Archivos_IMG")); return Api.Ok();
-                    case "GF": Archivos("Usuario_Gafete", id, req.Str("Archivos_IMG")); return Api.Ok();
+                    case "FF": Imagenes.Guardar("Usuario_Foto", "Id_Usuario", id, req.Str("Archivos_IMG")); return Api.Ok();
+                    case "GF": Imagenes.Guardar("Usuario_Gafete", "Id_Usuario", id, req.Str("Archivos_IMG")); return Api.Ok();
                 }
                 return Api.Error("operacion desconocida " + req.Cve());
             };
@@ -60,14 +60,6 @@ namespace WebApiStub
             u["Id_Cnsc_Puesto"] = req.Int("Id_Cnsc_Puesto");
             u["Id_Colonia"] = req.Int("Id_Colonia") != 0 ? req.Int("Id_Colonia") : req.Colonia();
             return u;
-        }
-
-        /// <summary>Replaces the files of a user with the '|'-separated names.</summary>
-        public static void Archivos(string tabla, int id, string nombres)
-        {
-            Db.Tabla(tabla).RemoveAll(f => f.Int("Id_Usuario") == id);
-            foreach (string n in nombres.Split('|', StringSplitOptions.RemoveEmptyEntries))
-                Db.Tabla(tabla).Add(new Fila { ["Id_Usuario"] = id, ["Ruta_Archivo"] = n });
         }
 
         private static string Lista(JsonObject req, IEnumerable<Fila> usuarios, bool caseta)
