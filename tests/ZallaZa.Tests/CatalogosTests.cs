@@ -12,12 +12,6 @@ namespace ZallaZa.Tests
         private static bool EnCombo(Cliente c, string ruta, string desc) =>
             c.GetJson(ruta).EnumerateArray().Any(e => e.GetProperty("DescCombo").GetString() == desc);
 
-        private static void Exito(JsonElement r, string mensaje)
-        {
-            Assert.True(r.GetProperty("IsSuccess").GetBoolean(), r.ToString());
-            Assert.Equal(mensaje, r.GetProperty("Message").GetString());
-        }
-
         [Theory]
         [InlineData("Tipo_Pago", "TipoPago", "", "", "Abono/Combo_Tipo_Pago")]
         [InlineData("Tipo_Colonia", "TipoColonia", "", "", "Colonia/Combo_Tipo_Colonia")]
@@ -32,8 +26,8 @@ namespace ZallaZa.Tests
                 new[] { ("Desc_" + s + sufijo, d), ("Abrev_" + s + sufijo, d.Substring(0, 3)) }
                     .Concat(extra == "" ? new (string, string)[0] : new[] { (extra, dias) }).ToArray();
 
-            Exito(c.Post(x + "/Add", Campos(a, "15", "")), "Se ingreso la información");
-            Exito(c.Post(x + "/Add", Campos(b, "30", "")), "Se ingreso la información");
+            Publicacion.Exito(c.Post(x + "/Add", Campos(a, "15", "")), "Se ingreso la información");
+            Publicacion.Exito(c.Post(x + "/Add", Campos(b, "30", "")), "Se ingreso la información");
             string lista = c.Html(x + "/Lista_" + x);
             Assert.Contains(b, lista);
             string id = IdEnLista(lista, a);
@@ -45,12 +39,12 @@ namespace ZallaZa.Tests
             Assert.Equal(id, dato.GetProperty("Id_" + s + "_mod").GetInt32().ToString());
             if (extra != "") Assert.Equal(15, dato.GetProperty(extra).GetInt32());
 
-            Exito(c.Post(x + "/Modify", Campos(a2, "20", mod).Append(("Id_" + s + "_mod", id)).ToArray()), "Se actualizó la información");
+            Publicacion.Exito(c.Post(x + "/Modify", Campos(a2, "20", mod).Append(("Id_" + s + "_mod", id)).ToArray()), "Se actualizó la información");
             dato = c.GetJson(x + "/Datos_" + x + "?ID=" + id)[0];
             Assert.Equal(a2, dato.GetProperty("Desc_" + s).GetString());
             if (extra != "") Assert.Equal(20, dato.GetProperty(extra).GetInt32());
 
-            Exito(c.Post(x + "/Delete", ("ID", id)), "Se actualizó la información");
+            Publicacion.Exito(c.Post(x + "/Delete", ("ID", id)), "Se actualizó la información");
             lista = c.Html(x + "/Lista_" + x);
             Assert.DoesNotContain(a2, lista);
             Assert.Contains(b, lista);
@@ -62,8 +56,8 @@ namespace ZallaZa.Tests
         {
             using var c = Cliente.Entrar();
             string aut = Cliente.Unico("Aut"), man = Cliente.Unico("Man");
-            Exito(c.Post("Tipo_Cargo/Add", ("Desc_TipoCargo", aut), ("Abrev_TipoCargo", "AUT"), ("chkBit_Aut_add", "1")), "Se ingreso la información");
-            Exito(c.Post("Tipo_Cargo/Add", ("Desc_TipoCargo", man), ("Abrev_TipoCargo", "MAN")), "Se ingreso la información");
+            Publicacion.Exito(c.Post("Tipo_Cargo/Add", ("Desc_TipoCargo", aut), ("Abrev_TipoCargo", "AUT"), ("chkBit_Aut_add", "1")), "Se ingreso la información");
+            Publicacion.Exito(c.Post("Tipo_Cargo/Add", ("Desc_TipoCargo", man), ("Abrev_TipoCargo", "MAN")), "Se ingreso la información");
             string lista = c.Html("Tipo_Cargo/Lista_Tipo_Cargo");
             Assert.Matches(aut + "</td><td>AUT</td><td>Si</td>", lista);
             Assert.Matches(man + "</td><td>MAN</td><td>No</td>", lista);
@@ -74,13 +68,13 @@ namespace ZallaZa.Tests
             Assert.True(EnCombo(c, "Cargos/Combo_Tipo_Cargo", man));
 
             // Modify without the checkbox: no longer automatic.
-            Exito(c.Post("Tipo_Cargo/Modify", ("Id_TipoCargo_mod", id), ("Desc_TipoCargo", aut), ("Abrev_TipoCargo", "AU2")), "Se actualizó la información");
+            Publicacion.Exito(c.Post("Tipo_Cargo/Modify", ("Id_TipoCargo_mod", id), ("Desc_TipoCargo", aut), ("Abrev_TipoCargo", "AU2")), "Se actualizó la información");
             JsonElement dato = c.GetJson("Tipo_Cargo/Datos_Tipo_Cargo?ID=" + id)[0];
             Assert.False(dato.GetProperty("Bit_Aut_mod").GetBoolean());
             Assert.Equal("AU2", dato.GetProperty("Abrev_TipoCargo").GetString());
             Assert.True(EnCombo(c, "Cargos/Combo_Tipo_Cargo", aut));
 
-            Exito(c.Post("Tipo_Cargo/Delete", ("ID", id)), "Se actualizó la información");
+            Publicacion.Exito(c.Post("Tipo_Cargo/Delete", ("ID", id)), "Se actualizó la información");
             lista = c.Html("Tipo_Cargo/Lista_Tipo_Cargo");
             Assert.DoesNotContain(aut, lista);
             Assert.Contains(man, lista);
@@ -96,8 +90,8 @@ namespace ZallaZa.Tests
             Assert.StartsWith("Categoria_", img1);
             Assert.Equal(png, c.Get("Archivos/Imagenes/" + img1).Content.ReadAsByteArrayAsync().Result);
 
-            Exito(c.Post("Categoria/Add", ("Desc_Categoria", a), ("Abrev_Categoria", "CA"), ("Archivos_IMG_add", "|" + img1)), "Se ingreso la información");
-            Exito(c.Post("Categoria/Add", ("Desc_Categoria", b), ("Abrev_Categoria", "CB")), "Se ingreso la información");
+            Publicacion.Exito(c.Post("Categoria/Add", ("Desc_Categoria", a), ("Abrev_Categoria", "CA"), ("Archivos_IMG_add", "|" + img1)), "Se ingreso la información");
+            Publicacion.Exito(c.Post("Categoria/Add", ("Desc_Categoria", b), ("Abrev_Categoria", "CB")), "Se ingreso la información");
             string lista = c.Html("Categoria/Lista_Categoria");
             Assert.Contains("/Archivos/Imagenes/" + img1, lista);
             Assert.Contains(b, lista);
@@ -109,13 +103,13 @@ namespace ZallaZa.Tests
             string imagenes = c.GetJson("Categoria/Datos_Categoria?ID=" + id)[0].GetProperty("Archivos_IMG_mod").GetString();
             Assert.Equal("|/Archivos/Imagenes/" + img1, imagenes);
             string img2 = c.Subir("Categoria/FileUpload", "dos.png", png).GetProperty("RutaArchivo").GetString();
-            Exito(c.Post("Categoria/Modify", ("Id_Categoria_mod", id), ("Desc_Categoria", a), ("Abrev_Categoria", "CM"),
+            Publicacion.Exito(c.Post("Categoria/Modify", ("Id_Categoria_mod", id), ("Desc_Categoria", a), ("Abrev_Categoria", "CM"),
                 ("Archivos_IMG_mod", imagenes + "|" + img2)), "Se actualizó la información");
             JsonElement dato = c.GetJson("Categoria/Datos_Categoria?ID=" + id)[0];
             Assert.Equal("CM", dato.GetProperty("Abrev_Categoria").GetString());
             Assert.Equal("|/Archivos/Imagenes/" + img1 + "|/Archivos/Imagenes/" + img2, dato.GetProperty("Archivos_IMG_mod").GetString());
 
-            Exito(c.Post("Categoria/Delete", ("ID", id)), "Se actualizó la información");
+            Publicacion.Exito(c.Post("Categoria/Delete", ("ID", id)), "Se actualizó la información");
             lista = c.Html("Categoria/Lista_Categoria");
             Assert.DoesNotContain(a, lista);
             Assert.Contains(b, lista);
