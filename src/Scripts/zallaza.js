@@ -5,8 +5,9 @@ function mostrar(r) {
     if (r.Message && r.Message.charAt(0) === "/" && !r.responseText) window.location = r.Message;
 }
 
+// Sent urlencoded: under Mono the multipart field names with accents (Año, Día) do not bind.
 function enviar(form, url, despues) {
-    fetch(url, { method: "POST", body: new FormData(form), credentials: "same-origin" })
+    fetch(url, { method: "POST", body: new URLSearchParams(new FormData(form)), credentials: "same-origin" })
         .then(function (r) { return r.json(); })
         .then(function (r) { mostrar(r); if (despues) despues(r); });
     return false;

@@ -38,7 +38,7 @@ namespace WebApiStub
 
         /// <summary>
         /// The settings of a colony that hold from a date (desde) to a date (hasta): L lists, LP reads one, I with key 0
-        /// adds one from the request's dates and ends the one of its group in force the day before, I with a key changes
+        /// adds one from the request's dates and ends the day before it those of its group in force on its start date, I with a key changes
         /// its fields, D deletes it. Each row carries Bit_Actual and Bit_Futura (the colony has one in force / to come)
         /// and Bit_Editable (this one is still to come).
         /// </summary>
@@ -72,7 +72,7 @@ namespace WebApiStub
                             return Api.Ok();
                         }
                         DateTime inicio = Cargos.Fecha(req, desde).Date;
-                        foreach (Fila anterior in propias.Where(p => (grupo == null || p.Int(grupo) == req.Int(grupo)) && (DateTime)p[desde] < inicio && (DateTime)p[hasta] >= inicio))
+                        foreach (Fila anterior in propias.Where(p => (grupo == null || p.Int(grupo) == req.Int(grupo)) && (DateTime)p[desde] <= inicio && (DateTime)p[hasta] >= inicio))
                             anterior[hasta] = inicio.AddDays(-1);
                         Fila nueva = new Fila { ["Id_Colonia"] = colonia, [desde] = inicio, [hasta] = Cargos.Fecha(req, hasta).Date, ["Id_Usuario"] = req.Int("Id_Usuario") };
                         foreach (string c in campos) nueva[c] = req.Dec(c);

@@ -99,7 +99,7 @@ namespace WebApiStub
                 case "NVOCIT": // the whole appointment at once, with its one visitor
                     if (req.Int("Id_TipoCita") == 0) throw new Exception("La cita no tiene tipo de cita");
                     c = Nueva(req, true);
-                    AgregarVisitante(c.Int("Id_Cita"), req);
+                    try { AgregarVisitante(c.Int("Id_Cita"), req); } catch { Borrar(c.Int("Id_Cita")); throw; } // a refused visitor leaves no appointment
                     return Api.DataSet(new[] { new Fila { ["Id_Cita"] = c.Int("Id_Cita") } });
                 case "FI":
                     Buscar(id);

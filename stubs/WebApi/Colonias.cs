@@ -17,7 +17,7 @@ namespace WebApiStub
             int colonia = Db.Insertar("Colonia", "Id_Colonia", new Fila
             {
                 ["Id_TipoColonia"] = 1, ["Nom_Colonia"] = "Colonia ZallaZa", ["Desc_Colonia"] = "Colonia de casas",
-                ["Ciudad_Colonia"] = "Monterrey", ["Estado_Colonia"] = "Nuevo Leon", ["Imp_Inicial"] = 0m, ["CP_Colonia"] = 64000
+                ["Ciudad_Colonia"] = "Monterrey", ["Estado_Colonia"] = "Nuevo Leon", ["Imp_Inicial"] = Reportes.Importe(0), ["CP_Colonia"] = 64000
             });
             Db.Insertar("Usuario", "Id_Usuario", new Fila
             {
@@ -85,7 +85,7 @@ namespace WebApiStub
         {
             f["Id_TipoColonia"] = req.Int("Id_TipoColonia");
             foreach (string c in new[] { "Nom_Colonia", "Desc_Colonia", "Ciudad_Colonia", "Estado_Colonia" }) f[c] = req.Str(c);
-            f["Imp_Inicial"] = req.Dec("Imp_Inicial");
+            f["Imp_Inicial"] = Reportes.Importe(req.Dec("Imp_Inicial"));
             f["CP_Colonia"] = req.Int("CP_Colonia");
             return f;
         }

@@ -17,7 +17,8 @@ app.MapPost("/api/{controlador}/{proc}", async (string controlador, string proc,
 {
     string cuerpo = await new StreamReader(http.Body).ReadToEndAsync();
     JsonObject req = JsonNode.Parse(cuerpo) as JsonObject ?? new JsonObject();
-    return Results.Text(Api.Atender(controlador + "/" + proc, req), "application/json");
+    string respuesta = Api.Atender(controlador + "/" + proc, req);
+    return respuesta == null ? Results.NotFound() : Results.Text(respuesta, "application/json"); // null: the call itself fails
 });
 
 app.Run("http://127.0.0.1:" + puerto);

@@ -30,7 +30,7 @@ namespace WebApiStub
         }
 
         /// <summary>An amount with two decimals, written so (1000.00) that the app's DataSet reads the column as a fraction even when its first row is whole.</summary>
-        private static decimal Importe(decimal d) => Math.Round(d, 2) + 0.00m;
+        public static decimal Importe(decimal d) => Math.Round(d, 2) + 0.00m;
 
         private static bool Es(object fecha, int año, int mes) => fecha is DateTime d && d.Year == año && d.Month == mes;
 

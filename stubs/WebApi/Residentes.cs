@@ -230,7 +230,8 @@ namespace WebApiStub
                         if (campo.Contains('=')) texto = texto.Replace(campo[..campo.IndexOf('=')], campo[(campo.IndexOf('=') + 1)..]);
                     return "{\"Table\":[{\"Cuerpo\":\"" + texto + "\"}]}";
                 case "C":
-                    Fila correo = Db.Tabla("Correo").FirstOrDefault(f => f.Str("GUID") == req.Str("GUID")) ?? throw new Exception("No existe el codigo");
+                    Fila correo = Db.Tabla("Correo").FirstOrDefault(f => f.Str("GUID") == req.Str("GUID"));
+                    if (correo == null) return null; // an unknown code fails the call: the only failure CorreoDB.Verificar_Correo_Usuario tells apart
                     correo["Bit_Verificado"] = true;
                     return Api.Ok();
             }

@@ -153,6 +153,10 @@ namespace ZallaZa.Tests
             Bien(c.Post("Caja_Chica/Modify", ("Id_CajaChica_mod", id.ToString()), ("cbPeriodomod", "Semanal"), ("Imp_Maximo", importe)));
             Assert.Equal("Semanal", c.GetJson("Caja_Chica/Datos_Caja_Chica?ID=" + id)[0].GetProperty("cbPeriodoadd").GetString());
             Assert.Contains("No existe el periodo", c.Post("Caja_Chica/Add", ("cbPeriodoadd", "Nunca"), ("Imp_Maximo", "5")).GetProperty("Message").GetString());
+            // a newer setting of the same day ends the one in force on its start date
+            Bien(c.Post("Caja_Chica/Add", ("cbPeriodoadd", "Mensual"), ("Imp_Maximo", importe + "1")));
+            Assert.Contains("<td>" + importe + "</td><td>" + DateTime.Today.AddDays(1).ToString("dd-MM-yyyy") + "</td><td>" + DateTime.Today.ToString("dd-MM-yyyy") + "</td>", c.Html("Caja_Chica/Lista_Caja_Chica"));
+            Bien(c.Post("Caja_Chica/Delete", ("ID", Assert.Single(Ids(c.Html("Caja_Chica/Lista_Caja_Chica"), "<td>" + importe + "1</td>")).ToString())));
 
             string referencia = Cliente.Unico("Gasto");
             string archivo = c.Subir("Cargos/FileUpload", "ticket.png", new byte[] { 4 }).GetProperty("archivo").GetString();

@@ -196,6 +196,9 @@ namespace ZallaZa.Tests
             Assert.Contains("Registrar arribo", g.Html("Vigilante/Datos_Arribo?codigo=" + Codigo(vigente)));
             Falla(g.GetJson("Vigilante/Datos_Arribo?codigo=" + Codigo(Registrar(-3))), "no esta vigente");
             Falla(g.GetJson("Vigilante/Datos_Arribo?codigo=" + Codigo(Registrar(1))), "no esta vigente");
+            string motivo = Cliente.Unico("SinVisitante");
+            Falla(r.Post("Cita/Registrar_Cita", ("Nom_Persona", ""), ("Desc_TipoCita", d.Tipo), ("Fec_Cita", Hoy), ("Hora_Cita", "09:00"), ("Desc_Motivo", motivo)), "Falta el nombre del visitante");
+            Assert.DoesNotContain(motivo, r.Html("Cita/Lista_Cita"));
 
             Falla(Capturar(r, Hoy), "La cita no tiene visitantes");
             int captura = r.GetJson("Cita/Datos_Encabezado?ID=0")[0].GetProperty("Id_Cita").GetInt32();

@@ -68,13 +68,14 @@ namespace ZallaZa.Tests
             string archivo = c.Subir("Colonia/FileUpload", "plano.png", Png).GetProperty("name").GetString();
             Assert.StartsWith("Foto_Col_", foto);
             Assert.True(c.Post("Colonia/Add", ("cbTipoColoniaadd", "Casas"), ("Nom_Colonia", nombre), ("Desc_Colonia", "prueba"), ("Ciudad_Colonia", "Saltillo"),
-                ("Estado_Colonia", "Coahuila"), ("CP_Colonia", "25000"), ("Imp_Inicial", "150.5"), ("foto_IMG_add", foto), ("Archivos_IMG_add", archivo)).GetProperty("IsSuccess").GetBoolean());
+                ("Estado_Colonia", "Coahuila"), ("CP_Colonia", "25000"), ("Imp_Inicial", "1250.75"), ("foto_IMG_add", foto), ("Archivos_IMG_add", archivo)).GetProperty("IsSuccess").GetBoolean());
             int id = Id(c.Html("Colonia/Lista"), @"<td>(\d+)</td>\s*<td><img src=""/Archivos/Imagenes/" + foto + @""" [^>]*/></td>\s*<td>" + nombre + "</td>");
             Assert.Equal(200, (int)c.Get("Archivos/Imagenes/" + foto).StatusCode);
 
             JsonElement d = c.GetJson("Colonia/Datos_Colonia?Id_Colonia=" + id)[0];
             Assert.Equal("Casas", d.GetProperty("Desc_TipoColonia").GetString());
-            Assert.Equal(150.5m, d.GetProperty("Imp_Inicial").GetDecimal());
+            Assert.Equal(1250.75m, d.GetProperty("Imp_Inicial").GetDecimal());
+            Assert.Contains("<td>1250.75</td>", c.Html("Colonia/Lista"));
             Assert.Equal("|/Archivos/Imagenes/" + archivo, d.GetProperty("Archivos_IMG_mod").GetString());
 
             Assert.Equal("Se actualizó la información", Mensaje(c.Post("Colonia/Modify", ("Id_Colonia_mod", id.ToString()), ("cbTipoColoniamod", "Departamentos"),
@@ -192,6 +193,7 @@ namespace ZallaZa.Tests
             string codigo = Regex.Match(Correo(login + "@zallaza.local"), "Code=([0-9a-f]+)").Groups[1].Value;
             HttpResponseMessage v = new Cliente().Get("Acceso/VerificarCorreo?Code=" + codigo);
             Assert.Equal("/Acceso/Verificar", v.Headers.Location.OriginalString);
+            Assert.Equal("/Acceso/NoVerificar", new Cliente().Get("Acceso/VerificarCorreo?Code=nada").Headers.Location.OriginalString);
         }
 
         [Fact]

@@ -26,6 +26,8 @@ namespace ZallaZa.Tests
             string login = Cliente.Unico("cas");
             int id = Nuevo_Caseta(c, login, "clave1");
             Assert.Contains(login, c.Html("Usuario_Sistema/Lista_Usuario_Sistema"));
+            Assert.Contains("<img src=\"/Archivos/Imagenes/No_Foto_256.png\"", c.Html("Usuario_Sistema/Lista_Usuario_Sistema"));
+            Assert.Equal(HttpStatusCode.OK, c.Get("Archivos/Imagenes/No_Foto_256.png").StatusCode);
             Assert.Contains(login, c.Html("Usuario_Sistema/Lista_Usuario_Caseta"));
             JsonElement d = c.GetJson("Usuario_Sistema/Datos_Usuario_Caseta?ID=" + id)[0];
             Assert.True(d.GetProperty("Bit_Caseta").GetBoolean());
