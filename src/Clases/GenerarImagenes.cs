@@ -101,6 +101,10 @@ namespace zallaza.Clases
             Bitmap Resultado = new Bitmap(img_Panel_Salida.Width, img_Panel_Salida.Height);
             img_Panel_Salida.DrawToBitmap(Resultado, img_Panel_Salida.ClientRectangle);
             foreach (Control c in img_Panel_Salida.Controls) c.DrawToBitmap(Resultado, c.Bounds); // Mono's Panel does not draw its children
+            System.Collections.Generic.List<Font> Fuentes = new System.Collections.Generic.List<Font>();
+            foreach (Control c in img_Panel_Salida.Controls) if (c is Label) Fuentes.Add(c.Font);
+            img_Panel_Salida.Dispose(); // libera tambien los controles que contiene
+            Fuentes.ForEach(f => f.Dispose());
             img_se_aplico = true;
             return Resultado;
         }
@@ -253,6 +257,10 @@ namespace zallaza.Clases
             Bitmap Resultado = new Bitmap(img_Panel_Salida.Width, img_Panel_Salida.Height);
             img_Panel_Salida.DrawToBitmap(Resultado, img_Panel_Salida.ClientRectangle);
             foreach (Control c in img_Panel_Salida.Controls) c.DrawToBitmap(Resultado, c.Bounds); // Mono's Panel does not draw its children
+            System.Collections.Generic.List<Font> Fuentes = new System.Collections.Generic.List<Font>();
+            foreach (Control c in img_Panel_Salida.Controls) if (c is Label) Fuentes.Add(c.Font);
+            img_Panel_Salida.Dispose(); // libera tambien los controles que contiene
+            Fuentes.ForEach(f => f.Dispose());
             img_se_aplico = true;
             return Resultado;
         }
@@ -383,6 +391,10 @@ namespace zallaza.Clases
             Bitmap Resultado = new Bitmap(img_Panel_Salida.Width, img_Panel_Salida.Height);
             img_Panel_Salida.DrawToBitmap(Resultado, img_Panel_Salida.ClientRectangle);
             foreach (Control c in img_Panel_Salida.Controls) c.DrawToBitmap(Resultado, c.Bounds); // Mono's Panel does not draw its children
+            System.Collections.Generic.List<Font> Fuentes = new System.Collections.Generic.List<Font>();
+            foreach (Control c in img_Panel_Salida.Controls) if (c is Label) Fuentes.Add(c.Font);
+            img_Panel_Salida.Dispose(); // libera tambien los controles que contiene
+            Fuentes.ForEach(f => f.Dispose());
             img_se_aplico = true;
             return Resultado;
         }

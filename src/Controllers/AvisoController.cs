@@ -56,9 +56,9 @@ namespace zallaza.Controllers
                 ViewBag.EnProceso = variable;
                 return PartialView(Lista);
             }
-            catch
+            catch (Exception ex)
             {
-                return PartialView(null);
+                return Content(Server.HtmlEncode(ex.Message));
             }
         }      
        
@@ -217,9 +217,7 @@ namespace zallaza.Controllers
                         Directory.CreateDirectory(fullPath);
                     }
 
-                    NombreArchivo = "Aviso_";
-                    NombreArchivo += System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString() + System.DateTime.Now.Hour.ToString() + System.DateTime.Now.Minute.ToString() + System.DateTime.Now.Second.ToString() + System.DateTime.Now.Millisecond.ToString();
-                    NombreArchivo += Path.GetExtension(archivo.FileName);
+                    NombreArchivo = ToolsHelper.NombreArchivo("Aviso_", archivo.FileName);
                     archivo.SaveAs(fullPath + NombreArchivo);
                 }
             }

@@ -164,10 +164,7 @@ namespace zallaza.Controllers
                         Directory.CreateDirectory(Ruta_Completa);
                     }
 
-                    Nombre_Archivo = "Categoria_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() +
-                                    DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
-
-                    Nombre_Archivo += Path.GetExtension(f.FileName);
+                    Nombre_Archivo = ToolsHelper.NombreArchivo("Categoria_", f.FileName);
 
                     f.SaveAs(Ruta_Completa + Nombre_Archivo);
                 }

@@ -236,9 +236,7 @@ namespace zallaza.Controllers
                         Directory.CreateDirectory(fullPath);
                     }
 
-                    NombreArchivo = "Foto_Empleado_";
-                    NombreArchivo += System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString() + System.DateTime.Now.Hour.ToString() + System.DateTime.Now.Minute.ToString() + System.DateTime.Now.Second.ToString() + System.DateTime.Now.Millisecond.ToString();
-                    NombreArchivo += Path.GetExtension(archivo.FileName);
+                    NombreArchivo = ToolsHelper.NombreArchivo("Foto_Empleado_", archivo.FileName);
                     archivo.SaveAs(fullPath + NombreArchivo);
                 }
             }

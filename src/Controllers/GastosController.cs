@@ -310,17 +310,7 @@ namespace zallaza.Controllers
                     }
 
                     //Asigna nombre del archivo
-                    fileName =
-                            System.IO.Path.GetFileName(fileupload.FileName) + "_Quinela_" +
-                            DateTime.Now.Year.ToString() +
-                            DateTime.Now.Month.ToString() +
-                            DateTime.Now.Day.ToString() +
-                            DateTime.Now.Hour.ToString() +
-                            DateTime.Now.Minute.ToString() +
-                            DateTime.Now.Second.ToString() +
-                            DateTime.Now.Millisecond.ToString();
-                    //File Name Extension
-                    fileName = fileName + System.IO.Path.GetExtension(fileupload.FileName);
+                    fileName = ToolsHelper.NombreArchivo(System.IO.Path.GetFileName(fileupload.FileName) + "_Quinela_", fileupload.FileName, false);
 
                     //Guarda el archivo
                     fileupload.SaveAs(ruta + fileName);

@@ -83,7 +83,7 @@ namespace zallaza.Controllers
                 {
                     var fullPath = Server.MapPath(sRutaImagenes);
                     Directory.CreateDirectory(fullPath);
-                    NombreArchivo = "Arribo_" + DateTime.Now.Ticks + Path.GetExtension(archivo.FileName);
+                    NombreArchivo = ToolsHelper.NombreArchivo("Arribo_", archivo.FileName);
                     archivo.SaveAs(fullPath + NombreArchivo);
                 }
             }

@@ -60,7 +60,7 @@ namespace zallaza.DataBase
                     throw new Exception(result.message);
                 }
                 string Cuerpo = result.data.ToString();
-                if (Cuerpo.Contains("ERROR"))
+                if (Cuerpo.StartsWith("ERROR"))
                 {
                     throw new Exception(Cuerpo.ToString());
                 }
@@ -198,7 +198,7 @@ namespace zallaza.DataBase
                     throw new Exception(result.message);
                 }
                 string Cuerpo = result.data.ToString();
-                if (Cuerpo.Contains("ERROR"))
+                if (Cuerpo.StartsWith("ERROR"))
                 {
                     throw new Exception(Cuerpo.ToString());
                 }

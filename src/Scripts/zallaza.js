@@ -37,7 +37,7 @@ function salir(url, inicio) {
 }
 
 // Uploads the form's file (if one is chosen) to the FileUpload action, keeps the saved name in the
-// hidden field, then goes on.
+// hidden field, then goes on; a refused file shows its message and goes no further.
 function subirArchivo(form, url, campo, despues) {
     var archivo = form.elements["file"];
     if (!archivo || archivo.files.length === 0) { despues(form); return false; }
@@ -46,6 +46,7 @@ function subirArchivo(form, url, campo, despues) {
     fetch(url, { method: "POST", body: datos, credentials: "same-origin" })
         .then(function (r) { return r.json(); })
         .then(function (r) {
+            if (r.IsSuccess === false) return mostrar(r);
             form.elements[campo].value = r.ArchivoGrabado || r.name || r.nombrefile || r.Mensaje || r.Message || "";
             despues(form);
         });

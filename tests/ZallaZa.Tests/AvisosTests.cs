@@ -59,7 +59,7 @@ namespace ZallaZa.Tests
         public void Publica_cambia_y_retira_un_aviso_con_imagen()
         {
             using var c = Cliente.Entrar("admincol", "admincol123");
-            string titulo = Cliente.Unico("Aviso"), nuevo = Cliente.Unico("Cambio");
+            string titulo = Cliente.Unico("Aviso"), nuevo = Cliente.Unico("ERROR corregido ");
             string img = Publicacion.Subir(c, "Aviso");
             Publicacion.Exito(c.Post("Aviso/Add", ("Titulo_Aviso", titulo), ("Desc_Aviso", "Corte de agua el miércoles, señores"), ("PiePagina_Aviso", "La administración"),
                 ("FEV_Aviso", "2024-01-01"), ("FSV_Aviso", "2099-12-31"), ("Archivos_IMG_add", "|" + img)), "Se ingreso la información");
@@ -77,6 +77,7 @@ namespace ZallaZa.Tests
             dato = c.GetJson("Aviso/Datos_Aviso?ID=" + id)[0];
             Assert.Equal(nuevo, dato.GetProperty("Titulo_Aviso").GetString());
             Assert.Equal("2024-02-01", dato.GetProperty("FEV_Avisomod").GetString());
+            Assert.Contains(nuevo, c.Html("Aviso/Lista_Aviso"));
             Assert.Equal("|/Archivos/Imagenes/" + img + "|/Archivos/Imagenes/" + img2, dato.GetProperty("Archivos_IMG_mod").GetString());
 
             Publicacion.Exito(c.Post("Aviso/Delete", ("ID", id)), "Se actualizó la información");

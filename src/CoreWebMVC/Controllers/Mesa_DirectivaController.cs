@@ -245,8 +245,7 @@ namespace zallaza.Controllers
                         Directory.CreateDirectory(ruta);
                     }
 
-                    Nom_Archivo = "Mesa_Directiva_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
-                    Nom_Archivo = Nom_Archivo + Path.GetExtension(file[i].FileName);
+                    Nom_Archivo = ToolsHelper.NombreArchivo("Mesa_Directiva_", file[i].FileName);
 
                     file[i].SaveAs(ruta + Nom_Archivo);
                 }

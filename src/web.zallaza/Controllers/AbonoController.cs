@@ -610,15 +610,7 @@ namespace zallaza.Controllers {
                     var dir = Server.MapPath(pathCambio);
                     if (!System.IO.Directory.Exists(dir)) { System.IO.Directory.CreateDirectory(dir); }
 
-                    ln_file = "Abono_"
-                        + DateTime.Now.Year.ToString()
-                        + DateTime.Now.Month.ToString()
-                        + DateTime.Now.Day.ToString()
-                        + DateTime.Now.Hour.ToString()
-                        + DateTime.Now.Minute.ToString()
-                        + DateTime.Now.Second.ToString()
-                        + DateTime.Now.Millisecond.ToString();
-                    ln_file += Path.GetExtension(f.FileName);
+                    ln_file = ToolsHelper.NombreArchivo("Abono_", f.FileName);
 
                     f.SaveAs(dir + ln_file);
                 }

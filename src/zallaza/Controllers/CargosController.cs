@@ -557,8 +557,7 @@ namespace zallaza.Controllers
                     {
                         Directory.CreateDirectory(Direccion);
                     }
-                    imag = "Cargos_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
-                    imag = imag + Path.GetExtension(post.FileName);
+                    imag = ToolsHelper.NombreArchivo("Cargos_", post.FileName);
 
                     //Guarda de forma física el archivo
                     post.SaveAs(string.Concat(Direccion, imag));

@@ -259,8 +259,7 @@ namespace zallaza.Controllers
                         Directory.CreateDirectory(path);
                     }
 
-                    no_archivo = "Colonia_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
-                    no_archivo = no_archivo + Path.GetExtension(postedFile.FileName);
+                    no_archivo = ToolsHelper.NombreArchivo("Colonia_", postedFile.FileName);
                     postedFile.SaveAs(path + no_archivo);
 
                 }
@@ -300,8 +299,7 @@ namespace zallaza.Controllers
                         Directory.CreateDirectory(path);
                     }
 
-                    no_archivo = "Foto_Col_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
-                    no_archivo = no_archivo + Path.GetExtension(postedFile.FileName);
+                    no_archivo = ToolsHelper.NombreArchivo("Foto_Col_", postedFile.FileName);
                     postedFile.SaveAs(path + no_archivo);
 
                 }

@@ -53,7 +53,7 @@ namespace zallaza.DataBase
 
                 string data = webReply.data.ToString();
 
-                if (data.Contains("ERROR"))
+                if (data.StartsWith("ERROR"))
                 {
                     throw new Exception(data.ToString());
                 }
@@ -150,7 +150,7 @@ namespace zallaza.DataBase
 
                 string data = webReply.data.ToString();
 
-                if (data.Contains("ERROR"))
+                if (data.StartsWith("ERROR"))
                 {
                     throw new Exception(data.ToString());
                 }

@@ -392,8 +392,7 @@ namespace zallaza.Controllers
                     }
 
  
-                    archivosenServer = "Residente_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
-                    archivosenServer = archivosenServer + Path.GetExtension(item.FileName);
+                    archivosenServer = ToolsHelper.NombreArchivo("Residente_", item.FileName);
                     item.SaveAs(uploadDir + archivosenServer);
                 }
             }

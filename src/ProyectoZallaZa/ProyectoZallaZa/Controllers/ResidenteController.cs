@@ -342,8 +342,7 @@ namespace zallaza.Controllers
                     {
                         Directory.CreateDirectory(UploadPath);
                     }
-                    nombrefile = "Residente_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
-                    nombrefile = nombrefile + Path.GetExtension(f.FileName);
+                    nombrefile = ToolsHelper.NombreArchivo("Residente_", f.FileName);
                     f.SaveAs(UploadPath + nombrefile);
                 }
             }
@@ -370,8 +369,7 @@ namespace zallaza.Controllers
                     {
                         Directory.CreateDirectory(UploadPath);
                     }
-                    nombrefile = "Foto_Res_" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString() + DateTime.Now.Millisecond.ToString();
-                    nombrefile = nombrefile + Path.GetExtension(f.FileName);
+                    nombrefile = ToolsHelper.NombreArchivo("Foto_Res_", f.FileName);
                     f.SaveAs(UploadPath + nombrefile);
                 }
             }
