@@ -51,7 +51,7 @@ namespace zallaza.DataBase
 
 
                 var datos = resp_reply.data.ToString();
-                if (datos.Contains("ERROR"))
+                if (datos.StartsWith("ERROR"))
                 {
                     throw new Exception(datos.ToString());
                 }
@@ -130,7 +130,7 @@ namespace zallaza.DataBase
 
 
                 var datos = resp_reply.data.ToString();
-                if (datos.Contains("ERROR"))
+                if (datos.StartsWith("ERROR"))
                 {
                     throw new Exception(datos.ToString());
                 }

@@ -432,7 +432,7 @@ namespace zallaza.DataBase
 
 
                 string data = replyWS.data.ToString();
-                if (data.Contains("ERROR"))
+                if (data.StartsWith("ERROR"))
                     throw new Exception(data.ToString());
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
@@ -526,7 +526,7 @@ namespace zallaza.DataBase
 
 
                 string data = replyWS.data.ToString();
-                if (data.Contains("ERROR"))
+                if (data.StartsWith("ERROR"))
                     throw new Exception(data.ToString());
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
@@ -648,7 +648,7 @@ namespace zallaza.DataBase
 
 
                 string data = replyWS.data.ToString();
-                if (data.Contains("ERROR"))
+                if (data.StartsWith("ERROR"))
                     throw new Exception(data.ToString());
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);

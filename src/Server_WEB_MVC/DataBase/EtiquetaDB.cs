@@ -49,7 +49,7 @@ namespace zallaza.DataBase
                 }
 
                 var groupingResult = response.data.ToString();
-                if (groupingResult.Contains("ERROR"))
+                if (groupingResult.StartsWith("ERROR"))
                 {
                     throw new Exception(groupingResult.ToString());
                 }
@@ -131,7 +131,7 @@ namespace zallaza.DataBase
                 }
 
                 var groupingResult = response.data.ToString();
-                if (groupingResult.Contains("ERROR"))
+                if (groupingResult.StartsWith("ERROR"))
                 {
                     throw new Exception(groupingResult.ToString());
                 }

@@ -55,7 +55,7 @@ namespace zallaza.DataBase
                 }
 
                 string data = result.data.ToString();
-                if (data.Contains("ERROR"))
+                if (data.StartsWith("ERROR"))
                 {
                     throw new Exception(data.ToString());
                 }
@@ -154,7 +154,7 @@ namespace zallaza.DataBase
                 }
 
                 string data = result.data.ToString();
-                if (data.Contains("ERROR"))
+                if (data.StartsWith("ERROR"))
                 {
                     throw new Exception(data.ToString());
                 }
@@ -251,7 +251,7 @@ namespace zallaza.DataBase
                 }
 
                 string data = result.data.ToString();
-                if (data.Contains("ERROR"))
+                if (data.StartsWith("ERROR"))
                 {
                     throw new Exception(data.ToString());
                 }
