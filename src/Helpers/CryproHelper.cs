@@ -5,13 +5,17 @@ using System.Text;
 namespace zallaza.Helpers
 {
     /// <summary>
-    /// Hash con sal de las contraseñas: Base64(hash(texto + sal) + sal)
+    /// Hash con sal de las contraseñas: Base64(PBKDF2-SHA512(texto, sal) + sal); los guardados antes,
+    /// Base64(SHA512(texto + sal) + sal) con la sal de 8 bytes, se siguen confirmando
     /// </summary>
     public static class CryproHelper
     {
         public enum Supported_HA { SHA512 }
 
-        private const int TamañoSal = 8;
+        private const int TamañoSal = 16;
+        private const int TamañoSalAnterior = 8;
+        private const int TamañoHash = 64;
+        private const int Iteraciones = 100000;
 
         public static string ComputeHash(string texto, Supported_HA algoritmo, byte[] sal = null)
         {
@@ -28,8 +32,12 @@ namespace zallaza.Helpers
             Buffer.BlockCopy(sal, 0, conSal, bytesTexto.Length, sal.Length);
 
             byte[] hash;
-            using (HashAlgorithm ha = SHA512.Create())
-                hash = ha.ComputeHash(conSal);
+            if (sal.Length == TamañoSalAnterior)
+                using (HashAlgorithm ha = SHA512.Create())
+                    hash = ha.ComputeHash(conSal);
+            else
+                using (Rfc2898DeriveBytes kdf = new Rfc2898DeriveBytes(bytesTexto, sal, Iteraciones, HashAlgorithmName.SHA512))
+                    hash = kdf.GetBytes(TamañoHash);
 
             byte[] resultado = new byte[hash.Length + sal.Length];
             Buffer.BlockCopy(hash, 0, resultado, 0, hash.Length);
@@ -48,11 +56,11 @@ namespace zallaza.Helpers
             {
                 return false;
             }
-            if (guardado.Length <= TamañoSal)
+            if (guardado.Length <= TamañoHash)
                 return false;
 
-            byte[] sal = new byte[TamañoSal];
-            Buffer.BlockCopy(guardado, guardado.Length - TamañoSal, sal, 0, TamañoSal);
+            byte[] sal = new byte[guardado.Length - TamañoHash];
+            Buffer.BlockCopy(guardado, TamañoHash, sal, 0, sal.Length);
             return ComputeHash(texto, algoritmo, sal) == hashGuardado;
         }
     }

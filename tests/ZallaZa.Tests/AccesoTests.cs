@@ -36,6 +36,17 @@ namespace ZallaZa.Tests
             Assert.Equal("/Acceso", r.Headers.Location.OriginalString);
         }
 
+        [Theory]
+        [InlineData("Acceso/Cambio_Clave")]
+        [InlineData("Acceso/Primer_Ingreso")]
+        public void Sin_sesion_cambiar_la_clave_o_el_primer_ingreso_regresan_a_entrar(string ruta)
+        {
+            using var c = new Cliente();
+            JsonElement r = c.Post(ruta, ("pCveAnterior", "admin123"), ("pCveNueva", "x"), ("Nombre", "Ana"));
+            Assert.Equal(-1, r.GetProperty("Id").GetInt32());
+            Assert.Equal("/Acceso", r.GetProperty("Message").GetString());
+        }
+
         [Fact]
         public void Cambia_la_clave_y_entra_con_la_nueva()
         {

@@ -126,6 +126,14 @@ namespace zallaza.Controllers
             AccesoBL accesoBL = new AccesoBL();
             Encriptar_DesEncriptar.CCryptorEngine encriptar_desencriptar = new Encriptar_DesEncriptar.CCryptorEngine();
 
+            if ((acceso) == null)
+                return Json(new Response
+                {
+                    IsSuccess = false,
+                    Message = Url.Content("~/Acceso"),
+                    Id = -1
+                }, JsonRequestBehavior.AllowGet);
+
             string strAccion = string.Empty;
             string cvehash = encriptar_desencriptar.Encriptar(pCveAnterior);
             if (cvehash != acceso.Clave)
@@ -262,7 +270,6 @@ namespace zallaza.Controllers
                 if (acceso.Bit_Usuario_Maestro)
                 {
                     acceso = accesoBL.Valida_Acceso_Maestro(email, clavevigilante);
-                    SessionHelper.DatosGlobales(acceso);
                     if ((acceso.Existe) == false)
                     {
                         return Json(new Response
@@ -298,6 +305,7 @@ namespace zallaza.Controllers
 
                     }
 
+                    SessionHelper.DatosGlobales(acceso);
                     strAccion = Url.Content("~/Acceso/Primer_Ingreso");
                 }
                 else
@@ -427,7 +435,13 @@ namespace zallaza.Controllers
 
             Acceso acceso = SessionHelper.DatosEntrada();
 
-            acceso.Codigo_Residencia = 1234;
+            if ((acceso) == null)
+                return Json(new Response
+                {
+                    IsSuccess = false,
+                    Message = Url.Content("~/Acceso"),
+                    Id = -1
+                }, JsonRequestBehavior.AllowGet);
 
             Residente residente = new Residente();
             residente.Nombre = Nombre;
@@ -474,7 +488,7 @@ namespace zallaza.Controllers
                 IsSuccess = true,
                 Message = Url.Content("~/Acceso"),
                 Id = -1,
-                responseText = "Se crea el usuario, espere a que se autorice."
+                responseText = result ? "Se crea el usuario, espere a que se autorice." : message
             }, JsonRequestBehavior.AllowGet);
         }
 
@@ -556,7 +570,6 @@ namespace zallaza.Controllers
                 if (acceso.Bit_Usuario_Maestro)
                 {
                     acceso = accesoBL.Valida_Acceso_Maestro(usuario, clave);
-                    SessionHelper.DatosGlobales(acceso);
                     if ((acceso.Existe) == false)
                     {
                         return Json(new Response
@@ -592,6 +605,7 @@ namespace zallaza.Controllers
 
                     }
 
+                    SessionHelper.DatosGlobales(acceso);
                     strAccion = Url.Content("~/Acceso/Primer_Ingreso");
                 }
                 else

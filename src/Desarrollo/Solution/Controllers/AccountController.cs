@@ -22,7 +22,7 @@ namespace zallaza.Controllers
             UsuariosBL usuariosBL = new UsuariosBL();
             int id = 0;
             string message = "El usuario y/o contraseña son incorrectos.";
-            recordar = recordar == null ? false : true;
+            recordar = recordar == null ? false : recordar.Value;
             bool existe = usuariosBL.ExisteUsuarioCorreo(email);
             if (existe)
             {
@@ -31,11 +31,11 @@ namespace zallaza.Controllers
                 {
                     if (CryproHelper.Confirm(password, usuarios[0].Password, CryproHelper.Supported_HA.SHA512))
                     {
-                        id = -1;
-                        SessionHelper.AddUserToSession(usuarios[0].Id.ToString(), recordar.Value);
-                        SessionHelper.ActualizarSession(usuarios);
                         if (usuarios[0].Rol_Id == 1)
                         {
+                            id = -1;
+                            SessionHelper.AddUserToSession(usuarios[0].Id.ToString(), recordar.Value);
+                            SessionHelper.ActualizarSession(usuarios);
                             message = Url.Content("~/Home");
                         }
                     }
