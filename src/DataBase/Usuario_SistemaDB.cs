@@ -135,7 +135,7 @@ namespace zallaza.DataBase
                     {
                         uId_Usuario = Convert.ToInt32(r["uId_Usuario"]),
                         Login_Usuario = r["Login_Usuario"].ToString(),
-                        Clave_Usuario = Desc_Clave_Usuario,
+                        Clave_Usuario = string.Empty,
                         Bit_Admin_Gral = Convert.ToBoolean(r["Bit_Admin_Gral"]),
                         Bit_Admin_Col = Convert.ToBoolean(r["Bit_Admin_Col"]),
                         Bit_Residente = Convert.ToBoolean(r["Bit_Residente"]),
@@ -283,15 +283,11 @@ namespace zallaza.DataBase
                     }
                     //
                     //
-                    string Desc_Clave_Usuario;
-                    Desc_Clave_Usuario = p.Desencriptar(r["Clave_Usuario"].ToString());
-                    //
-                    //
                     Usuario_Sistema Usuario_Sistema_ = new Usuario_Sistema()
                     {
                         uId_Usuario = Convert.ToInt32(r["uId_Usuario"]),
                         Login_Usuario = r["Login_Usuario"].ToString(),
-                        Clave_Usuario = Desc_Clave_Usuario,
+                        Clave_Usuario = string.Empty,
                         Bit_Admin_Gral = Convert.ToBoolean(r["Bit_Admin_Gral"]),
                         Bit_Admin_Col = Convert.ToBoolean(r["Bit_Admin_Col"]),
                         Bit_Residente = Convert.ToBoolean(r["Bit_Residente"]),
@@ -411,10 +407,16 @@ namespace zallaza.DataBase
                             //
                             if (bfirst)
                             {
-                                Foto = rr["Ruta_Archivo"].ToString();
+                                Foto = path + rr["Ruta_Archivo"].ToString();
                                 bfirst = false;
                             }
                         }
+                    }
+
+                    if (Foto.Length == 0)
+                    {
+                        string fileName = "No_Foto_256.png";
+                        Foto = path + fileName;
                     }
                     //Archivo
                     bfirst = true;
@@ -732,6 +734,9 @@ namespace zallaza.DataBase
                 int nColonia = 0;
 
 
+                if (usuario_sistema.cbPuestoadd != null)
+                    nPuesto = GetIdPuesto(entrada, usuario_sistema.cbPuestoadd);
+
                 if (usuario_sistema.cbColoniaadd != null)
                     nColonia = GetIdColonia(entrada, usuario_sistema.cbColoniaadd);
 
@@ -885,6 +890,9 @@ namespace zallaza.DataBase
                 int nPuesto = 0;
                 int nColonia = 0;
 
+
+                if (usuario_sistema.cbPuestomod != null)
+                    nPuesto = GetIdPuesto(entrada, usuario_sistema.cbPuestomod);
 
                 if (usuario_sistema.cbColoniamod != null)
                   

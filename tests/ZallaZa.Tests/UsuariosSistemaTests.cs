@@ -95,6 +95,17 @@ namespace ZallaZa.Tests
         }
 
         [Fact]
+        public void El_usuario_guarda_el_puesto_elegido()
+        {
+            string puesto = Cliente.Unico("Vocal"), login = Cliente.Unico("pue");
+            using var c = Cliente.Entrar();
+            Assert.True(c.Post("Puesto_Directivo/Add", ("Desc_PuestoDirectivo", puesto), ("Abrev_PuestoDirectivo", "VOC")).GetProperty("IsSuccess").GetBoolean());
+            JsonElement r = c.Post("Usuario_Sistema/Add", ("Login_Usuario", login), ("Clave_Usuario", "x1"), ("radios_g1", "2"), ("Nombre", "Vocal"), ("cbPuestoadd", puesto));
+            Assert.True(r.GetProperty("IsSuccess").GetBoolean(), r.ToString());
+            Assert.Equal(puesto, c.GetJson("Usuario_Sistema/Datos_Usuario_Sistema?ID=" + r.GetProperty("Id").GetInt32())[0].GetProperty("cbPuestoadd").GetString());
+        }
+
+        [Fact]
         public void No_hay_gafete_ni_borrado_de_un_usuario_de_caseta_que_no_existe()
         {
             using var c = Cliente.Entrar();
