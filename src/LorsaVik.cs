@@ -83,9 +83,10 @@ namespace zallaza.Clases
                 if (cnn.State == System.Data.ConnectionState.Open)
                     cnn.Close();
 
-                Graba_Sesion_Trace(pAmbiente, pUsuario,
-                pClave,  pId_Num_Aplicacion, pNom_Equipo, Id_Num_cnxSesion,
-                Forma_Base, oSql.sql,true,Resultado);
+                if (pBit_Error == 0)
+                    Graba_Sesion_Trace(pAmbiente, pUsuario,
+                    pClave,  pId_Num_Aplicacion, pNom_Equipo, Id_Num_cnxSesion,
+                    Forma_Base, oSql.sql,true,Resultado);
 
 
                 GrabaTrace(pUsuario, oSql.sql, true, Resultado);
@@ -323,7 +324,7 @@ namespace zallaza.Clases
                         StreamWriter log;
                         
                         log = new StreamWriter(archivo_trace.ToString(), true);                        
-                        string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:hh}:{0:mm}:{0:ss}", DateTime.Now);       
+                        string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);       
                         string linea = string.Format("{0}\t\t{1}\t\t{2}", comando, "-->", fecha);
 
                         log.WriteLine(linea);                      
@@ -348,7 +349,7 @@ namespace zallaza.Clases
                         StreamWriter log;
                         
                         log = new StreamWriter(log_error.ToString(), true);                        
-                        string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:hh}:{0:mm}:{0:ss}", DateTime.Now);       
+                        string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);       
                         string linea = string.Format("{0}\t\t{1}\t\t{2}", excepcion.Message, "-->", fecha);
 
                         log.WriteLine(linea);                      
@@ -402,7 +403,7 @@ namespace zallaza.Clases
 
                         log = new StreamWriter(archivo_trace.ToString(), true);
 
-                        string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:hh}:{0:mm}:{0:ss}", DateTime.Now);
+                        string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);
 
                         string linea = string.Format("{0}\t\t{1}\t\t{2}", comando, "-->", fecha);
 
@@ -431,7 +432,7 @@ namespace zallaza.Clases
 
                     log = new StreamWriter(log_error.ToString(), true);
 
-                    string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:hh}:{0:mm}:{0:ss}", DateTime.Now);
+                    string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);
 
                     string linea = string.Format("{0}\t\t{1}\t\t{2}", excepcion.Message, "-->", fecha);
 
@@ -486,7 +487,7 @@ namespace zallaza.Clases
                   
                         msglog = new StreamWriter(log_error.ToString(),true);
                        
-                        msglog.WriteLine(String.Format("{0:dd}/{0:MM}/{0:yyyy} {0:hh}:{0:mm}:{0:ss}\t{1}", DateTime.Now, pError));
+                        msglog.WriteLine(String.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}\t{1}", DateTime.Now, pError));
 
                         msglog.Close();
                     
@@ -510,7 +511,7 @@ namespace zallaza.Clases
 
                     log = new StreamWriter(log_error.ToString(), true);
 
-                    string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:hh}:{0:mm}:{0:ss}", DateTime.Now);
+                    string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);
 
                     string linea = string.Format("{0}\t\t{1}\t\t{2}", excepcion.Message, "-->", fecha);
 

@@ -144,22 +144,22 @@ namespace zallaza.Clases
             //ENVIO CORREO
             try
             {
-                MailMessage message = new MailMessage();
+                using (MailMessage message = new MailMessage())
+                using (SmtpClient smtpClient = new SmtpClient(servidor))
+                {
+                    if (isHtml)
+                        message.IsBodyHtml = true;
 
-                SmtpClient smtpClient = new SmtpClient(servidor);
-
-                if (isHtml)
-                    message.IsBodyHtml = true;
-
-                message.From = new MailAddress(cuenta);
-                message.To.Add(Correo_Destino);
-                message.Subject = Asunto;
-                message.Body = texto;
-                smtpClient.Port = Convert.ToInt32(puerto);
-                smtpClient.Credentials = new NetworkCredential(cuenta, clave);
-                smtpClient.EnableSsl = true;
-                smtpClient.Send(message);
-                return "OK";
+                    message.From = new MailAddress(cuenta);
+                    message.To.Add(Correo_Destino);
+                    message.Subject = Asunto;
+                    message.Body = texto;
+                    smtpClient.Port = Convert.ToInt32(puerto);
+                    smtpClient.Credentials = new NetworkCredential(cuenta, clave);
+                    smtpClient.EnableSsl = true;
+                    smtpClient.Send(message);
+                    return "OK";
+                }
             }
             catch (Exception e)
             {
@@ -181,23 +181,23 @@ namespace zallaza.Clases
             //ENVIO CORREO
             try
             {
-                MailMessage message = new MailMessage();
+                using (MailMessage message = new MailMessage())
+                using (SmtpClient smtpClient = new SmtpClient(servidor))
+                {
+                    if (isHtml)
+                        message.IsBodyHtml = true;
 
-                SmtpClient smtpClient = new SmtpClient(servidor);
+                    message.From = new MailAddress(cuenta);
+                    message.To.Add(cuenta_destino);
+                    message.Subject = asunto;
+                    message.Body = mensaje;
+                    smtpClient.Port = Convert.ToInt32(puerto);
+                    smtpClient.Credentials = new NetworkCredential(cuenta, clave);
 
-                if (isHtml)
-                    message.IsBodyHtml = true;
-
-                message.From = new MailAddress(cuenta);
-                message.To.Add(cuenta_destino);
-                message.Subject = asunto;
-                message.Body = mensaje;
-                smtpClient.Port = Convert.ToInt32(puerto);
-                smtpClient.Credentials = new NetworkCredential(cuenta, clave);
-
-                smtpClient.EnableSsl = true;
-                smtpClient.Send(message);
-                return "OK";
+                    smtpClient.EnableSsl = true;
+                    smtpClient.Send(message);
+                    return "OK";
+                }
             }
             catch (Exception e)
             {
@@ -232,23 +232,23 @@ namespace zallaza.Clases
             //ENVIO CORREO
             try
             {
-                MailMessage message = new MailMessage();
+                using (MailMessage message = new MailMessage())
+                using (SmtpClient smtpClient = new SmtpClient(servidor))
+                {
+                    if (isHtml)
+                        message.IsBodyHtml = true;
 
-                SmtpClient smtpClient = new SmtpClient(servidor);
+                    message.From = new MailAddress(cuenta);
+                    message.To.Add(cuenta_destino);
+                    message.Subject = asunto;
+                    message.Body = mensaje;
+                    smtpClient.Port = Convert.ToInt32(puerto);
+                    smtpClient.Credentials = new NetworkCredential(cuenta, clave);
 
-                if (isHtml)
-                    message.IsBodyHtml = true;
-
-                message.From = new MailAddress(cuenta);
-                message.To.Add(cuenta_destino);
-                message.Subject = asunto;
-                message.Body = mensaje;
-                smtpClient.Port = Convert.ToInt32(puerto);
-                smtpClient.Credentials = new NetworkCredential(cuenta, clave);
-
-                smtpClient.EnableSsl = true;
-                smtpClient.Send(message);
-                return "OK";
+                    smtpClient.EnableSsl = true;
+                    smtpClient.Send(message);
+                    return "OK";
+                }
             }
             catch (Exception e)
             {

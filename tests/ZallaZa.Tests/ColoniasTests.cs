@@ -197,6 +197,29 @@ namespace ZallaZa.Tests
         }
 
         [Fact]
+        public void El_usuario_maestro_rechazado_no_abre_el_primer_ingreso()
+        {
+            using var c = AdminCol();
+            string login = Cliente.Unico("ya");
+            int residencia = Residencia(c, Cliente.Unico("Ya"), "4444");
+            PrimerIngreso(residencia, "4444", login, login + "@zallaza.local");
+            using var m = new Cliente();
+            Assert.StartsWith("El usuario maestro ya realizo", m.Post("Acceso/Index", ("usuario", "maestro" + residencia), ("clave", "4444")).GetProperty("responseText").GetString());
+            Assert.Equal(HttpStatusCode.Redirect, m.Get("Acceso/Primer_Ingreso").StatusCode);
+        }
+
+        [Fact]
+        public void El_correo_del_residente_conserva_las_letras_rn()
+        {
+            using var c = AdminCol();
+            string calle = Cliente.Unico("Cuernavaca"), login = Cliente.Unico("rn");
+            PrimerIngreso(Residencia(c, calle, "6666"), "6666", login, login + "@zallaza.local");
+            int id = Id(c.Html("Residente/Listar_Pendientes"), @"<td>(\d+)</td><td>" + login);
+            c.Post("Residente/Rechazar", ("ID", id.ToString()));
+            Assert.Contains(calle + " 7", Correo(login + "@zallaza.local"));
+        }
+
+        [Fact]
         public void Administra_la_mesa_directiva()
         {
             string puesto = Cliente.Unico("Tesorero");

@@ -98,7 +98,7 @@ namespace zallaza.DataBase
                     throw new Exception(step1Result.message);
                 }
                 String result_json = step1Result.data.ToString();
-                result_json = result_json.Replace("rn", "");
+                result_json = result_json.Replace("\r\n", "");
                 result_json = result_json.Substring(21);
                 result_json = result_json.Replace("\"}]}", "");
                 String LinkCambioContraseña = result_json;
