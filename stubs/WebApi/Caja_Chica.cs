@@ -21,7 +21,7 @@ namespace WebApiStub
                     if (Db.Buscar("Periodo", "Id_Periodo", req.Int("Id_Periodo")) == null) throw new Exception("No existe el periodo");
                     if (req.Dec("Imp_Maximo") <= 0) throw new Exception("El importe maximo debe ser mayor a cero");
                 },
-                f => { Fila s = f.Con("Id_CajaChica", "Id_FEV", "FSV", "Id_Periodo", "Imp_Maximo"); s["Desc_Periodo"] = Cargos.Desc("Periodo", "Id_Periodo", f.Int("Id_Periodo"), "Desc_Periodo"); return s; });
+                f => { Fila s = f.Con("Id_CajaChica", "Id_FEV", "FSV", "Id_Periodo"); s["Imp_Maximo"] = Reportes.Importe(f.Dec("Imp_Maximo")); s["Desc_Periodo"] = Cargos.Desc("Periodo", "Id_Periodo", f.Int("Id_Periodo"), "Desc_Periodo"); return s; });
         }
 
         /// <summary>What is left of the petty cash in force: its maximum less the petty-cash charges of the current period.</summary>
@@ -37,8 +37,8 @@ namespace WebApiStub
         }
 
         /// <summary>
-        /// The settings of a colony that hold from a date (desde) to a date (hasta): L lists, LP reads one, I with key 0
-        /// adds one from the request's dates and ends the day before it those of its group in force on its start date, I with a key changes
+        /// The settings of a colony that hold from a date (desde) to a date (hasta): L lists, LP reads one, I adds one
+        /// from the request's dates and ends the day before it those of its group in force on its start date, U changes
         /// its fields, D deletes it. Each row carries Bit_Actual and Bit_Futura (the colony has one in force / to come)
         /// and Bit_Editable (this one is still to come).
         /// </summary>
@@ -63,14 +63,13 @@ namespace WebApiStub
                 {
                     case "L": return Api.DataSet(Lista(propias.OrderBy(f => (DateTime)f[desde])));
                     case "LP": return Api.DataSet(Lista(new[] { Propia() }));
+                    case "U":
+                        validar(req);
+                        Fila cambio = Propia();
+                        foreach (string c in campos) cambio[c] = req.Dec(c);
+                        return Api.Ok();
                     case "I":
                         validar(req);
-                        if (req.Int(llave) > 0)
-                        {
-                            Fila f = Propia();
-                            foreach (string c in campos) f[c] = req.Dec(c);
-                            return Api.Ok();
-                        }
                         DateTime inicio = Cargos.Fecha(req, desde).Date;
                         foreach (Fila anterior in propias.Where(p => (grupo == null || p.Int(grupo) == req.Int(grupo)) && (DateTime)p[desde] <= inicio && (DateTime)p[hasta] >= inicio))
                             anterior[hasta] = inicio.AddDays(-1);

@@ -23,7 +23,8 @@ namespace WebApiStub
                 },
                 f =>
                 {
-                    Fila s = f.Con("Id_CargoAuto", "Id_FEV_Cargo", "FSV_Cargo", "Id_TipoCargo", "Id_Calendario", "Imp_Cargo");
+                    Fila s = f.Con("Id_CargoAuto", "Id_FEV_Cargo", "FSV_Cargo", "Id_TipoCargo", "Id_Calendario");
+                    s["Imp_Cargo"] = Reportes.Importe(f.Dec("Imp_Cargo"));
                     s["Desc_TipoCargo"] = Cargos.Desc("Tipo_Cargo", "Id_TipoCargo", f.Int("Id_TipoCargo"), "Desc_TipoCargo");
                     s["Nom_Calendario"] = Cargos.Desc("Calendario", "Id_Calendario", f.Int("Id_Calendario"), "Nom_Calendario");
                     return s;

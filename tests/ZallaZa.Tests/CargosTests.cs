@@ -83,6 +83,10 @@ namespace ZallaZa.Tests
             Assert.Contains(tipo, cargo);
             Assert.Contains("<td>800</td>", cargo);
 
+            int auto = Assert.Single(Ids(c.Html("Cargo_Automatico/Lista_Cargo_Automatico"), tipo));
+            Bien(c.Post("Cargo_Automatico/Modify", ("Id_CargoAuto_mod", auto.ToString()), ("cbTipoCargomod", tipo), ("cbCalendariomod", "Bimestral"), ("Imp_Cargo", "950.5")));
+            Assert.Contains(tipo + "</td><td>Bimestral</td><td>950.5</td>", Assert.Single(Regex.Matches(c.Html("Cargo_Automatico/Lista_Cargo_Automatico"), @"<tr>.*?</tr>", RegexOptions.Singleline).Select(m => m.Value), f => f.Contains(tipo)));
+
             JsonElement r = c.Post("Cargo_Automatico/Add", ("cbTipoCargoadd", tipo), ("cbCalendarioadd", "Cada siglo"), ("Imp_Cargo", "800"));
             Assert.Contains("No existe el calendario", r.GetProperty("Message").GetString());
         }
@@ -90,9 +94,10 @@ namespace ZallaZa.Tests
         [Fact]
         public void El_residente_paga_con_recibo_y_el_administrador_autoriza_uno_y_rechaza_otro()
         {
-            string tipo = TipoCargo(), pago = Cliente.Unico("Deposito"), login = Cliente.Unico("vecino"), correo = login + "@zallaza.local";
+            string tipo = TipoCargo(), pago = Cliente.Unico("Deposito"), otro = Cliente.Unico("Efectivo"), login = Cliente.Unico("vecino"), correo = login + "@zallaza.local";
             using (var admin = Cliente.Entrar())
-                Bien(admin.Post("Tipo_Pago/Add", ("Desc_TipoPago", pago), ("Abrev_TipoPago", "D")));
+                foreach (string p in new[] { pago, otro })
+                    Bien(admin.Post("Tipo_Pago/Add", ("Desc_TipoPago", p), ("Abrev_TipoPago", "D")));
             using var c = Cliente.Entrar("admincol", "admincol123");
             string residencia = Residencia(c);
             Bien(c.Post("Residente/Add", ("cbResidenciaadd", residencia), ("Nombre", "Vecino"), ("eMail", correo), ("Login_Usuario", login), ("Clave_Usuario", "clave123")));
@@ -115,15 +120,18 @@ namespace ZallaZa.Tests
             Assert.Contains(recibo, capturados);
             int Abono(int cargo) => int.Parse(Regex.Match(capturados, $@"<tr><td>(\d+)</td><td>{cargo}</td>").Groups[1].Value);
             int abono1 = Abono(cargos[0]), abono2 = Abono(cargos[1]);
+            Bien(v.Post("Abono/Modify", ("Id_Cnsc_Abono", abono1.ToString()), ("Id_Cnsc_Cargo", cargos[0].ToString()), ("Id_Residencia", idResidencia.ToString()),
+                ("Imp_Abono", "400"), ("cbTipo_Pagomod", otro), ("Referencia", "transferencia")));
+            Assert.Contains(otro, Regex.Match(c.Html("Abono/Listar_Abonos_Capturados"), $@"<tr><td>{abono1}</td>.*?</tr>", RegexOptions.Singleline).Value);
             (string, string)[] Forma(int abono, string importe) => new[] { ("ID", abono.ToString()), ("Id_Residencia", idResidencia.ToString()), ("Imp_Abono", importe) };
             Bien(c.Post("Abono/Autorizar_Captura_Abono", Forma(abono1, "400")));
             Bien(c.Post("Abono/Rechazar_Captura_Abono", Forma(abono2, "500")));
             Assert.Contains("ya fue rechazado", c.Post("Abono/Autorizar_Captura_Abono", Forma(abono2, "500")).GetProperty("Message").GetString());
 
             string correos = "";
-            for (int i = 0; i < 20 && Regex.Matches(correos, "To: " + correo).Count < 4; i++, Thread.Sleep(500))
+            for (int i = 0; i < 20 && Regex.Matches(correos, "To: " + correo).Count < 5; i++, Thread.Sleep(500))
                 correos = File.ReadAllText(Environment.GetEnvironmentVariable("ZZ_CORREOS"));
-            Assert.Equal(4, Regex.Matches(correos, "To: " + correo).Count); // two captures, the authorisation, the rejection
+            Assert.Equal(5, Regex.Matches(correos, "To: " + correo).Count); // two captures, the change, the authorisation, the rejection
             Assert.Contains("RECHAZO de pago", correos);
 
             Assert.Contains("<td>" + abono1 + "</td>", v.Html("Abono/Listar_Pagos_Autorizados"));
@@ -147,11 +155,13 @@ namespace ZallaZa.Tests
         {
             string tipo = TipoCargo();
             using var c = Cliente.Entrar("admincol", "admincol123");
-            string importe = new Random().Next(10000, 99999).ToString();
+            string importe = new Random().Next(10000, 99999) + ".5";
             Bien(c.Post("Caja_Chica/Add", ("cbPeriodoadd", "Mensual"), ("Imp_Maximo", importe)));
             int id = Assert.Single(Ids(c.Html("Caja_Chica/Lista_Caja_Chica"), "<td>" + importe + "</td>"));
             Bien(c.Post("Caja_Chica/Modify", ("Id_CajaChica_mod", id.ToString()), ("cbPeriodomod", "Semanal"), ("Imp_Maximo", importe)));
-            Assert.Equal("Semanal", c.GetJson("Caja_Chica/Datos_Caja_Chica?ID=" + id)[0].GetProperty("cbPeriodoadd").GetString());
+            JsonElement caja = c.GetJson("Caja_Chica/Datos_Caja_Chica?ID=" + id)[0];
+            Assert.Equal("Semanal", caja.GetProperty("cbPeriodoadd").GetString());
+            Assert.Equal(importe, caja.GetProperty("Imp_Maximo").GetDecimal().ToString(System.Globalization.CultureInfo.InvariantCulture));
             Assert.Contains("No existe el periodo", c.Post("Caja_Chica/Add", ("cbPeriodoadd", "Nunca"), ("Imp_Maximo", "5")).GetProperty("Message").GetString());
             // a newer setting of the same day ends the one in force on its start date
             Bien(c.Post("Caja_Chica/Add", ("cbPeriodoadd", "Mensual"), ("Imp_Maximo", importe + "1")));

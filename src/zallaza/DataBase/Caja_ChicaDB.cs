@@ -73,7 +73,7 @@ namespace zallaza.DataBase
                         FSV = Convert.ToDateTime(item["FSV"]),
                         FSVMod = Convert.ToDateTime(item["FSV"]),
                         Id_Periodo = Convert.ToInt32(item["Id_Periodo"]),
-                        Imp_Maximo = (decimal)Convert.ToInt32(item["Imp_Maximo"]),
+                        Imp_Maximo = Convert.ToDecimal(item["Imp_Maximo"]),
                         cbPeriodoadd = item["Desc_Periodo"].ToString(),
                         cbPeriodomod = item["Desc_Periodo"].ToString(),
                         Bit_Editable = Convert.ToInt32(item["Bit_Editable"])
@@ -151,7 +151,7 @@ namespace zallaza.DataBase
                         FSV = Convert.ToDateTime(item["FSV"]),
                         FSVMod = Convert.ToDateTime(item["FSV"]),
                         Id_Periodo = Convert.ToInt32(item["Id_Periodo"]),
-                        Imp_Maximo = (decimal)Convert.ToInt32(item["Imp_Maximo"]),
+                        Imp_Maximo = Convert.ToDecimal(item["Imp_Maximo"]),
                         cbPeriodoadd = item["Desc_Periodo"].ToString(),
                         cbPeriodomod = item["Desc_Periodo"].ToString(),
                         Bit_Editable = Convert.ToInt32(item["Bit_Editable"])
@@ -254,7 +254,7 @@ namespace zallaza.DataBase
 
                 lo_caja_Chica.oEntrada = lo_Request;
                 lo_caja_Chica.Id_Usuario = entrada.Id_Usuario;
-                lo_caja_Chica.Cve_Operacion = "I";
+                lo_caja_Chica.Cve_Operacion = "U";
                 lo_caja_Chica.Id_FEV = System.DateTime.Now;
                 lo_caja_Chica.FSV = System.DateTime.Now;
                 lo_caja_Chica.Imp_Maximo = caja_chica.Imp_Maximo;

@@ -75,7 +75,7 @@ namespace zallaza.DataBase
                         FSV_CargoMod = Convert.ToDateTime(dr["FSV_Cargo"]),
                         Id_TipoCargo = Convert.ToInt32(dr["Id_TipoCargo"]),
                         Id_Calendario = Convert.ToInt32(dr["Id_Calendario"]),
-                        Imp_Cargo = Convert.ToInt32(dr["Imp_Cargo"]),
+                        Imp_Cargo = Convert.ToDecimal(dr["Imp_Cargo"]),
                         cbTipoCargoadd = dr["Desc_TipoCargo"].ToString(),
                         cbTipoCargomod = dr["Desc_TipoCargo"].ToString(),
                         cbCalendarioadd = dr["Nom_Calendario"].ToString(),
@@ -155,7 +155,7 @@ namespace zallaza.DataBase
                         FSV_CargoMod = Convert.ToDateTime(dr["FSV_Cargo"]),
                         Id_TipoCargo = Convert.ToInt32(dr["Id_TipoCargo"]),
                         Id_Calendario = Convert.ToInt32(dr["Id_Calendario"]),
-                        Imp_Cargo = Convert.ToInt32(dr["Imp_Cargo"]),
+                        Imp_Cargo = Convert.ToDecimal(dr["Imp_Cargo"]),
                         cbTipoCargoadd = dr["Desc_TipoCargo"].ToString(),
                         cbTipoCargomod = dr["Desc_TipoCargo"].ToString(),
                         cbCalendarioadd = dr["Nom_Calendario"].ToString(),
@@ -278,7 +278,7 @@ namespace zallaza.DataBase
 
                 Parametros.oEntrada = EN;
                 Parametros.Id_Usuario = entrada.Id_Usuario;
-                Parametros.Cve_Operacion = "I";
+                Parametros.Cve_Operacion = "U";
 
                 Parametros.Id_TipoCargo = iIdTipoCargo;
                 Parametros.Id_FEV_Cargo = DateTime.Now;

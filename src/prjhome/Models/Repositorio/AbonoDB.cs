@@ -987,7 +987,7 @@ namespace zallaza.DataBase
             {
                 int idResidencia = 0;
                 int idTipoCargo = 0;
-                int idTipoPago = GetIdTipo_Pago(entrada, abono.cbTipo_Pagoadd);
+                int idTipoPago = GetIdTipo_Pago(entrada, abono.cbTipo_Pagomod);
                 String file_imagen = String.Empty;
                 if (abono.Archivos_IMG_mod != null) file_imagen = abono.Archivos_IMG_mod;
                 String[] imagenes = file_imagen.Split('|');
