@@ -43,8 +43,9 @@ namespace zallaza.Controllers
                 ViewBag.Manana = fecha_manana.ToString("dd-MMMM-yyyy");
                 return PartialView(Lista);
             }
-            catch
+            catch (Exception ex)
             {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView((string)null);
             }
         }

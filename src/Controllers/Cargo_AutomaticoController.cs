@@ -52,8 +52,9 @@ namespace zallaza.Controllers
 
                 return PartialView(lstCargo_AutomaticoBL);
             }
-            catch
+            catch (Exception ex)
             {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }
@@ -217,8 +218,9 @@ namespace zallaza.Controllers
             {
                 return View(oConsultaBL.Listado_PlanEjecucion(oAcceso));
             }
-            catch
+            catch (Exception ex)
             {
+                ViewBag.Mensaje = ex.Message;
                 return View(new List<Ejecuta>());
             }
         }

@@ -218,7 +218,7 @@ namespace zallaza.Controllers {
                     case "EstatusDesc": oListAbono = oListAbono.OrderByDescending(c => c.Estatus).ToList(); break;
                     case "Con_Abonos": oListAbono = oListAbono.OrderBy(c => c.Con_Abonos).ToList(); break;
                     case "Con_AbonosDesc": oListAbono = oListAbono.OrderByDescending(c => c.Con_Abonos).ToList(); break;
-                    case "Fec_Abono": oListAbono = oListAbono.OrderByDescending(c => c.Fec_Abono).ToList(); break;
+                    case "Fec_Abono": oListAbono = oListAbono.OrderBy(c => c.Fec_Abono).ToList(); break;
                     case "Fec_AbonoDesc": oListAbono = oListAbono.OrderByDescending(c => c.Fec_Abono).ToList(); break;
                     case "Imp_Cargo": oListAbono = oListAbono.OrderBy(c => c.Imp_Cargo).ToList(); break;
                     case "Imp_CargoDesc": oListAbono = oListAbono.OrderByDescending(c => c.Imp_Cargo).ToList(); break;
@@ -515,7 +515,7 @@ namespace zallaza.Controllers {
 
                 if (oAbono.Estatus == null) { oAbono.Estatus = ""; }
 
-                if (oAbono.Estatus != "1") {
+                if (bResultado && oAbono.Estatus != "1") {
                     Correo_Parametro parametro = new Correo_Parametro();
                     parametro.entrada = entrada;
                     parametro.TipoCorreo = (int)TipoCorreo.Confirmacion_Pago_Capturado; ;
@@ -550,19 +550,21 @@ namespace zallaza.Controllers {
             try {
                 bResultado = oAbonoBL.Actualizar(entrada, oAbono);
 
-                Correo_Parametro parametro = new Correo_Parametro();
-                parametro.entrada = entrada;
-                parametro.TipoCorreo = (int)TipoCorreo.Confirmacion_Pago_Capturado;
-                parametro.Id = 0;
-                parametro.Id_Residencia = oAbono.Id_Residencia;
-                parametro.Importe = oAbono.Imp_Abono;
-                parametro.Periodo = DateTime.Now.ToString("yyyy-MMMM");
-                parametro.Fecha = DateTime.Now;
+                if (bResultado) {
+                    Correo_Parametro parametro = new Correo_Parametro();
+                    parametro.entrada = entrada;
+                    parametro.TipoCorreo = (int)TipoCorreo.Confirmacion_Pago_Capturado;
+                    parametro.Id = 0;
+                    parametro.Id_Residencia = oAbono.Id_Residencia;
+                    parametro.Importe = oAbono.Imp_Abono;
+                    parametro.Periodo = DateTime.Now.ToString("yyyy-MMMM");
+                    parametro.Fecha = DateTime.Now;
 
-                Correo oCorreo = new Correo(parametro);
-                String Mensaje = oCorreo.NetSendMail();
+                    Correo oCorreo = new Correo(parametro);
+                    String Mensaje = oCorreo.NetSendMail();
 
-                strMensaje = Mensaje;
+                    strMensaje = Mensaje;
+                }
             }
             catch (Exception ex) {
                 return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = iId }, JsonRequestBehavior.AllowGet);

@@ -53,6 +53,7 @@ namespace zallaza.Controllers
             }
             catch (Exception ex)
             {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }
