@@ -58,7 +58,8 @@ namespace zallaza.Controllers
             }
             catch (Exception ex)
             {
-                return Content(Server.HtmlEncode(ex.Message));
+                ViewBag.Mensaje = ex.Message;
+                return PartialView(null);
             }
         }      
        
