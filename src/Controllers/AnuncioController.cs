@@ -37,8 +37,9 @@ namespace zallaza.Controllers
                 ViewBag.EnProceso = variable;
                 return PartialView(Lista);
             }
-            catch
+            catch (Exception ex)
             {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }

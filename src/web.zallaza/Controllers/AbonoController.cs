@@ -38,7 +38,8 @@ namespace zallaza.Controllers {
                 oListAbono = oAbonoBL.Listar_Pagos_Pendientes(entrada);
                 return PartialView(oListAbono);
             }
-            catch {
+            catch (Exception ex) {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }
@@ -64,7 +65,8 @@ namespace zallaza.Controllers {
                 oListAbono = oAbonoBL.Listar_Pagos_Pendientes_Autorizar(entrada);
                 return PartialView(oListAbono);
             }
-            catch {
+            catch (Exception ex) {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
            
@@ -90,7 +92,8 @@ namespace zallaza.Controllers {
                 oListAbono = oAbonoBL.Listar_Pagos_Autorizados(entrada);
                 return PartialView(oListAbono);
             }
-            catch {
+            catch (Exception ex) {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }
@@ -230,7 +233,8 @@ namespace zallaza.Controllers {
 
                 return PartialView(oListAbono);
             }
-            catch {
+            catch (Exception ex) {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }
@@ -281,7 +285,8 @@ namespace zallaza.Controllers {
                 oListAbono = oAbonoBL.Listar_Cargos_Con_Abono(entrada, wId_Cnsc_Cargo);
                 return PartialView(oListAbono);
             }
-            catch {
+            catch (Exception ex) {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }
@@ -331,7 +336,8 @@ namespace zallaza.Controllers {
                 oListAbono = oAbonoBL.Listar_Abonos_Capturados(entrada);
                 return PartialView(oListAbono);
             }
-            catch {
+            catch (Exception ex) {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }
@@ -448,7 +454,8 @@ namespace zallaza.Controllers {
                 oListAbono = oAbonoBL.Listar(entrada);
                 return PartialView(oListAbono);
             }
-            catch {
+            catch (Exception ex) {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }

@@ -251,6 +251,7 @@ namespace zallaza.Controllers
             }
             catch (Exception ex)
             {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }
@@ -417,6 +418,7 @@ namespace zallaza.Controllers
             }
             catch (Exception ex)
             {
+                ViewBag.Mensaje = ex.Message;
                 return PartialView(null);
             }
         }
