@@ -30,8 +30,11 @@ namespace ZallaZa.Tests
             return c;
         }
 
-        public JsonElement Post(string ruta, params (string, string)[] campos) =>
-            Json(http.PostAsync(ruta, new FormUrlEncodedContent(campos.Select(c => new KeyValuePair<string, string>(c.Item1, c.Item2)))).Result);
+        public JsonElement Post(string ruta, params (string, string)[] campos) => Json(Enviar(ruta, campos));
+
+        /// <summary>Posts a form and answers the response as it comes (a redirect, an error).</summary>
+        public HttpResponseMessage Enviar(string ruta, params (string, string)[] campos) =>
+            http.PostAsync(ruta, new FormUrlEncodedContent(campos.Select(c => new KeyValuePair<string, string>(c.Item1, c.Item2)))).Result;
 
         /// <summary>Posts a form with one file, as the FileUpload actions receive it.</summary>
         public JsonElement Subir(string ruta, string nombre, byte[] contenido, params (string, string)[] campos)

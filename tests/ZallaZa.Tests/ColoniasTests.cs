@@ -134,7 +134,7 @@ namespace ZallaZa.Tests
             int id = Id(c.Html("Residente/Lista_Residente"), @"<td>(\d+)</td><td><img src=""/Archivos/Imagenes/" + foto + @"""[^>]*/></td>\s*<td>" + login + " Uno");
 
             JsonElement d = c.GetJson("Residente/Datos_Residente?ID=" + id)[0];
-            Assert.Equal((calle + " 7", "clave1", 1), (d.GetProperty("cbResidenciamod").GetString(), d.GetProperty("Clave_Usuario").GetString(), d.GetProperty("Bit_Renta").GetInt32()));
+            Assert.Equal((calle + " 7", 1), (d.GetProperty("cbResidenciamod").GetString(), d.GetProperty("Bit_Renta").GetInt32()));
             Assert.Equal("/Home_Residente", Entrar(login, "clave1"));
 
             Assert.Equal("Se actualizó la información", Mensaje(c.Post("Residente/Modify", ("Id_Residente_mod", id.ToString()), ("cbResidenciamod", calle + " 7"),
@@ -145,6 +145,21 @@ namespace ZallaZa.Tests
             Assert.True(c.Post("Residente/Delete", ("ID", id.ToString())).GetProperty("IsSuccess").GetBoolean());
             Assert.DoesNotContain(login, c.Html("Residente/Lista_Residente"));
             Assert.Equal("El usuario o la clave son incorrectos", Entrar(login, "clave2"));
+        }
+
+        [Fact]
+        public void La_clave_del_residente_no_sale_y_se_conserva_al_modificar_sin_ella()
+        {
+            using var c = AdminCol();
+            string calle = Cliente.Unico("Cla"), login = Cliente.Unico("cla");
+            Residencia(c, calle, "7777");
+            c.Post("Residente/Add", ("cbResidenciaadd", calle + " 7"), ("Nombre", login), ("Ap_Paterno", "Uno"), ("Login_Usuario", login), ("Clave_Usuario", "secreta1"));
+            int id = Id(c.Html("Residente/Lista_Residente"), @"<td>(\d+)</td><td><img [^>]*/></td>\s*<td>" + login + " Uno");
+            Assert.False(c.GetJson("Residente/Datos_Residente?ID=" + id)[0].TryGetProperty("Clave_Usuario", out _));
+
+            Assert.Equal("Se actualizó la información", Mensaje(c.Post("Residente/Modify", ("Id_Residente_mod", id.ToString()), ("cbResidenciamod", calle + " 7"),
+                ("Nombre", login), ("Ap_Paterno", "Dos"), ("Login_Usuario", login), ("Clave_Usuario", ""))));
+            Assert.Equal("/Home_Residente", Entrar(login, "secreta1"));
         }
 
         [Fact]
@@ -248,6 +263,17 @@ namespace ZallaZa.Tests
             JsonElement r = c.Post(ruta, (campo, "0"));
             Assert.False(r.GetProperty("IsSuccess").GetBoolean());
             Assert.Equal(mensaje, Mensaje(r));
+        }
+
+        [Theory]
+        [InlineData("Residencia/Add")]
+        [InlineData("Residencia/Modify")]
+        [InlineData("Residencia/Delete")]
+        public void Sin_sesion_las_residencias_llevan_al_acceso(string ruta)
+        {
+            HttpResponseMessage r = new Cliente().Enviar(ruta, ("ID", "1"), ("Calle", "Sin sesion"));
+            Assert.Equal(HttpStatusCode.Redirect, r.StatusCode);
+            Assert.Equal("/Acceso", r.Headers.Location.OriginalString);
         }
 
         [Fact]

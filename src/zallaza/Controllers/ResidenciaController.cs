@@ -110,6 +110,7 @@ namespace zallaza.Controllers
             ResidenciaBL oBusiness = new ResidenciaBL();
 
             Acceso oAcceso = SessionHelper.DatosEntrada();
+            if (oAcceso == null) return RedirectToAction("Index", "Acceso");
             ViewBag.Id_TipoColonia = oAcceso.Id_TipoColonia;
 
             int id = 0;
@@ -140,6 +141,7 @@ namespace zallaza.Controllers
             ResidenciaBL oBusiness = new ResidenciaBL();
 
             Acceso oAcceso = SessionHelper.DatosEntrada();
+            if (oAcceso == null) return RedirectToAction("Index", "Acceso");
             ViewBag.Id_TipoColonia = oAcceso.Id_TipoColonia;
 
             int id = 0;
@@ -170,6 +172,7 @@ namespace zallaza.Controllers
             ResidenciaBL oBusiness = new ResidenciaBL();
 
             Acceso oAcceso = SessionHelper.DatosEntrada();
+            if (oAcceso == null) return RedirectToAction("Index", "Acceso");
             ViewBag.Id_TipoColonia = oAcceso.Id_TipoColonia;
 
             int id = 0;

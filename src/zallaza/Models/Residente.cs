@@ -1,3 +1,5 @@
+using System.Web.Script.Serialization;
+
 namespace zallaza.Models
 {
     public class Residente
@@ -15,6 +17,7 @@ namespace zallaza.Models
         public string cbResidenciaadd { get; set; }
         public string cbResidenciamod { get; set; }
         public string Login_Usuario { get; set; }
+        [ScriptIgnore] // la clave no sale al navegador
         public string Clave_Usuario { get; set; }
         public string Desc_Residencia { get; set; }
         public string Archivos_IMG_add { get; set; }

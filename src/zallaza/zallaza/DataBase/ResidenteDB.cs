@@ -199,7 +199,7 @@ namespace zallaza.DataBase
                         Bit_Renta = Convert.ToInt32(dtrow["Bit_Renta"]),
                         Bit_Datos = Convert.ToInt32(dtrow["Bit_Datos"]),
                         Login_Usuario = dtrow["Login_Usuario"].ToString(),
-                        Clave_Usuario = cCryptorEngine.Desencriptar(dtrow["Clave_Usuario"].ToString())
+                        Clave_Usuario = dtrow["Clave_Usuario"].ToString() // la guardada, cifrada
                     };
 
                     lista.Add(residente);
@@ -418,7 +418,7 @@ namespace zallaza.DataBase
                         Bit_Renta = Convert.ToInt32(dtrow["Bit_Renta"]),
                         Bit_Datos = Convert.ToInt32(dtrow["Bit_Datos"]),
                         Login_Usuario = dtrow["Login_Usuario"].ToString(),
-                        Clave_Usuario = cCryptorEngine.Desencriptar(dtrow["Clave_Usuario"].ToString())
+                        Clave_Usuario = dtrow["Clave_Usuario"].ToString() // la guardada, cifrada
                     };
 
                     lista.Add(residente);
@@ -820,7 +820,8 @@ namespace zallaza.DataBase
                 req.Id_Residencia = Id_Residencia;
                 req.Id_Residente = residente.Id_Residente_mod;
                 req.Login_Usuario = residente.Login_Usuario;
-                req.Clave_Usuario = cCryptorEngine.Encriptar(residente.Clave_Usuario);
+                // sin clave nueva se conserva la guardada
+                req.Clave_Usuario = string.IsNullOrEmpty(residente.Clave_Usuario) ? Dato_Residente(entrada, residente.Id_Residente_mod)[0].Clave_Usuario : cCryptorEngine.Encriptar(residente.Clave_Usuario);
                 req.Nombre = residente.Nombre;
                 req.Ap_Paterno = residente.Ap_Paterno;
                 req.Ap_Materno = residente.Ap_Materno;
