@@ -30,9 +30,9 @@ namespace zallaza.Controllers
                 lstCategoriaBL = oCategoriaBL.Listar(oAcceso);
                 return PartialView(lstCategoriaBL);
             }
-            catch
+            catch (Exception ex)
             {
-                return PartialView(null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult Datos_Categoria(string ID)

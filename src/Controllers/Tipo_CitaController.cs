@@ -35,9 +35,9 @@ namespace zallaza.Controllers
                 oListaTipo_Cita = oTipo_CitaBL.Listar(oAcceso);
                 return PartialView(oListaTipo_Cita);
             }
-            catch
+            catch (Exception ex)
             {
-                return PartialView(null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 

@@ -29,9 +29,9 @@ namespace zallaza.Controllers
                 oListaTipo_Colonia = oTipo_ColoniaBL.Listar(oAcceso);
                 return PartialView(oListaTipo_Colonia);
             }
-            catch
+            catch (Exception ex)
             {
-                return PartialView(null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 

@@ -29,9 +29,9 @@ namespace zallaza.Controllers
                 oListaTipo_Pago = oTipo_PagoBL.Listar(oAcceso);
                 return PartialView(oListaTipo_Pago);
             }
-            catch
+            catch (Exception ex)
             {
-                return PartialView(null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 

@@ -51,9 +51,9 @@ namespace zallaza.Controllers
                     lstMesa_Directiva = oMesa_DirectivaBL.Listar(item);
                     return PartialView(lstMesa_Directiva);
                 }
-                catch
+                catch (Exception ex)
                 {
-                    return PartialView((string)null);
+                    return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
                 }
             }
         }

@@ -36,9 +36,9 @@ namespace zallaza.Controllers
                     lstPuesto_Directivo = oPuesto_DirectivoBL.Listar(item);
                     return PartialView(lstPuesto_Directivo);
                 }
-                catch
+                catch (Exception ex)
                 {
-                    return PartialView((string)null);
+                    return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
                 }
             }
         }

@@ -51,7 +51,7 @@ namespace zallaza.DataBase
                 { throw new Exception(reply.message); }
 
                 string sRpt = reply.data.ToString();
-                if (sRpt.Contains("ERROR"))
+                if (sRpt.StartsWith("ERROR"))
                 { throw new Exception(sRpt.ToString()); }
                 //==========================================================================
                 var oJsonDs = JsonConvert.DeserializeObject<DataSet>(sRpt);
@@ -128,7 +128,7 @@ namespace zallaza.DataBase
                 { throw new Exception(reply.message); }
 
                 string sRpt = reply.data.ToString();
-                if (sRpt.Contains("ERROR"))
+                if (sRpt.StartsWith("ERROR"))
                 { throw new Exception(sRpt.ToString()); }
                 //==========================================================================
                 var oJsonDs = JsonConvert.DeserializeObject<DataSet>(sRpt);

@@ -61,9 +61,10 @@ namespace zallaza.Controllers
                 lst = residenteBL.Listar(oAcceso);
                 return PartialView(lst);
             }
-            catch
+            catch (Exception ex)
             {
-                return PartialView();
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 },
+                          JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -100,9 +101,10 @@ namespace zallaza.Controllers
                 lst = residenteBL.Listar_Pendientes(oAcceso);
                 return PartialView(lst);
             }
-            catch
+            catch (Exception ex)
             {
-                return PartialView();
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 },
+                          JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult Combo_Residencia()
@@ -299,18 +301,18 @@ namespace zallaza.Controllers
                 int id = Convert.ToInt32(ID);
                 if (id > 0)
                 {
-                    Correo_Parametro OCorreo_Parametro = new Correo_Parametro();
-                    OCorreo_Parametro.entrada = oAcceso;
-                    OCorreo_Parametro.TipoCorreo = 2;
-                    OCorreo_Parametro.Id = id;
-                    OCorreo_Parametro.Id_Residencia = 0;
-                    OCorreo_Parametro.Fecha = DateTime.Now;
-                    Correo OCorreo = new Correo(OCorreo_Parametro);
-                    var resultado = OCorreo.NetSendMail();
-                    mensaje = resultado;
                     Resultado = residenteBL.Rechazar(oAcceso, id);
                     if (Resultado)
                     {
+                        Correo_Parametro OCorreo_Parametro = new Correo_Parametro();
+                        OCorreo_Parametro.entrada = oAcceso;
+                        OCorreo_Parametro.TipoCorreo = 2;
+                        OCorreo_Parametro.Id = id;
+                        OCorreo_Parametro.Id_Residencia = 0;
+                        OCorreo_Parametro.Fecha = DateTime.Now;
+                        Correo OCorreo = new Correo(OCorreo_Parametro);
+                        var resultado = OCorreo.NetSendMail();
+                        mensaje = resultado;
                         mensaje = "Se actualizó la información";
                     }
                 }

@@ -31,9 +31,10 @@ namespace zallaza.Controllers
                 lst = Tipo_AbonoBL.Listar(oAcceso);
                 return PartialView(lst);
             }
-            catch
+            catch (Exception ex)
             {
-                return PartialView();
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 },
+                          JsonRequestBehavior.AllowGet);
             }
         }
 
