@@ -120,7 +120,11 @@ namespace zallaza.Controllers
                 });
                 
                 
-                strMensaje = "Se actualizo el gasto";
+                if (rptaActualiza == true)
+                {
+                    correcto = true;
+                    strMensaje = "Se actualizo el gasto";
+                }
             } else {
 
                 Boolean rptaRegistro = OProyectoBL.Registrar(new Gasto
@@ -186,8 +190,11 @@ namespace zallaza.Controllers
                     IdSubTransaccion = OModelProyecto.IdSubTransaccion
                 });
 
-                correcto = true;
-                strMensaje = "Se actualizo el gasto";
+                if (rptaActualiza == true)
+                {
+                    correcto = true;
+                    strMensaje = "Se actualizo el gasto";
+                }
             }
             else
             {
@@ -199,6 +206,7 @@ namespace zallaza.Controllers
 
         }
 
+        [HttpPost]
         public JsonResult Delete(string IdGasto)
         {
 
@@ -219,8 +227,11 @@ namespace zallaza.Controllers
                 });
 
 
-                correcto = true;
-                strMensaje = "Se elimino el gasto";
+                if (rptaActualiza == true)
+                {
+                    correcto = true;
+                    strMensaje = "Se elimino el gasto";
+                }
             }
             else
             {
@@ -402,8 +413,11 @@ namespace zallaza.Controllers
                 });
 
 
-                correcto = true;
-                strMensaje = "Se proceso el folio";
+                if (rptaActualiza == true)
+                {
+                    correcto = true;
+                    strMensaje = "Se proceso el folio";
+                }
             }
             else
             {

@@ -31,7 +31,7 @@ namespace ZallaZa.Tests
             Assert.Equal(99.90m, g.GetProperty("Importe").GetDecimal());
             Assert.Equal(nota + "b", g.GetProperty("Nota").GetString());
 
-            Assert.Equal("Se elimino el gasto", c.GetJson("Gastos/Delete?IdGasto=" + id).GetProperty("Message").GetString());
+            Assert.Equal("Se elimino el gasto", c.Post("Gastos/Delete", ("IdGasto", id.ToString())).GetProperty("Message").GetString());
             Assert.Equal(0, c.GetJson("Gastos/BuscarPorId?IdGasto=" + id).GetArrayLength());
         }
 
@@ -49,13 +49,36 @@ namespace ZallaZa.Tests
         }
 
         [Fact]
+        public void Add_con_su_id_actualiza_y_lo_dice()
+        {
+            using var c = new Cliente();
+            string nota = Cliente.Unico("otra");
+            c.Post("Gastos/Add", Gasto(nota, "10"));
+            int id = IdDe(c, nota);
+            JsonElement r = c.Post("Gastos/Add", Gasto(nota, "20", ("IdGasto", id.ToString())));
+            Assert.True(r.GetProperty("IsSuccess").GetBoolean(), r.ToString());
+            Assert.Equal(20m, c.GetJson("Gastos/BuscarPorId?IdGasto=" + id)[0].GetProperty("Importe").GetDecimal());
+        }
+
+        [Fact]
+        public void Un_enlace_GET_no_elimina_el_gasto()
+        {
+            using var c = new Cliente();
+            string nota = Cliente.Unico("enlace");
+            c.Post("Gastos/Add", Gasto(nota, "10"));
+            int id = IdDe(c, nota);
+            c.Get("Gastos/Delete?IdGasto=" + id);
+            Assert.Equal(1, c.GetJson("Gastos/BuscarPorId?IdGasto=" + id).GetArrayLength());
+        }
+
+        [Fact]
         public void Sin_gasto_no_modifica_ni_elimina()
         {
             using var c = new Cliente();
             JsonElement r = c.Post("Gastos/Modify", Gasto("x", "1"));
             Assert.False(r.GetProperty("IsSuccess").GetBoolean());
             Assert.Equal("No existe el gasto a modificar", r.GetProperty("Message").GetString());
-            Assert.Equal("No existe el gasto a eliminar", c.GetJson("Gastos/Delete?IdGasto=0").GetProperty("Message").GetString());
+            Assert.Equal("No existe el gasto a eliminar", c.Post("Gastos/Delete", ("IdGasto", "0")).GetProperty("Message").GetString());
         }
 
         [Fact]
