@@ -230,13 +230,13 @@ namespace zallaza.DataBase
                 foreach (DataRow row in dsResult.Tables[0].Rows)
                 {
                     string pdf = "No";
-                    if (Convert.ToBoolean(row["Bit_PDF"]) == true && (row["Bit_PDF"] != null))
+                    if (row["Bit_PDF"] != DBNull.Value && Convert.ToBoolean(row["Bit_PDF"]) == true)
                         pdf = "Si";
                     string xml = "No";
-                    if (Convert.ToBoolean(row["Bit_XML"]) == true && (row["Bit_XML"] != null))
+                    if (row["Bit_XML"] != DBNull.Value && Convert.ToBoolean(row["Bit_XML"]) == true)
                         xml = "Si";
                     string jpg = "No";
-                    if (Convert.ToBoolean(row["Bit_Imagen"]) == true && (row["Bit_Imagen"] != null))
+                    if (row["Bit_Imagen"] != DBNull.Value && Convert.ToBoolean(row["Bit_Imagen"]) == true)
                         jpg = "Si";
 
 

@@ -130,6 +130,7 @@ namespace zallaza.DataBase
                 eje.parametros.add();
                 eje.parametros.add();
                 eje.parametros.add();
+                eje.parametros.add();
                 eje.parametros.add(IdTransferencia);
                 DataSet dsParametros = eje.exec("Transferencia_pUP");
 
