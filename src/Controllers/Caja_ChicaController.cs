@@ -45,8 +45,7 @@ namespace zallaza.Controllers
             }
             catch (Exception ex)
             {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView((string)null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 

@@ -54,8 +54,7 @@ namespace zallaza.Controllers
             }
             catch (Exception ex)
             {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult Combo_Tipo_Cargo()

@@ -29,9 +29,9 @@ namespace zallaza.Controllers
                 oListaTipo_Cargo = oTipo_CargoBL.Listar(oAcceso);
                 return PartialView(oListaTipo_Cargo);
             }
-            catch
+            catch (Exception ex)
             {
-                return PartialView(null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 

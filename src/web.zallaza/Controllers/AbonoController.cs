@@ -39,8 +39,7 @@ namespace zallaza.Controllers {
                 return PartialView(oListAbono);
             }
             catch (Exception ex) {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
         public ActionResult Pantalla_PagPendiente()
@@ -66,8 +65,7 @@ namespace zallaza.Controllers {
                 return PartialView(oListAbono);
             }
             catch (Exception ex) {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
            
         }
@@ -93,8 +91,7 @@ namespace zallaza.Controllers {
                 return PartialView(oListAbono);
             }
             catch (Exception ex) {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
         public ActionResult Pantalla_PagAut() {
@@ -234,8 +231,7 @@ namespace zallaza.Controllers {
                 return PartialView(oListAbono);
             }
             catch (Exception ex) {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -286,8 +282,7 @@ namespace zallaza.Controllers {
                 return PartialView(oListAbono);
             }
             catch (Exception ex) {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -337,8 +332,7 @@ namespace zallaza.Controllers {
                 return PartialView(oListAbono);
             }
             catch (Exception ex) {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -455,8 +449,7 @@ namespace zallaza.Controllers {
                 return PartialView(oListAbono);
             }
             catch (Exception ex) {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response() { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult Combo_Residencia() {

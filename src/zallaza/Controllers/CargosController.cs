@@ -53,8 +53,7 @@ namespace zallaza.Controllers
             }
             catch (Exception ex)
             {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult Combo_Residencia()
@@ -251,8 +250,7 @@ namespace zallaza.Controllers
             }
             catch (Exception ex)
             {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -418,8 +416,7 @@ namespace zallaza.Controllers
             }
             catch (Exception ex)
             {
-                ViewBag.Mensaje = ex.Message;
-                return PartialView(null);
+                return Json(new Response { IsSuccess = false, Message = ex.Message, Id = -1 }, JsonRequestBehavior.AllowGet);
             }
         }
 
