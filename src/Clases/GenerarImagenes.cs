@@ -101,12 +101,18 @@ namespace zallaza.Clases
             Bitmap Resultado = new Bitmap(img_Panel_Salida.Width, img_Panel_Salida.Height);
             img_Panel_Salida.DrawToBitmap(Resultado, img_Panel_Salida.ClientRectangle);
             foreach (Control c in img_Panel_Salida.Controls) c.DrawToBitmap(Resultado, c.Bounds); // Mono's Panel does not draw its children
-            System.Collections.Generic.List<Font> Fuentes = new System.Collections.Generic.List<Font>();
-            foreach (Control c in img_Panel_Salida.Controls) if (c is Label) Fuentes.Add(c.Font);
-            img_Panel_Salida.Dispose(); // libera tambien los controles que contiene
-            Fuentes.ForEach(f => f.Dispose());
+            Liberar(img_Panel_Salida);
             img_se_aplico = true;
             return Resultado;
+        }
+
+        //libera el panel ya dibujado, con sus controles, y las fuentes de sus leyendas
+        private static void Liberar(Panel img_Panel_Salida)
+        {
+            System.Collections.Generic.List<Font> Fuentes = new System.Collections.Generic.List<Font>();
+            foreach (Control c in img_Panel_Salida.Controls) if (c is Label) Fuentes.Add(c.Font);
+            img_Panel_Salida.Dispose();
+            Fuentes.ForEach(f => f.Dispose());
         }
 
         public Control GenerarControlImagen(Bitmap Foto, string Leyenda_1, string Leyenda_2, Bitmap CodigoQR)
@@ -257,10 +263,7 @@ namespace zallaza.Clases
             Bitmap Resultado = new Bitmap(img_Panel_Salida.Width, img_Panel_Salida.Height);
             img_Panel_Salida.DrawToBitmap(Resultado, img_Panel_Salida.ClientRectangle);
             foreach (Control c in img_Panel_Salida.Controls) c.DrawToBitmap(Resultado, c.Bounds); // Mono's Panel does not draw its children
-            System.Collections.Generic.List<Font> Fuentes = new System.Collections.Generic.List<Font>();
-            foreach (Control c in img_Panel_Salida.Controls) if (c is Label) Fuentes.Add(c.Font);
-            img_Panel_Salida.Dispose(); // libera tambien los controles que contiene
-            Fuentes.ForEach(f => f.Dispose());
+            Liberar(img_Panel_Salida);
             img_se_aplico = true;
             return Resultado;
         }
@@ -391,10 +394,7 @@ namespace zallaza.Clases
             Bitmap Resultado = new Bitmap(img_Panel_Salida.Width, img_Panel_Salida.Height);
             img_Panel_Salida.DrawToBitmap(Resultado, img_Panel_Salida.ClientRectangle);
             foreach (Control c in img_Panel_Salida.Controls) c.DrawToBitmap(Resultado, c.Bounds); // Mono's Panel does not draw its children
-            System.Collections.Generic.List<Font> Fuentes = new System.Collections.Generic.List<Font>();
-            foreach (Control c in img_Panel_Salida.Controls) if (c is Label) Fuentes.Add(c.Font);
-            img_Panel_Salida.Dispose(); // libera tambien los controles que contiene
-            Fuentes.ForEach(f => f.Dispose());
+            Liberar(img_Panel_Salida);
             img_se_aplico = true;
             return Resultado;
         }
