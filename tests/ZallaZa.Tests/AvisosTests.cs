@@ -76,6 +76,7 @@ namespace ZallaZa.Tests
                 ("Archivos_IMG_mod", dato.GetProperty("Archivos_IMG_mod").GetString() + "|" + img2)), "Se actualizó la información");
             dato = c.GetJson("Aviso/Datos_Aviso?ID=" + id)[0];
             Assert.Equal(nuevo, dato.GetProperty("Titulo_Aviso").GetString());
+            Assert.Equal(nuevo, c.GetJson("Consulta/Datos_Aviso?pId_Aviso=" + id)[0].GetProperty("Titulo_Aviso").GetString());
             Assert.Equal("2024-02-01", dato.GetProperty("FEV_Avisomod").GetString());
             Assert.Contains(nuevo, c.Html("Aviso/Lista_Aviso"));
             Assert.Equal("|/Archivos/Imagenes/" + img + "|/Archivos/Imagenes/" + img2, dato.GetProperty("Archivos_IMG_mod").GetString());

@@ -1,6 +1,5 @@
 using System.Net;
 using System.Text.Json;
-using System.Text.RegularExpressions;
 
 namespace ZallaZa.Tests
 {
@@ -54,13 +53,14 @@ namespace ZallaZa.Tests
         [Fact]
         public void El_usuario_de_caseta_entra_con_su_clave_y_con_el_codigo_de_su_gafete()
         {
-            string login = Cliente.Unico("cas"), codigo;
+            string login = Cliente.Unico("cas"), codigo = "USUARIO|0|" + login + "@caseta.mx|clave2";
             using (var admin = Cliente.Entrar())
             {
                 Nuevo_Caseta(admin, login, "clave2");
-                codigo = Regex.Match(admin.Html("Usuario_Sistema/Lista_Usuario_Caseta"), "USUARIO\\|[^|<]*\\|" + login + "@caseta.mx\\|[^<]*").Value;
+                string lista = admin.Html("Usuario_Sistema/Lista_Usuario_Caseta");
+                Assert.Contains(login, lista);
+                Assert.DoesNotContain("clave2", lista);
             }
-            Assert.EndsWith("|clave2", codigo);
 
             using var c = new Cliente();
             Assert.Equal("/Home_Caseta", c.Post("Acceso/Index", ("usuario", login), ("clave", "clave2")).GetProperty("Message").GetString());

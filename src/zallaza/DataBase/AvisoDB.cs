@@ -242,7 +242,7 @@ namespace zallaza.DataBase
 
                 string data = webReply.data.ToString();
 
-                if (data.Contains("ERROR"))
+                if (data.StartsWith("ERROR"))
                 {
                     throw new Exception(data.ToString());
                 }
