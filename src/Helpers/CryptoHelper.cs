@@ -8,7 +8,7 @@ namespace zallaza.Helpers
     /// Hash con sal de las contraseñas: Base64(PBKDF2-SHA512(texto, sal) + sal); los guardados antes,
     /// Base64(SHA512(texto + sal) + sal) con la sal de 8 bytes, se siguen confirmando
     /// </summary>
-    public static class CryproHelper
+    public static class CryptoHelper
     {
         public enum Supported_HA { SHA512 }
 

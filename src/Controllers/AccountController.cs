@@ -29,7 +29,7 @@ namespace zallaza.Controllers
                 List<Usuarios> usuarios = usuariosBL.DatosUsuario(email);
                 if (usuarios != null)
                 {
-                    if (CryproHelper.Confirm(password, usuarios[0].Password, CryproHelper.Supported_HA.SHA512))
+                    if (CryptoHelper.Confirm(password, usuarios[0].Password, CryptoHelper.Supported_HA.SHA512))
                     {
                         if (usuarios[0].Rol_Id == 1)
                         {
@@ -72,7 +72,7 @@ namespace zallaza.Controllers
                 }
                 else
                 {
-                    var pass = CryproHelper.ComputeHash(Password, CryproHelper.Supported_HA.SHA512);
+                    var pass = CryptoHelper.ComputeHash(Password, CryptoHelper.Supported_HA.SHA512);
                     bool resultado = usuariosBL.Registrar(new Usuarios
                     {
                         Activo = true,
@@ -127,7 +127,7 @@ namespace zallaza.Controllers
                 {
                     usuarios[0].Activo = true;
                     string tkn = usuarios[0].Id + usuarios[0].CorreoElectronico;
-                    var pass = CryproHelper.ComputeHash(tkn, CryproHelper.Supported_HA.SHA512);
+                    var pass = CryptoHelper.ComputeHash(tkn, CryptoHelper.Supported_HA.SHA512);
                     usuarios[0].Token = Server.UrlEncode(pass);
                     bool resultado = usuariosBL.Actualizar(new Usuarios
                     {
@@ -178,7 +178,7 @@ namespace zallaza.Controllers
             List<Usuarios> usuarios = usuariosBL.DatosUsuarioToken(tkn);
             if (usuarios != null && usuarios.Count > 0)
             {
-                var pass = CryproHelper.ComputeHash(Password, CryproHelper.Supported_HA.SHA512);
+                var pass = CryptoHelper.ComputeHash(Password, CryptoHelper.Supported_HA.SHA512);
 
                 usuarios[0].Password = pass;
                 usuarios[0].Token = "";
