@@ -323,7 +323,7 @@ namespace zallaza.Clases
                     {
                         StreamWriter log;
                         
-                        log = new StreamWriter(archivo_trace.ToString(), true);                        
+                        log = new StreamWriter(archivo_trace, true);                        
                         string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);       
                         string linea = string.Format("{0}\t\t{1}\t\t{2}", comando, "-->", fecha);
 
@@ -348,7 +348,7 @@ namespace zallaza.Clases
                         string log_error = ruta_archivos + archivo_error;
                         StreamWriter log;
                         
-                        log = new StreamWriter(log_error.ToString(), true);                        
+                        log = new StreamWriter(log_error, true);                        
                         string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);       
                         string linea = string.Format("{0}\t\t{1}\t\t{2}", excepcion.Message, "-->", fecha);
 
@@ -401,7 +401,7 @@ namespace zallaza.Clases
                     {
                         StreamWriter log;
 
-                        log = new StreamWriter(archivo_trace.ToString(), true);
+                        log = new StreamWriter(archivo_trace, true);
 
                         string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);
 
@@ -430,7 +430,7 @@ namespace zallaza.Clases
                     string log_error = ruta_archivos + archivo_error;
                     StreamWriter log;
 
-                    log = new StreamWriter(log_error.ToString(), true);
+                    log = new StreamWriter(log_error, true);
 
                     string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);
 
@@ -485,7 +485,7 @@ namespace zallaza.Clases
 
                         StreamWriter msglog;
                   
-                        msglog = new StreamWriter(log_error.ToString(),true);
+                        msglog = new StreamWriter(log_error,true);
                        
                         msglog.WriteLine(String.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}\t{1}", DateTime.Now, pError));
 
@@ -509,7 +509,7 @@ namespace zallaza.Clases
                     string log_error = ruta_archivos + archivo_error;
                     StreamWriter log;
 
-                    log = new StreamWriter(log_error.ToString(), true);
+                    log = new StreamWriter(log_error, true);
 
                     string fecha = string.Format("{0:dd}/{0:MM}/{0:yyyy} {0:HH}:{0:mm}:{0:ss}", DateTime.Now);
 

@@ -20,7 +20,7 @@ namespace zallaza.Controllers
         {
             Acceso acceso = SessionHelper.DatosEntrada();
 
-            if ((acceso) == null)
+            if (acceso == null)
                 return RedirectToAction("Index", "Acceso");
             else
             return View();
@@ -35,7 +35,7 @@ namespace zallaza.Controllers
         {
             Acceso acceso = SessionHelper.DatosEntrada();
 
-            if ((acceso) == null)
+            if (acceso == null)
                 return RedirectToAction("Index", "Acceso");
             else
                 return View();
@@ -45,7 +45,7 @@ namespace zallaza.Controllers
         {
             Acceso acceso = SessionHelper.DatosEntrada();
 
-            if ((acceso) == null)
+            if (acceso == null)
                 return RedirectToAction("Index", "Acceso");
             else
             {
@@ -126,7 +126,7 @@ namespace zallaza.Controllers
             AccesoBL accesoBL = new AccesoBL();
             Encriptar_DesEncriptar.CCryptorEngine encriptar_desencriptar = new Encriptar_DesEncriptar.CCryptorEngine();
 
-            if ((acceso) == null)
+            if (acceso == null)
                 return Json(new Response
                 {
                     IsSuccess = false,
@@ -270,7 +270,7 @@ namespace zallaza.Controllers
                 if (acceso.Bit_Usuario_Maestro)
                 {
                     acceso = accesoBL.Valida_Acceso_Maestro(email, clavevigilante);
-                    if ((acceso.Existe) == false)
+                    if (acceso.Existe == false)
                     {
                         return Json(new Response
                         {
@@ -281,7 +281,7 @@ namespace zallaza.Controllers
                         }, JsonRequestBehavior.AllowGet);
                     }
 
-                    if ((acceso.Bit_Activo) == false)
+                    if (acceso.Bit_Activo == false)
                     {
                         return Json(new Response
                         {
@@ -293,7 +293,7 @@ namespace zallaza.Controllers
                     }
 
 
-                    if ((acceso.Bit_CambioClave))
+                    if (acceso.Bit_CambioClave)
                     {
                         return Json(new Response
                         {
@@ -312,7 +312,7 @@ namespace zallaza.Controllers
                 {
                     if (acceso.Bit_Admin_Gral == false && acceso.Bit_Admin_Col == false && acceso.Bit_Caseta == false)
                     {
-                        if ((acceso.Bit_Activo) == false)
+                        if (acceso.Bit_Activo == false)
                         {
                             if (acceso.Bit_Autorizado == false && acceso.Bit_Rechazado == false)
                             {
@@ -434,7 +434,7 @@ namespace zallaza.Controllers
 
             Acceso acceso = SessionHelper.DatosEntrada();
 
-            if ((acceso) == null)
+            if (acceso == null)
                 return Json(new Response
                 {
                     IsSuccess = false,
@@ -569,7 +569,7 @@ namespace zallaza.Controllers
                 if (acceso.Bit_Usuario_Maestro)
                 {
                     acceso = accesoBL.Valida_Acceso_Maestro(usuario, clave);
-                    if ((acceso.Existe) == false)
+                    if (acceso.Existe == false)
                     {
                         return Json(new Response
                         {
@@ -580,7 +580,7 @@ namespace zallaza.Controllers
                         }, JsonRequestBehavior.AllowGet);
                     }
 
-                    if ((acceso.Bit_Activo) == false)
+                    if (acceso.Bit_Activo == false)
                     {
                         return Json(new Response
                         {
@@ -592,7 +592,7 @@ namespace zallaza.Controllers
                     }
 
 
-                    if ((acceso.Bit_CambioClave))
+                    if (acceso.Bit_CambioClave)
                     {
                         return Json(new Response
                         {
@@ -611,7 +611,7 @@ namespace zallaza.Controllers
                 {
                     if (acceso.Bit_Admin_Gral == false && acceso.Bit_Admin_Col == false && acceso.Bit_Caseta == false)
                     {
-                        if ((acceso.Bit_Activo) == false)
+                        if (acceso.Bit_Activo == false)
                         {
                             if (acceso.Bit_Autorizado == false && acceso.Bit_Rechazado == false)
                             {

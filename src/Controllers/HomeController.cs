@@ -14,10 +14,10 @@ namespace zallaza.Controllers
         // GET: Home
         public ActionResult Index()
         {
-            UsuariosBL OProyectoBL = new UsuariosBL();
+            UsuariosBL usuariosBL = new UsuariosBL();
 
-            List<Usuarios> ListaProyecto = OProyectoBL.Listar();
-            return View(ListaProyecto);
+            List<Usuarios> usuarios = usuariosBL.Listar();
+            return View(usuarios);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -91,7 +91,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 if (datos.Length == 0)
@@ -133,7 +133,7 @@ namespace zallaza.DataBase
                 }
 
 
-                return (resp_Acceso);
+                return resp_Acceso;
             }
             catch (Exception ex)
             {
@@ -173,7 +173,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 if (datos.Length == 0)
@@ -197,7 +197,7 @@ namespace zallaza.DataBase
                 resp_Acceso.Desc_Residencia = datos_split[4];
                 resp_Acceso.Codigo_Residencia = Convert.ToInt32(datos_split[5]);
 
-                return (resp_Acceso);
+                return resp_Acceso;
             }
             catch (Exception ex)
             {
@@ -226,7 +226,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
 
@@ -248,7 +248,7 @@ namespace zallaza.DataBase
                 resp_Acceso.Telefono_Fijo = dtDatos.Rows[0]["Telefono_Fijo"].ToString();
                 resp_Acceso.Telefono_Celular = dtDatos.Rows[0]["Telefono_Celular"].ToString();
 
-                return (resp_Acceso);
+                return resp_Acceso;
             }
             catch (Exception ex)
             {
@@ -289,7 +289,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
@@ -315,7 +315,7 @@ namespace zallaza.DataBase
                 resp_Acceso.Id_TipoColonia = Convert.ToInt32(dtDatos.Rows[0]["Id_TipoColonia"]);
                 resp_Acceso.Nom_Colonia = dtDatos.Rows[0]["Nom_Colonia"].ToString();
 
-                return (resp_Acceso);
+                return resp_Acceso;
             }
             catch (Exception ex)
             {
@@ -356,7 +356,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;

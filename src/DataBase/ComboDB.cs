@@ -48,7 +48,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds_consulta = JsonConvert.DeserializeObject<DataSet>(data);

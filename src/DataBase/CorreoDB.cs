@@ -15,7 +15,7 @@ namespace zallaza.DataBase
         public Boolean Verificar_Correo_Usuario(String GUID)
         {
             RequestWebApi ws = new RequestWebApi();
-            Reply step1Result = new Reply();
+            Reply resp_reply = new Reply();
             EntradaRequest entrada = new EntradaRequest();
             CorreoRequest request = new CorreoRequest();
             try
@@ -41,10 +41,10 @@ namespace zallaza.DataBase
                 request.GUID = GUID;
                 request.ListaCampos = "";
 
-                step1Result = ws.Send(rutaWA + "api/Correo/AdmCorreo", request, "POST");
+                resp_reply = ws.Send(rutaWA + "api/Correo/AdmCorreo", request, "POST");
                 #endregion
 
-                if (step1Result.result == 0)
+                if (resp_reply.result == 0)
                 {
                     return false;
                 }
@@ -64,7 +64,7 @@ namespace zallaza.DataBase
                                     String pListaCampos)
         {
             RequestWebApi ws = new RequestWebApi();
-            Reply step1Result = new Reply();
+            Reply resp_reply = new Reply();
             EntradaRequest parametros = new EntradaRequest();
             CorreoRequest request = new CorreoRequest();
             try
@@ -90,19 +90,18 @@ namespace zallaza.DataBase
                 request.GUID = "";
                 request.ListaCampos = pListaCampos;
 
-                step1Result = ws.Send(rutaWA + "api/Correo/AdmCorreo", request, "POST");
+                resp_reply = ws.Send(rutaWA + "api/Correo/AdmCorreo", request, "POST");
                 #endregion
 
-                if (step1Result.result == 0)
+                if (resp_reply.result == 0)
                 {
-                    throw new Exception(step1Result.message);
+                    throw new Exception(resp_reply.message);
                 }
-                String result_json = step1Result.data.ToString();
+                String result_json = resp_reply.data.ToString();
                 result_json = result_json.Replace("\r\n", "");
                 result_json = result_json.Substring(21);
                 result_json = result_json.Replace("\"}]}", "");
-                String LinkCambioContraseña = result_json;
-                return LinkCambioContraseña;
+                return result_json;
             }
             catch (Exception exc)
             {
@@ -115,7 +114,7 @@ namespace zallaza.DataBase
             List<cnxSesion> lista = new List<cnxSesion>();
 
             RequestWebApi ws = new RequestWebApi();
-            Reply step1Result = new Reply();
+            Reply resp_reply = new Reply();
             EntradaRequest parametros = new EntradaRequest();
             cnxSesionRequest request = new cnxSesionRequest();
 
@@ -134,15 +133,15 @@ namespace zallaza.DataBase
 
                 request.oEntrada = parametros;
 
-                step1Result = ws.Send(rutaWA + "api/Correo/ConsultaDataTable_pUP", request, "POST");
+                resp_reply = ws.Send(rutaWA + "api/Correo/ConsultaDataTable_pUP", request, "POST");
                 #endregion
 
-                if (step1Result.result == 0)
+                if (resp_reply.result == 0)
                 {
-                    throw new Exception(step1Result.message);
+                    throw new Exception(resp_reply.message);
                 }
 
-                String json = step1Result.data.ToString();
+                String json = resp_reply.data.ToString();
 
                 DataSet ds = Newtonsoft.Json.JsonConvert.DeserializeObject<DataSet>(json);
 

@@ -665,7 +665,7 @@ namespace zallaza.DataBase
 
             try
             {
-                //TESIGO
+                //TESTIGO
                 bool bTestigo = _LogClaseObjeto.TestigoObjeto(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Registrar");
 
                 //Archivos
@@ -815,7 +815,7 @@ namespace zallaza.DataBase
 
             try
             {
-                //TESIGO
+                //TESTIGO
                 bool bTestigo = _LogClaseObjeto.TestigoObjeto(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Actualizar");
 
 
