@@ -42,25 +42,24 @@ namespace zallaza.Controllers
 
         public ActionResult ListaGastos(string val, string valSearch, string IdGasto)
         {
-            GastosBL OProyectoBL = new GastosBL();
-            List<Gasto> ListaProyecto = new List<Gasto>();
+            GastosBL OGastoBL = new GastosBL();
+            List<Gasto> ListaGasto = new List<Gasto>();
 
             if (string.IsNullOrEmpty(IdGasto))
             {
                 ViewBag.Buscar = valSearch;
 
                 if (String.IsNullOrEmpty(valSearch))
-                    ListaProyecto = OProyectoBL.Listar();
+                    ListaGasto = OGastoBL.Listar();
                 else
-                    ListaProyecto = OProyectoBL.Buscar(valSearch);
+                    ListaGasto = OGastoBL.Buscar(valSearch);
 
                 ViewBag.Order = val;
                 
             } else 
             {
                 ViewBag.BuscarId = IdGasto;
-                Int32 IdGasto1 = Convert.ToInt32(IdGasto);
-                ListaProyecto = OProyectoBL.DatosGasto(IdGasto1);
+                ListaGasto = OGastoBL.DatosGasto(Convert.ToInt32(IdGasto));
                 ViewBag.Order = IdGasto;
    
             }
@@ -69,20 +68,19 @@ namespace zallaza.Controllers
             
             
             
-            return PartialView(ListaProyecto);
+            return PartialView(ListaGasto);
         }
 
 
         public JsonResult BuscarPorId(string IdGasto)
         {
-            GastosBL OProyectoBL = new GastosBL();
-            List<Gasto> ListaProyecto = new List<Gasto>();
+            GastosBL OGastoBL = new GastosBL();
+            List<Gasto> ListaGasto = new List<Gasto>();
             
-                Int32 IdGasto1 = Convert.ToInt32(IdGasto);
-                ListaProyecto = OProyectoBL.DatosGasto(IdGasto1);
+                ListaGasto = OGastoBL.DatosGasto(Convert.ToInt32(IdGasto));
                 
 
-            return Json(ListaProyecto, JsonRequestBehavior.AllowGet);
+            return Json(ListaGasto, JsonRequestBehavior.AllowGet);
         }
 
         public ActionResult Add()
@@ -94,7 +92,7 @@ namespace zallaza.Controllers
         public ActionResult Add(Gasto oGasto)
         {
 
-            GastosBL OProyectoBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             Int32 id = 0;
 
             string strMensaje = "No se pudo actualizar la información, intentelo más tarde";
@@ -104,19 +102,18 @@ namespace zallaza.Controllers
             {
 
                 id = oGasto.IdGasto;
-                Gasto OModelProyecto = oGasto;
 
-                Boolean rptaActualiza = OProyectoBL.Actualizar(new Gasto
+                Boolean rptaActualiza = OGastoBL.Actualizar(new Gasto
                 {
-                    IdGasto = OModelProyecto.IdGasto,
-                    Nom_Cuenta = OModelProyecto.Nom_Cuenta,
-                    Año = OModelProyecto.Año,
-                    Mes = OModelProyecto.Mes,
-                    Día = OModelProyecto.Día,
-                    Concepto = OModelProyecto.Concepto,
-                    Importe = OModelProyecto.Importe,
-                    Nota = OModelProyecto.Nota,
-                    IdSubTransaccion = OModelProyecto.IdSubTransaccion
+                    IdGasto = oGasto.IdGasto,
+                    Nom_Cuenta = oGasto.Nom_Cuenta,
+                    Año = oGasto.Año,
+                    Mes = oGasto.Mes,
+                    Día = oGasto.Día,
+                    Concepto = oGasto.Concepto,
+                    Importe = oGasto.Importe,
+                    Nota = oGasto.Nota,
+                    IdSubTransaccion = oGasto.IdSubTransaccion
                 });
                 
                 
@@ -127,7 +124,7 @@ namespace zallaza.Controllers
                 }
             } else {
 
-                Boolean rptaRegistro = OProyectoBL.Registrar(new Gasto
+                Boolean rptaRegistro = OGastoBL.Registrar(new Gasto
                 {
                     IdGasto = 0,
                     Nom_Cuenta = oGasto.Nom_Cuenta,
@@ -165,7 +162,7 @@ namespace zallaza.Controllers
         public ActionResult Modify(Gasto oGasto)
         {
 
-            GastosBL OProyectoBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             Int32 id = 0;
 
             string strMensaje = "No se pudo actualizar la información, intentelo más tarde";
@@ -175,19 +172,18 @@ namespace zallaza.Controllers
             {
 
                 id = oGasto.IdGasto;
-                Gasto OModelProyecto = oGasto;
 
-                Boolean rptaActualiza = OProyectoBL.Actualizar(new Gasto
+                Boolean rptaActualiza = OGastoBL.Actualizar(new Gasto
                 {
-                    IdGasto = OModelProyecto.IdGasto,
-                    Nom_Cuenta = OModelProyecto.Nom_Cuenta,
-                    Año = OModelProyecto.Año,
-                    Mes = OModelProyecto.Mes,
-                    Día = OModelProyecto.Día,
-                    Concepto = OModelProyecto.Concepto,
-                    Importe = OModelProyecto.Importe,
-                    Nota = OModelProyecto.Nota,
-                    IdSubTransaccion = OModelProyecto.IdSubTransaccion
+                    IdGasto = oGasto.IdGasto,
+                    Nom_Cuenta = oGasto.Nom_Cuenta,
+                    Año = oGasto.Año,
+                    Mes = oGasto.Mes,
+                    Día = oGasto.Día,
+                    Concepto = oGasto.Concepto,
+                    Importe = oGasto.Importe,
+                    Nota = oGasto.Nota,
+                    IdSubTransaccion = oGasto.IdSubTransaccion
                 });
 
                 if (rptaActualiza == true)
@@ -210,7 +206,7 @@ namespace zallaza.Controllers
         public JsonResult Delete(string IdGasto)
         {
 
-            GastosBL OProyectoBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             Int32 id = 0;
 
             string strMensaje = "No se pudo eliminar la información, intentelo más tarde";
@@ -221,13 +217,13 @@ namespace zallaza.Controllers
 
                 id = Convert.ToInt32(IdGasto);
 
-                Boolean rptaActualiza = OProyectoBL.Eliminar(new Gasto
+                Boolean rptaElimina = OGastoBL.Eliminar(new Gasto
                 {
                     IdGasto = id
                 });
 
 
-                if (rptaActualiza == true)
+                if (rptaElimina == true)
                 {
                     correcto = true;
                     strMensaje = "Se elimino el gasto";
@@ -245,50 +241,50 @@ namespace zallaza.Controllers
 
         public JsonResult Listar_Año()
         {
-            GastosBL OProyectosBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             List<Combo> ListaCombo = new List<Combo>();
 
-            ListaCombo = OProyectosBL.ListarAño();
+            ListaCombo = OGastoBL.ListarAño();
                   
             return Json(ListaCombo, JsonRequestBehavior.AllowGet);
         }
 
         public JsonResult Listar_Mes()
         {
-            GastosBL OProyectosBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             List<Combo> ListaCombo = new List<Combo>();
 
-            ListaCombo = OProyectosBL.ListarMes();
+            ListaCombo = OGastoBL.ListarMes();
 
             return Json(ListaCombo, JsonRequestBehavior.AllowGet);
         }
 
         public JsonResult Listar_Dia(string IdMes)
         {
-            GastosBL OProyectosBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             List<Combo> ListaCombo = new List<Combo>();
 
-            ListaCombo = OProyectosBL.ListarDia(IdMes);
+            ListaCombo = OGastoBL.ListarDia(IdMes);
 
             return Json(ListaCombo, JsonRequestBehavior.AllowGet);
         }
 
         public JsonResult Listar_Gasto()
         {
-            GastosBL OProyectosBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             List<Combo> ListaCombo = new List<Combo>();
 
-            ListaCombo = OProyectosBL.ListarTipoGasto();
+            ListaCombo = OGastoBL.ListarTipoGasto();
 
             return Json(ListaCombo, JsonRequestBehavior.AllowGet);
         }
 
         public JsonResult Listar_Cuenta()
         {
-            GastosBL OProyectosBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             List<Combo> ListaCombo = new List<Combo>();
 
-            ListaCombo = OProyectosBL.ListarCuentas();
+            ListaCombo = OGastoBL.ListarCuentas();
 
             return Json(ListaCombo, JsonRequestBehavior.AllowGet);
         }
@@ -297,7 +293,7 @@ namespace zallaza.Controllers
         public ActionResult FileUpload(HttpPostedFileBase[] file)
         {
             string fileName = "";
-            GastosBL OProyectosBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             ExcelHelper OExcelHelper = new ExcelHelper();
             
 
@@ -306,7 +302,7 @@ namespace zallaza.Controllers
             {
 
                 //Insertar encabezado
-                Int32 IdFolioCarga = OProyectosBL.FolioCarga();
+                Int32 IdFolioCarga = OGastoBL.FolioCarga();
 
                 //Insertar Archivo
                 foreach (var fileupload in file)
@@ -327,13 +323,13 @@ namespace zallaza.Controllers
                     fileupload.SaveAs(ruta + fileName);
 
                     //Insertar encabezado de archivo
-                    OProyectosBL.InsertaEncabezado(IdFolioCarga,ruta + fileName);
+                    OGastoBL.InsertaEncabezado(IdFolioCarga,ruta + fileName);
 
                     //Obtiene datos de archivo
                     DataSet dscomp = OExcelHelper.Contenido_Archivo(ruta + fileName);
 
                     //Inserta detalles del archivo
-                    OProyectosBL.InsertaDetalle(IdFolioCarga, dscomp);
+                    OGastoBL.InsertaDetalle(IdFolioCarga, dscomp);
 
 
                 } //foreach (var fileupload in file)
@@ -348,22 +344,21 @@ namespace zallaza.Controllers
 
         public JsonResult Listar_FolioCarga()
         {
-            GastosBL OProyectosBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             List<Combo> ListaCombo = new List<Combo>();
 
-            ListaCombo = OProyectosBL.ListarFolioCarga();
+            ListaCombo = OGastoBL.ListarFolioCarga();
 
             return Json(ListaCombo, JsonRequestBehavior.AllowGet);
         }
 
         public ActionResult ListaQuinela(string Folio)
         {
-            GastosBL OProyectoBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             List<Quinela> ListaQuinela = new List<Quinela>();
 
                 ViewBag.BuscarId = Folio;
-                Int32 Folio1 = Convert.ToInt32(Folio);
-                ListaQuinela = OProyectoBL.ListaQuinela(Folio1);
+                ListaQuinela = OGastoBL.ListaQuinela(Convert.ToInt32(Folio));
                 ViewBag.Order = Folio;
 
 
@@ -375,10 +370,10 @@ namespace zallaza.Controllers
 
         public ActionResult ListaCargaQuinela()
         {
-            GastosBL OProyectoBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             List<ListaCarga> ListaCarga = new List<ListaCarga>();
 
-            ListaCarga = OProyectoBL.ListaCargaQuinela();
+            ListaCarga = OGastoBL.ListaCargaQuinela();
 
             return PartialView(ListaCarga);
         }
@@ -386,7 +381,7 @@ namespace zallaza.Controllers
         public JsonResult ProcesarCarga(string FolioCarga)
         {
 
-            GastosBL OProyectoBL = new GastosBL();
+            GastosBL OGastoBL = new GastosBL();
             Int32 id = 0;
 
             string strMensaje = "No se pudo procesar la información, intentelo más tarde";
@@ -397,13 +392,13 @@ namespace zallaza.Controllers
 
                 id = Convert.ToInt32(FolioCarga);
 
-                Boolean rptaActualiza = OProyectoBL.ProcesarCarga(new ListaCarga
+                Boolean rptaProcesa = OGastoBL.ProcesarCarga(new ListaCarga
                 {
                     Id_Fol_Carga = id
                 });
 
 
-                if (rptaActualiza == true)
+                if (rptaProcesa == true)
                 {
                     correcto = true;
                     strMensaje = "Se proceso el folio";
