@@ -5,7 +5,6 @@ using System.Web.Mvc;
 using zallaza.BussinesLogic;
 using zallaza.Helpers;
 using zallaza.Models;
-using static zallaza.BussinesLogic.TransferenciasBL;
 
 
 namespace zallaza.Controllers
@@ -24,17 +23,17 @@ namespace zallaza.Controllers
         {
             ViewBag.Buscar = valSearch;
 
-            TransferenciasBL metodos = new TransferenciasBL();
-            List<Transferencia> data = new List<Transferencia>();
+            TransferenciasBL OTransferenciaBL = new TransferenciasBL();
+            List<Transferencia> ListaTransferencia = new List<Transferencia>();
             if (string.IsNullOrEmpty(valSearch))
-                data = metodos.Listar();
+                ListaTransferencia = OTransferenciaBL.Listar();
             else
-                data = metodos.Buscar(valSearch);
+                ListaTransferencia = OTransferenciaBL.Buscar(valSearch);
 
 
             ViewBag.Order = val;
 
-            return PartialView(data);
+            return PartialView(ListaTransferencia);
         }
 
     }

@@ -24,10 +24,10 @@ namespace zallaza.DataBase
                 clsStoredProcedure eje = new clsStoredProcedure(sqlCnx);
                 eje.reset();
                 eje.parametros.add("LT");
-                DataSet dsParametros = eje.exec("Transferencia_pUP");
+                DataSet dsTransferencias = eje.exec("Transferencia_pUP");
 
                 //-- Conversion DataSet -> List<Transferencia>
-                foreach (DataRow fila in dsParametros.Tables[0].Rows)
+                foreach (DataRow fila in dsTransferencias.Tables[0].Rows)
                 {
                     Transferencia transferencia = new Transferencia()
                     {
@@ -74,10 +74,10 @@ namespace zallaza.DataBase
                 eje.reset();
                 eje.parametros.add("LB");
                 eje.parametros.add(Busqueda);
-                DataSet dsParametros = eje.exec("Transferencia_pUP");
+                DataSet dsTransferencias = eje.exec("Transferencia_pUP");
 
                 //-- Conversion DataSet -> List<Transferencia>
-                foreach (DataRow fila in dsParametros.Tables[0].Rows)
+                foreach (DataRow fila in dsTransferencias.Tables[0].Rows)
                 {
                     Transferencia transferencia = new Transferencia()
                     {
@@ -132,10 +132,10 @@ namespace zallaza.DataBase
                 eje.parametros.add();
                 eje.parametros.add();
                 eje.parametros.add(IdTransferencia);
-                DataSet dsParametros = eje.exec("Transferencia_pUP");
+                DataSet dsTransferencias = eje.exec("Transferencia_pUP");
 
                 //-- Conversion DataSet -> List<Transferencia>
-                foreach (DataRow fila in dsParametros.Tables[0].Rows)
+                foreach (DataRow fila in dsTransferencias.Tables[0].Rows)
                 {
                     Transferencia transferencia = new Transferencia()
                     {
