@@ -309,46 +309,46 @@ namespace zallaza.DataBase
         public List<Combo> ListarDia(string IdMes)
         {
             List<Combo> combos = new List<Combo>();
-            short x = 0;
+            short numeroMes = 0;
             try
             {
                 switch (IdMes)
                 {
                     case "Enero":
-                        x = 1;
+                        numeroMes = 1;
                         break;
                     case "Febrero":
-                        x = 2;
+                        numeroMes = 2;
                         break;
                     case "Marzo":
-                        x = 3;
+                        numeroMes = 3;
                         break;
                     case "Abril":
-                        x = 4;
+                        numeroMes = 4;
                         break;
                     case "Mayo":
-                        x = 5;
+                        numeroMes = 5;
                         break;
                     case "Junio":
-                        x = 6;
+                        numeroMes = 6;
                         break;
                     case "Julio":
-                        x = 7;
+                        numeroMes = 7;
                         break;
                     case "Agosto":
-                        x = 8;
+                        numeroMes = 8;
                         break;
                     case "Septiembre":
-                        x = 9;
+                        numeroMes = 9;
                         break;
                     case "Octubre":
-                        x = 10;
+                        numeroMes = 10;
                         break;
                     case "Noviembre":
-                        x = 11;
+                        numeroMes = 11;
                         break;
                     case "Diciembre":
-                        x = 12;
+                        numeroMes = 12;
                         break;
                 }
 
@@ -359,7 +359,7 @@ namespace zallaza.DataBase
                 clsStoredProcedure datos = new clsStoredProcedure(cnx);
                 datos.reset();
                 datos.parametros.add("D");
-                datos.parametros.add(x);
+                datos.parametros.add(numeroMes);
 
                 DataSet retorno = datos.exec("CargaCombos_pUP");
 
