@@ -437,7 +437,7 @@ namespace zallaza.DataBase
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
-                string resideImagen = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
+                string sRutaImagenes = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
                 foreach (DataRow row in dsResult.Tables[0].Rows)
                 {
@@ -451,9 +451,9 @@ namespace zallaza.DataBase
                         if (iIdAviso == Convert.ToInt32(imag["Id_Aviso"]))
                         {
                             if (nReg == 1)
-                                img1 = resideImagen + imag["Nom_Archivo"].ToString();
+                                img1 = sRutaImagenes + imag["Nom_Archivo"].ToString();
                             if (nReg == 2)
-                                img2 = resideImagen + imag["Nom_Archivo"].ToString();
+                                img2 = sRutaImagenes + imag["Nom_Archivo"].ToString();
                             nReg++;
                         }
 
@@ -531,7 +531,7 @@ namespace zallaza.DataBase
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
-                string resideImagen = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
+                string sRutaImagenes = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
 
                 foreach (DataRow row in dsResult.Tables[0].Rows)
@@ -546,9 +546,9 @@ namespace zallaza.DataBase
                         if (iIdAviso == Convert.ToInt32(imag["Id_Aviso"]))
                         {
                             if (nReg == 1)
-                                img1 = resideImagen + imag["Nom_Archivo"].ToString();
+                                img1 = sRutaImagenes + imag["Nom_Archivo"].ToString();
                             if (nReg == 2)
-                                img2 = resideImagen + imag["Nom_Archivo"].ToString();
+                                img2 = sRutaImagenes + imag["Nom_Archivo"].ToString();
                             nReg++;
                         }
 
@@ -582,11 +582,11 @@ namespace zallaza.DataBase
 
         private int GetIdCategoria(Acceso entrada, string DescCategoria)
         {
-            ComboDB oMec = new ComboDB();
+            ComboDB oComboDB = new ComboDB();
 
-            List<Combo> cXC = oMec.Listar_mp_Categoria(entrada);
+            List<Combo> categorias = oComboDB.Listar_mp_Categoria(entrada);
 
-            Combo oReg = cXC.Find(delegate (Combo x) { return x.DescCombo == DescCategoria; });
+            Combo oReg = categorias.Find(delegate (Combo x) { return x.DescCombo == DescCategoria; });
             if (oReg != null)
             {
                 return Convert.ToInt32(oReg.IdCombo);
@@ -653,18 +653,18 @@ namespace zallaza.DataBase
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
-                string resideImagen = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
+                string sRutaImagenes = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
                 foreach (DataRow row in dsResult.Tables[0].Rows)
                 {
-                    int iIdAviso = Convert.ToInt32(row["Id_Anuncio"]);
+                    int iIdAnuncio = Convert.ToInt32(row["Id_Anuncio"]);
                     string url = string.Empty;
                  
                     foreach (DataRow imag in dsResult.Tables[1].Rows)
                     {
-                        if (iIdAviso == Convert.ToInt32(imag["Id_Anuncio"]))
+                        if (iIdAnuncio == Convert.ToInt32(imag["Id_Anuncio"]))
                         {
-                            url = resideImagen + imag["Nom_Archivo"].ToString();
+                            url = sRutaImagenes + imag["Nom_Archivo"].ToString();
                             break;
                         }
 
@@ -695,11 +695,11 @@ namespace zallaza.DataBase
 
         private int GetIdTipoCita(Acceso entrada, string DescTipoCita)
         {
-            ComboDB oMec = new ComboDB();
+            ComboDB oComboDB = new ComboDB();
 
-            List<Combo> cXC = oMec.Listar_Tipo_Cita(entrada);
+            List<Combo> tiposCita = oComboDB.Listar_Tipo_Cita(entrada);
 
-            Combo oReg = cXC.Find(delegate (Combo x) { return x.DescCombo == DescTipoCita; });
+            Combo oReg = tiposCita.Find(delegate (Combo x) { return x.DescCombo == DescTipoCita; });
             if (oReg != null)
             {
                 return Convert.ToInt32(oReg.IdCombo);
@@ -1030,8 +1030,6 @@ namespace zallaza.DataBase
 
         public Boolean GeneraPlanEjecucion (Acceso entrada)
         {
-            List<Ejecuta> myReturn = new List<Ejecuta>();
-
             RequestWebApi oRequest = new RequestWebApi();
             Reply replyWS = new Reply();
 
@@ -1081,8 +1079,6 @@ namespace zallaza.DataBase
 
         public Boolean GeneraCargosEnBasePlanEjecucion(Acceso entrada)
         {
-            List<Ejecuta> myReturn = new List<Ejecuta>();
-
             RequestWebApi oRequest = new RequestWebApi();
             Reply replyWS = new Reply();
 
