@@ -57,7 +57,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
@@ -141,7 +141,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
@@ -222,7 +222,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
@@ -329,7 +329,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
@@ -433,7 +433,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.StartsWith("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
@@ -527,7 +527,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.StartsWith("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
@@ -649,7 +649,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.StartsWith("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
@@ -761,7 +761,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
@@ -843,7 +843,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
@@ -918,7 +918,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
 
@@ -989,7 +989,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
@@ -1064,7 +1064,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
 
                 return true;
@@ -1113,7 +1113,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
 
                 return true;
@@ -1166,7 +1166,7 @@ namespace zallaza.DataBase
 
                 string data = replyWS.data.ToString();
                 if (data.Contains("ERROR"))
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
 
 
                 var dsResult = JsonConvert.DeserializeObject<DataSet>(data);
