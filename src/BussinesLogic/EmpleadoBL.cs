@@ -91,11 +91,11 @@ namespace zallaza.BussinesLogic
                 throw new Exception(e.Message);
             }
         }
-        public String Entrada_Salida_Comlejo(Acceso pentrada, Int32 pId_Empleado)
+        public String Entrada_Salida_Complejo(Acceso pentrada, Int32 pId_Empleado)
         {
             try
             {
-                return empleadodb.Entrada_Salida_Comlejo(pentrada, pId_Empleado);
+                return empleadodb.Entrada_Salida_Complejo(pentrada, pId_Empleado);
             }
             catch (Exception e)
             {

@@ -30,11 +30,10 @@ namespace zallaza.Controllers
             Acceso oSesion = SessionHelper.DatosEntrada();
             if (oSesion == null) return RedirectToAction("Index", "Acceso");
 
-            var variable = 0;
             try
             {
                 Lista = oAnuncioBL.Listar(oSesion);
-                ViewBag.EnProceso = variable;
+                ViewBag.EnProceso = 0;
                 return PartialView(Lista);
             }
             catch (Exception ex)

@@ -49,11 +49,10 @@ namespace zallaza.Controllers
                 ViewBag.Administrador = 0;
             }
 
-            var variable = 0;
             try
             {
                 Lista = oAvisoBL.Listar(oSesion);
-                ViewBag.EnProceso = variable;
+                ViewBag.EnProceso = 0;
                 return PartialView(Lista);
             }
             catch (Exception ex)
@@ -87,8 +86,8 @@ namespace zallaza.Controllers
             try
             {
                 Acceso oSesion = SessionHelper.DatosEntrada();
-                int nID_Likeo = Convert.ToInt32(ID);
-                Lista = oAvisoBL.Dato_Aviso(oSesion, nID_Likeo);
+                int nID_Aviso = Convert.ToInt32(ID);
+                Lista = oAvisoBL.Dato_Aviso(oSesion, nID_Aviso);
                 return Json(Lista, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -178,11 +177,11 @@ namespace zallaza.Controllers
 
             try
             {
-                int nID_Likeo = Convert.ToInt32(ID);
+                int nID_Aviso = Convert.ToInt32(ID);
 
-                if (nID_Likeo > 0)
+                if (nID_Aviso > 0)
                 {
-                    estatus = oAvisoBL.Eliminar(oSesion, nID_Likeo);
+                    estatus = oAvisoBL.Eliminar(oSesion, nID_Aviso);
                     if (estatus)
                     {
                         mensaje = "Se actualizó la información";

@@ -211,7 +211,7 @@ namespace zallaza.Controllers
             try
             {
                 int nID_Empleado = Convert.ToInt32(ID);
-                string mensaje = oEmpleadoBL.Entrada_Salida_Comlejo(oSesion, nID_Empleado);
+                string mensaje = oEmpleadoBL.Entrada_Salida_Complejo(oSesion, nID_Empleado);
                 return Json(new Response { IsSuccess = true, Message = mensaje, Id = 0 }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)

@@ -715,7 +715,7 @@ namespace zallaza.DataBase
                 throw new Exception(ex.Message);
             }
         }
-        public string Entrada_Salida_Comlejo(Acceso entrada, int pId_Empleado)
+        public string Entrada_Salida_Complejo(Acceso entrada, int pId_Empleado)
         {
             List<Empleado> lista = new List<Empleado>();
             RequestWebApi method = new RequestWebApi();
