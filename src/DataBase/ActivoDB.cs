@@ -191,9 +191,9 @@ namespace zallaza.DataBase
                     {
                         if (cadena.Contains("/"))
                         {
-                            String[] cadenas2 = cadena.Split(new char[] { '/' });
-                            String Archivo_Imagen2 = cadenas2[cadenas2.Length - 1]; 
-                            Archivos_rutaIMG = Archivos_rutaIMG + "|" + Archivo_Imagen2;
+                            String[] segmentos = cadena.Split(new char[] { '/' });
+                            String nombre_archivo = segmentos[segmentos.Length - 1]; 
+                            Archivos_rutaIMG = Archivos_rutaIMG + "|" + nombre_archivo;
                         }
                         else
                         {
@@ -265,9 +265,9 @@ namespace zallaza.DataBase
                     {
                         if (cadena.Contains("/"))
                         {
-                            String[] cadenas2 = cadena.Split(new char[] { '/' });
-                            String Archivo_Imagen2 = cadenas2[cadenas2.Length - 1]; 
-                            Archivos_rutaIMG = Archivos_rutaIMG + "|" + Archivo_Imagen2;
+                            String[] segmentos = cadena.Split(new char[] { '/' });
+                            String nombre_archivo = segmentos[segmentos.Length - 1]; 
+                            Archivos_rutaIMG = Archivos_rutaIMG + "|" + nombre_archivo;
                         }
                         else
                         {

@@ -14,7 +14,7 @@ namespace zallaza.DataBase
         public List<Anuncio> Listar(Acceso entrada)
         {
             List<Anuncio> lista = new List<Anuncio>();
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -47,7 +47,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = 0;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -113,7 +113,7 @@ namespace zallaza.DataBase
         public List<Anuncio> Dato_Anuncio(Acceso entrada, int pId)
         {
             List<Anuncio> lista = new List<Anuncio>();
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -146,7 +146,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = 0;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -210,7 +210,7 @@ namespace zallaza.DataBase
         public List<Anuncio> Dato_Anuncio_Consulta(Acceso entrada, int pId)
         {
             List<Anuncio> lista = new List<Anuncio>();
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -243,7 +243,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = 0;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -319,7 +319,7 @@ namespace zallaza.DataBase
 
         public bool Registrar(Acceso entrada, Anuncio anuncio)
         {
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -338,9 +338,9 @@ namespace zallaza.DataBase
                     {
                         if (laImg.Contains("/"))
                         {
-                            string[] pImgA = laImg.Split('/');
-                            string pImg = pImgA[pImgA.Length - 1];
-                            archivoImagen = archivoImagen + "|" + pImg;
+                            string[] rutaImg = laImg.Split('/');
+                            string nombreImg = rutaImg[rutaImg.Length - 1];
+                            archivoImagen = archivoImagen + "|" + nombreImg;
                         }
                         else
                         {
@@ -381,7 +381,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = idcategoria;
                 oAnuncio.Archivos_IMG = archivoImagen;
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -405,7 +405,7 @@ namespace zallaza.DataBase
 
         public bool Actualizar(Acceso entrada, Anuncio anuncio)
         {
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -424,9 +424,9 @@ namespace zallaza.DataBase
                     {
                         if (laImg.Contains("/"))
                         {
-                            string[] pImgA = laImg.Split('/');
-                            string pImg = pImgA[pImgA.Length - 1];
-                            archivoImagen = archivoImagen + "|" + pImg;
+                            string[] rutaImg = laImg.Split('/');
+                            string nombreImg = rutaImg[rutaImg.Length - 1];
+                            archivoImagen = archivoImagen + "|" + nombreImg;
                         }
                         else
                         {
@@ -465,7 +465,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = idcategoria;
                 oAnuncio.Archivos_IMG = archivoImagen;
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -489,7 +489,7 @@ namespace zallaza.DataBase
         public bool Eliminar(Acceso entrada, int pId)
         {
             List<Anuncio> lista = new List<Anuncio>();
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -522,7 +522,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = 0;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -545,7 +545,7 @@ namespace zallaza.DataBase
 
         public bool MarcaAnuncioVisto(Acceso entrada, int Id_Anuncio)
         {
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -575,7 +575,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Colonia = id_colonia;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/AnuncioVisto_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/AnuncioVisto_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {

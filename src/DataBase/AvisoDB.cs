@@ -309,21 +309,21 @@ namespace zallaza.DataBase
             {
                 string Archivo_Externos = string.Empty;
                 if (aviso.Archivos_IMG_add != null) Archivo_Externos = aviso.Archivos_IMG_add;
-                string[] a = Archivo_Externos.Split('|');
+                string[] Lista_Archivos = Archivo_Externos.Split('|');
                 Archivo_Externos = "";
-                foreach (string aa in a)
+                foreach (string Archivo in Lista_Archivos)
                 {
-                    if (aa.Contains("Aviso"))
+                    if (Archivo.Contains("Aviso"))
                     {
-                        if (aa.Contains("/"))
+                        if (Archivo.Contains("/"))
                         {
-                            string[] aa2 = aa.Split('/');
-                            string Archivo_Final = aa2[aa2.Length - 1];
-                            Archivo_Externos = Archivo_Externos + "|" + Archivo_Final; ;
+                            string[] Segmentos = Archivo.Split('/');
+                            string Archivo_Final = Segmentos[Segmentos.Length - 1];
+                            Archivo_Externos = Archivo_Externos + "|" + Archivo_Final;
                         }
                         else
                         {
-                            Archivo_Externos = Archivo_Externos + "|" + aa;
+                            Archivo_Externos = Archivo_Externos + "|" + Archivo;
                         }
                     }
 
@@ -382,21 +382,21 @@ namespace zallaza.DataBase
                 int Id_Colonia = 0;
                 string Archivo_Externos = string.Empty;
                 if (aviso.Archivos_IMG_mod != null) Archivo_Externos = aviso.Archivos_IMG_mod;
-                string[] a = Archivo_Externos.Split('|');
+                string[] Lista_Archivos = Archivo_Externos.Split('|');
                 Archivo_Externos = "";
-                foreach (string aa in a)
+                foreach (string Archivo in Lista_Archivos)
                 {
-                    if (aa.Contains("Aviso"))
+                    if (Archivo.Contains("Aviso"))
                     {
-                        if (aa.Contains("/"))
+                        if (Archivo.Contains("/"))
                         {
-                            string[] aa2 = aa.Split('/');
-                            string Archivo_Final = aa2[aa2.Length - 1];
-                            Archivo_Externos = Archivo_Externos + "|" + Archivo_Final; ;
+                            string[] Segmentos = Archivo.Split('/');
+                            string Archivo_Final = Segmentos[Segmentos.Length - 1];
+                            Archivo_Externos = Archivo_Externos + "|" + Archivo_Final;
                         }
                         else
                         {
-                            Archivo_Externos = Archivo_Externos + "|" + aa;
+                            Archivo_Externos = Archivo_Externos + "|" + Archivo;
                         }
                     }
 

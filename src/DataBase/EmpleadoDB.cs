@@ -76,20 +76,20 @@ namespace zallaza.DataBase
                     string Archivo = string.Empty;
                     string Archivos_IMG_add = string.Empty;
 
-                    bool VR = true;
-                    foreach (DataRow Fila2 in Registros.Tables[1].Rows)
+                    bool Primero = true;
+                    foreach (DataRow Fila_Archivo in Registros.Tables[1].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila2["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Archivo["Id_Empleado"]))
                         {
-                            Archivos_IMG_add = Archivos_IMG_add + "|" + Ruta_Imagen + Fila2["Ruta_Archivo"].ToString();
+                            Archivos_IMG_add = Archivos_IMG_add + "|" + Ruta_Imagen + Fila_Archivo["Ruta_Archivo"].ToString();
                         }
                     }
-                    foreach (DataRow Fila3 in Registros.Tables[2].Rows)
+                    foreach (DataRow Fila_Foto in Registros.Tables[2].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila3["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Foto["Id_Empleado"]))
                         {
-                            foto_IMG_add = foto_IMG_add + "|" + Ruta_Imagen + Fila3["Ruta_Archivo"].ToString();
-                            if (VR) { Foto = Ruta_Imagen + Fila3["Ruta_Archivo"].ToString(); VR = false; }
+                            foto_IMG_add = foto_IMG_add + "|" + Ruta_Imagen + Fila_Foto["Ruta_Archivo"].ToString();
+                            if (Primero) { Foto = Ruta_Imagen + Fila_Foto["Ruta_Archivo"].ToString(); Primero = false; }
                         }
                     }
                     if (Foto.Length == 0)
@@ -97,12 +97,12 @@ namespace zallaza.DataBase
                         string foto = "No_Foto_256.png";
                         Foto = Ruta_Imagen + foto;
                     }
-                    VR = true;
-                    foreach (DataRow Fila4 in Registros.Tables[3].Rows)
+                    Primero = true;
+                    foreach (DataRow Fila_Gafete in Registros.Tables[3].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila4["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Gafete["Id_Empleado"]))
                         {
-                            if (VR) { Archivo = Ruta_Imagen + Fila4["Ruta_Archivo"].ToString(); VR = false; }
+                            if (Primero) { Archivo = Ruta_Imagen + Fila_Gafete["Ruta_Archivo"].ToString(); Primero = false; }
                         }
                     }
                     Empleado reg = new Empleado
@@ -214,20 +214,20 @@ namespace zallaza.DataBase
                     string Archivo = string.Empty;
                     string Archivos_IMG_add = string.Empty;
 
-                    bool VR = true;
-                    foreach (DataRow Fila2 in Registros.Tables[1].Rows)
+                    bool Primero = true;
+                    foreach (DataRow Fila_Archivo in Registros.Tables[1].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila2["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Archivo["Id_Empleado"]))
                         {
-                            Archivos_IMG_add = Archivos_IMG_add + "|" + Ruta_Imagen + Fila2["Ruta_Archivo"].ToString();
+                            Archivos_IMG_add = Archivos_IMG_add + "|" + Ruta_Imagen + Fila_Archivo["Ruta_Archivo"].ToString();
                         }
                     }
-                    foreach (DataRow Fila3 in Registros.Tables[2].Rows)
+                    foreach (DataRow Fila_Foto in Registros.Tables[2].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila3["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Foto["Id_Empleado"]))
                         {
-                            foto_IMG_add = foto_IMG_add + "|" + Ruta_Imagen + Fila3["Ruta_Archivo"].ToString();
-                            if (VR) { Foto = Ruta_Imagen + Fila3["Ruta_Archivo"].ToString(); VR = false; }
+                            foto_IMG_add = foto_IMG_add + "|" + Ruta_Imagen + Fila_Foto["Ruta_Archivo"].ToString();
+                            if (Primero) { Foto = Ruta_Imagen + Fila_Foto["Ruta_Archivo"].ToString(); Primero = false; }
                         }
                     }
                     if (Foto.Length == 0)
@@ -235,12 +235,12 @@ namespace zallaza.DataBase
                         string foto = "No_Foto_256.png";
                         Foto = Ruta_Imagen + foto;
                     }
-                    VR = true;
-                    foreach (DataRow Fila4 in Registros.Tables[3].Rows)
+                    Primero = true;
+                    foreach (DataRow Fila_Gafete in Registros.Tables[3].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila4["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Gafete["Id_Empleado"]))
                         {
-                            if (VR) { Archivo = Ruta_Imagen + Fila4["Ruta_Archivo"].ToString(); VR = false; }
+                            if (Primero) { Archivo = Ruta_Imagen + Fila_Gafete["Ruta_Archivo"].ToString(); Primero = false; }
                         }
                     }
                     Empleado reg = new Empleado

@@ -48,24 +48,24 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.StartsWith("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos.ToString());
                 }
 
-                DataSet ds = JsonConvert.DeserializeObject<DataSet>(groupingResult);
+                DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
                 String url_imagen = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
                 foreach (DataRow row in ds.Tables[0].Rows)
                 {
-                    int etiqueta = Convert.ToInt32(row["Id_Etiqueta"]);
+                    int idEtiqueta = Convert.ToInt32(row["Id_Etiqueta"]);
 
                     String url = String.Empty;
 
                     foreach (DataRow img in ds.Tables[1].Rows)
                     {
-                        if (etiqueta == Convert.ToInt32(img["Id_Etiqueta"]))
+                        if (idEtiqueta == Convert.ToInt32(img["Id_Etiqueta"]))
                         {
                             url = url + "|" + url_imagen + img["Ruta_Archivo"].ToString();
                         }
@@ -130,24 +130,24 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.StartsWith("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos.ToString());
                 }
 
-                DataSet ds = JsonConvert.DeserializeObject<DataSet>(groupingResult);
+                DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
                 String url_imagen = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
                 foreach (DataRow row in ds.Tables[0].Rows)
                 {
-                    int etiqueta = Convert.ToInt32(row["Id_Etiqueta"]);
+                    int idEtiqueta = Convert.ToInt32(row["Id_Etiqueta"]);
 
                     String url = String.Empty;
 
                     foreach (DataRow img in ds.Tables[1].Rows)
                     {
-                        if (etiqueta == Convert.ToInt32(img["Id_Etiqueta"]))
+                        if (idEtiqueta == Convert.ToInt32(img["Id_Etiqueta"]))
                         {
                             url = url + "|" + url_imagen + img["Ruta_Archivo"].ToString();
                         }
@@ -251,10 +251,10 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.Contains("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos.ToString());
                 }
                 
                 return true;
@@ -327,10 +327,10 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.Contains("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos.ToString());
                 }
 
                 return true;
@@ -378,10 +378,10 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.Contains("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos.ToString());
                 }
                 
                 return true;

@@ -17,7 +17,7 @@ namespace zallaza.DataBase
 			CitaRequest ocitaRequest = new CitaRequest();
 			try
 			{
-				string DPath = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
+				string Direccion_wa = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 				oEntradaRequest.Id_Ambiente = 1;
 				oEntradaRequest.Usuario = entrada.Usuario;
 				oEntradaRequest.Clave = entrada.Clave;
@@ -38,7 +38,7 @@ namespace zallaza.DataBase
 				ocitaRequest.Nom_Persona = "";
 				ocitaRequest.Archivos_IMG = Archivos;
 
-				oReply = oRequestWebApi.Send(DPath + @"api/Cita/Cita_pUP", ocitaRequest, "POST");
+				oReply = oRequestWebApi.Send(Direccion_wa + @"api/Cita/Cita_pUP", ocitaRequest, "POST");
 
 				if (oReply.result == 0)
 				{
@@ -66,7 +66,7 @@ namespace zallaza.DataBase
 			CitaRequest ocitaRequest = new CitaRequest();
 			try
 			{
-				string DPath = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
+				string Direccion_wa = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 				oEntradaRequest.Id_Ambiente = 1;
 				oEntradaRequest.Usuario = entrada.Usuario;
 				oEntradaRequest.Clave = entrada.Clave;
@@ -86,7 +86,7 @@ namespace zallaza.DataBase
 				ocitaRequest.Id_Cnsc_Cita = Id_Cnsc_Cita;
 				ocitaRequest.Nom_Persona = "";
 				ocitaRequest.Archivos_IMG = "";
-				oReply = oRequestWebApi.Send(DPath + @"api/Cita/Cita_pUP", ocitaRequest, "POST");
+				oReply = oRequestWebApi.Send(Direccion_wa + @"api/Cita/Cita_pUP", ocitaRequest, "POST");
 
 				if (oReply.result == 0)
 				{
@@ -116,7 +116,7 @@ namespace zallaza.DataBase
 			CitaRequest ocitaRequest = new CitaRequest();
 			try
 			{
-				string DPath = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
+				string Direccion_wa = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 				oEntradaRequest.Id_Ambiente = 1;
 				oEntradaRequest.Usuario = entrada.Usuario;
 				oEntradaRequest.Clave = entrada.Clave;
@@ -137,7 +137,7 @@ namespace zallaza.DataBase
 				ocitaRequest.Nom_Persona = "";
 				ocitaRequest.Archivos_IMG = "";
 
-				oReply = oRequestWebApi.Send(DPath + @"api/Cita/Cita_pUP", ocitaRequest, "POST");
+				oReply = oRequestWebApi.Send(Direccion_wa + @"api/Cita/Cita_pUP", ocitaRequest, "POST");
 
 				if (oReply.result == 0)
 				{
@@ -150,20 +150,20 @@ namespace zallaza.DataBase
 					throw new Exception(result.ToString());
 				}
 
-				var oS = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Data.DataSet>(result);
+				var ds = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Data.DataSet>(result);
 
 				string Dir_archivo = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
-				foreach (System.Data.DataRow d in oS.Tables[0].Rows)
+				foreach (System.Data.DataRow d in ds.Tables[0].Rows)
 				{
 					int Cnsc_Cita = Convert.ToInt32(d["Id_Cnsc_Cita"]);
-					String Arc = string.Empty;
+					String Fotos = string.Empty;
 
-					foreach (System.Data.DataRow IMG in oS.Tables[1].Rows)
+					foreach (System.Data.DataRow IMG in ds.Tables[1].Rows)
 					{
 						if (Cnsc_Cita == Convert.ToInt32(IMG["Id_Cnsc_Cita"]))
 						{
-							Arc = Arc +"|"+ Dir_archivo + IMG["Nom_Archivo"].ToString();
+							Fotos = Fotos +"|"+ Dir_archivo + IMG["Nom_Archivo"].ToString();
 						}
 					}
 
@@ -172,7 +172,7 @@ namespace zallaza.DataBase
 							Id_Cnsc_Cita = Convert.ToInt32(d["Id_Cnsc_Cita"]),
 							Bit_Arribo = Convert.ToInt32(d["Bit_Arribo"]),
 							Bit_Salida = Convert.ToInt32(d["Bit_Salida"]),
-							Archivos = Arc
+							Archivos = Fotos
 					};
 
 					olst.Add(oValores);
@@ -195,7 +195,7 @@ namespace zallaza.DataBase
 			CitaRequest ocitaRequest = new CitaRequest();
 			try
 			{
-				string DPath = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
+				string Direccion_wa = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 				oEntradaRequest.Id_Ambiente = 1;
 				oEntradaRequest.Usuario = entrada.Usuario;
 				oEntradaRequest.Clave = entrada.Clave;
@@ -216,7 +216,7 @@ namespace zallaza.DataBase
 				ocitaRequest.Nom_Persona = "";
 				ocitaRequest.Archivos_IMG = "";
 
-				oReply = oRequestWebApi.Send(DPath + @"api/Cita/Cita_pUP", ocitaRequest, "POST");
+				oReply = oRequestWebApi.Send(Direccion_wa + @"api/Cita/Cita_pUP", ocitaRequest, "POST");
 
 				if (oReply.result == 0)
 				{
@@ -230,8 +230,8 @@ namespace zallaza.DataBase
 					throw new Exception(result.ToString());
 				}
 
-				var oS = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Data.DataSet>(result);
-				foreach (System.Data.DataRow d in oS.Tables[0].Rows)
+				var ds = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Data.DataSet>(result);
+				foreach (System.Data.DataRow d in ds.Tables[0].Rows)
 				{
 					ArriboSalida oValores = new ArriboSalida { Id_Cita = Convert.ToInt32(d["Id_Cita"]),
 							Nom_Persona = d["Nom_Persona"].ToString(),
