@@ -53,7 +53,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
 
@@ -132,7 +132,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
 
@@ -234,7 +234,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -309,7 +309,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -321,7 +321,6 @@ namespace zallaza.DataBase
         }
         public Boolean Eliminar(Acceso entrada, int pId)
         {
-            List<Activo> resp_Activos = new List<Activo>(); 
             RequestWebApi wa_opera = new RequestWebApi();
             Reply resp_reply = new Reply();
             EntradaRequest entBase = new EntradaRequest();
@@ -361,7 +360,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
 

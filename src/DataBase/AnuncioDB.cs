@@ -57,7 +57,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.StartsWith("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -156,7 +156,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.StartsWith("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -253,7 +253,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.StartsWith("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -391,7 +391,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -475,7 +475,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -488,7 +488,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Anuncio> lista = new List<Anuncio>();
             RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -532,7 +531,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -551,7 +550,6 @@ namespace zallaza.DataBase
             AnuncioRequest oAnuncio = new AnuncioRequest();
             try
             {
-                int id_colonia = entrada.Id_Colonia;
                 string direccion = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 oEntrada.Id_Ambiente = 1;
@@ -572,7 +570,7 @@ namespace zallaza.DataBase
                 oAnuncio.PiePagina_Anuncio = "";
                 oAnuncio.FEV_Anuncio = DateTime.Now;
                 oAnuncio.FSV_Anuncio = DateTime.Now;
-                oAnuncio.Id_Colonia = id_colonia;
+                oAnuncio.Id_Colonia = entrada.Id_Colonia;
                 oAnuncio.Archivos_IMG = "";
 
                 result = oRequestWebApi.Send(direccion + "api/Anuncio/AnuncioVisto_pUP", oAnuncio, "POST");
@@ -585,7 +583,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;

@@ -55,11 +55,10 @@ namespace zallaza.DataBase
 
                 if (data.StartsWith("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
-                DataSet ds = new DataSet();
-                ds = (DataSet)JsonConvert.DeserializeObject(data, (typeof(DataSet)));
+                DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
 
                 string uriArchivo = System.Configuration.ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
@@ -152,11 +151,10 @@ namespace zallaza.DataBase
 
                 if (data.StartsWith("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
-                DataSet ds = new DataSet();
-                ds = (DataSet)JsonConvert.DeserializeObject(data, (typeof(DataSet)));
+                DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
                 string uriArchivo = System.Configuration.ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
                foreach (DataRow dr1 in ds.Tables[0].Rows)
                 {
@@ -244,11 +242,10 @@ namespace zallaza.DataBase
 
                 if (data.StartsWith("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
-                DataSet ds = new DataSet();
-                ds = (DataSet)JsonConvert.DeserializeObject(data, (typeof(DataSet)));
+                DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
                 string uriArchivo = System.Configuration.ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
                 foreach (DataRow dr1 in ds.Tables[0].Rows)
                 {
@@ -359,7 +356,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }
@@ -431,7 +428,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }
@@ -447,8 +444,6 @@ namespace zallaza.DataBase
         /// </summary>
         public Boolean Eliminar(Acceso entrada, int pId)
         {
-            List<Aviso> Lista_Avisos = new List<Aviso>();
-
             RequestWebApi webApi = new RequestWebApi();
             Reply webReply = new Reply();
 
@@ -487,7 +482,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
 
@@ -511,7 +506,6 @@ namespace zallaza.DataBase
             AvisoRequest AvisoReq = new AvisoRequest();
             try
             {
-                int Id_Colonia = entrada.Id_Colonia;
                 string uriService = System.Configuration.ConfigurationManager.AppSettings["Direccion_wa"].ToString();
                 dataEntrada.Id_Ambiente = 1;
                 dataEntrada.Usuario = entrada.Usuario;
@@ -530,7 +524,7 @@ namespace zallaza.DataBase
                 AvisoReq.PiePagina_Aviso = "";
                 AvisoReq.FEV_Aviso = DateTime.Now;
                 AvisoReq.FSV_Aviso = DateTime.Now;
-                AvisoReq.Id_Colonia = Id_Colonia;
+                AvisoReq.Id_Colonia = entrada.Id_Colonia;
                 AvisoReq.Archivos_IMG = "";
 
 
@@ -543,7 +537,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;

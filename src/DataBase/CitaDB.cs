@@ -63,7 +63,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -132,7 +132,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -258,7 +258,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -334,7 +334,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -407,7 +407,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -462,7 +462,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -545,7 +545,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -603,7 +603,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -686,7 +686,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -744,7 +744,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -801,7 +801,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -857,7 +857,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -910,7 +910,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 

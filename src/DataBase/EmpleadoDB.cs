@@ -62,7 +62,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.StartsWith("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 DataSet Registros = JsonConvert.DeserializeObject<DataSet>(Cuerpo);
 
@@ -200,7 +200,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.StartsWith("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 DataSet Registros = JsonConvert.DeserializeObject<DataSet>(Cuerpo);
 
@@ -405,12 +405,12 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 DataSet Registros = JsonConvert.DeserializeObject<DataSet>(Cuerpo);
                 Id_Empleado = Convert.ToInt32(Registros.Tables[0].Rows[0]["Id_Empleado"]);
 
-                bool Valor = Foto_Archivo(entrada, Id_Empleado, foto_IMG_add);
+                Foto_Archivo(entrada, Id_Empleado, foto_IMG_add);
 
                 return true;
             }
@@ -528,9 +528,9 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
-                bool Valor = Foto_Archivo(entrada, empleado.Id_Empleado_mod, foto_IMG_mod);
+                Foto_Archivo(entrada, empleado.Id_Empleado_mod, foto_IMG_mod);
                 return true;
             }
             catch (Exception ex)
@@ -540,7 +540,6 @@ namespace zallaza.DataBase
         }
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Empleado> lista = new List<Empleado>();
             RequestWebApi method = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest request = new EntradaRequest();
@@ -588,7 +587,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 return true;
             }
@@ -599,7 +598,6 @@ namespace zallaza.DataBase
         }
         public bool Gafete_Archivo(Acceso entrada, int pId_Empleado, string Archivo)
         {
-            List<Empleado> lista = new List<Empleado>();
             RequestWebApi method = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest request = new EntradaRequest();
@@ -647,7 +645,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 return true;
             }
@@ -658,7 +656,6 @@ namespace zallaza.DataBase
         }
         public bool Foto_Archivo(Acceso entrada, int pId_Empleado, string Archivo)
         {
-            List<Empleado> lista = new List<Empleado>();
             RequestWebApi method = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest request = new EntradaRequest();
@@ -706,7 +703,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 return true;
             }
@@ -717,7 +714,6 @@ namespace zallaza.DataBase
         }
         public string Entrada_Salida_Complejo(Acceso entrada, int pId_Empleado)
         {
-            List<Empleado> lista = new List<Empleado>();
             RequestWebApi method = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest request = new EntradaRequest();
@@ -765,7 +761,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 DataSet Registros = JsonConvert.DeserializeObject<DataSet>(Cuerpo);
                 string Mensaje = Registros.Tables[0].Rows[0]["Mensaje"].ToString();

@@ -51,7 +51,7 @@ namespace zallaza.DataBase
                 var datos = response.data.ToString();
                 if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
@@ -133,7 +133,7 @@ namespace zallaza.DataBase
                 var datos = response.data.ToString();
                 if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
@@ -254,7 +254,7 @@ namespace zallaza.DataBase
                 var datos = response.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -330,7 +330,7 @@ namespace zallaza.DataBase
                 var datos = response.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -342,7 +342,6 @@ namespace zallaza.DataBase
         }
         public Boolean Eliminar(Acceso entrada, int pId)
         {
-            List<Etiqueta> data = new List<Etiqueta>();
             RequestWebApi request = new RequestWebApi();
             Reply response = new Reply();
 
@@ -381,7 +380,7 @@ namespace zallaza.DataBase
                 var datos = response.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;

@@ -48,7 +48,7 @@ namespace zallaza.DataBase
 				var result = oReply.data.ToString();
 				if (result.Contains("ERROR"))
 				{
-					throw new Exception(result.ToString());
+					throw new Exception(result);
 				}
 				return true;
 			}
@@ -96,7 +96,7 @@ namespace zallaza.DataBase
 				var result = oReply.data.ToString();
 				if (result.Contains("ERROR"))
 				{
-					throw new Exception(result.ToString());
+					throw new Exception(result);
 				}
 				return true;
 			}
@@ -147,7 +147,7 @@ namespace zallaza.DataBase
 				var result = oReply.data.ToString();
 				if (result.Contains("ERROR"))
 				{
-					throw new Exception(result.ToString());
+					throw new Exception(result);
 				}
 
 				var ds = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Data.DataSet>(result);
@@ -227,7 +227,7 @@ namespace zallaza.DataBase
 
 				if (result.Contains("ERROR"))
 				{
-					throw new Exception(result.ToString());
+					throw new Exception(result);
 				}
 
 				var ds = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Data.DataSet>(result);
