@@ -1,4 +1,3 @@
-using ClosedXML.Excel;
 using zallaza.BussinesLogic;
 using zallaza.Helpers;
 using zallaza.Models;

@@ -1,4 +1,3 @@
-using ClosedXML.Excel;
 using zallaza.BussinesLogic;
 using zallaza.Helpers;
 using zallaza.Models;
@@ -8,7 +7,6 @@ using System.Configuration;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
-using System.Dynamic;
 
 namespace zallaza.Controllers
 {

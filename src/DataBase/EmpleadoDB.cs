@@ -4,7 +4,6 @@ using zallaza.Clases;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Configuration;
 using Newtonsoft.Json;
 
