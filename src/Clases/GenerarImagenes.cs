@@ -40,10 +40,10 @@ namespace zallaza.Clases
             }
         }
 
-        //compone imagen seun la plantilla
+        //compone imagen según la plantilla
         public Bitmap GenerarImagen(Bitmap Foto, string Leyenda_1, string Leyenda_2, Bitmap CodigoQR)
         {
-            //leo la foto y la muevo a ssu lienzo
+            //leo la foto y la muevo a su lienzo
             Label img_Label_02;
             Label img_Label_01;
             PictureBox img_Panel_Foto;
@@ -118,7 +118,7 @@ namespace zallaza.Clases
         public Control GenerarControlImagen(Bitmap Foto, string Leyenda_1, string Leyenda_2, Bitmap CodigoQR)
         {
             //use el picture 
-            //leo la foto y la muevo a ssu lienzo
+            //leo la foto y la muevo a su lienzo
             Label img_Label_02;
             Label img_Label_01;
             PictureBox img_Panel_Foto;
@@ -180,7 +180,7 @@ namespace zallaza.Clases
 
         public Bitmap GenerarImagen(Bitmap Foto, string Leyenda_1, string Leyenda_2, string Leyenda_3 , string Leyenda_4, Bitmap CodigoQR)
         {
-            //leo la foto y la muevo a ssu lienzo
+            //leo la foto y la muevo a su lienzo
             Label img_Label_02;
             Label img_Label_01;
             Label img_Label_03;
@@ -270,7 +270,7 @@ namespace zallaza.Clases
 
         public Bitmap GenerarImagen(Bitmap Foto, string Leyenda_1, string Leyenda_2, string Leyenda_3, string Leyenda_4, string Leyenda_5, string Leyenda_6, string Leyenda_7, string Leyenda_8, Bitmap CodigoQR)
         {
-            //leo la foto y la muevo a ssu lienzo
+            //leo la foto y la muevo a su lienzo
             Label img_Label_02;
             Label img_Label_01;
             Label img_Label_04;

@@ -648,7 +648,7 @@ namespace zallaza.DataBase
                 DateTime nFec_Cita = new DateTime(año, mes, dia);
                 DateTime nHora_Cita = new DateTime(año, mes, dia, hora, minutos, 0);
 
-                int Id_Cita = 0; // Para gvarlo como nuevo
+                int Id_Cita = 0; // Para guardarlo como nuevo
 
                 //Convertimos el Desc_TipoCita a entero (Id_TipoCita)
                 int Id_TipoCita = GetIdTipoCita(entrada, pDesc_TipoCita);
