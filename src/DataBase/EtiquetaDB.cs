@@ -211,8 +211,8 @@ namespace zallaza.DataBase
                     {
                         if (item.Contains("/"))
                         {
-                            String[] filename = item.Split('/');
-                            String file = filename[filename.Length - 1];
+                            String[] segments = item.Split('/');
+                            String file = segments[segments.Length - 1];
                             Archivos_IMG = Archivos_IMG + "|" + file;
                         }
                         else
@@ -289,8 +289,8 @@ namespace zallaza.DataBase
                     {
                         if (item.Contains("/"))
                         {
-                            String[] filename = item.Split('/');
-                            String file = filename[filename.Length - 1];
+                            String[] segments = item.Split('/');
+                            String file = segments[segments.Length - 1];
                             Archivos_IMG = Archivos_IMG + "|" + file;
                         }
                         else
