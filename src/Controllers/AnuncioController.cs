@@ -1,4 +1,3 @@
-using ClosedXML.Excel;
 using zallaza.BussinesLogic;
 using zallaza.Helpers;
 using zallaza.Models;
@@ -8,7 +7,6 @@ using System.Configuration;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
-using System.Dynamic;
 
 namespace zallaza.Controllers
 {
@@ -30,11 +28,10 @@ namespace zallaza.Controllers
             Acceso oSesion = SessionHelper.DatosEntrada();
             if (oSesion == null) return RedirectToAction("Index", "Acceso");
 
-            var variable = 0;
             try
             {
                 Lista = oAnuncioBL.Listar(oSesion);
-                ViewBag.EnProceso = variable;
+                ViewBag.EnProceso = 0;
                 return PartialView(Lista);
             }
             catch (Exception ex)

@@ -53,7 +53,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
 
@@ -132,7 +132,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
 
@@ -191,9 +191,9 @@ namespace zallaza.DataBase
                     {
                         if (cadena.Contains("/"))
                         {
-                            String[] cadenas2 = cadena.Split(new char[] { '/' });
-                            String Archivo_Imagen2 = cadenas2[cadenas2.Length - 1]; 
-                            Archivos_rutaIMG = Archivos_rutaIMG + "|" + Archivo_Imagen2;
+                            String[] segmentos = cadena.Split(new char[] { '/' });
+                            String nombre_archivo = segmentos[segmentos.Length - 1]; 
+                            Archivos_rutaIMG = Archivos_rutaIMG + "|" + nombre_archivo;
                         }
                         else
                         {
@@ -234,7 +234,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -265,9 +265,9 @@ namespace zallaza.DataBase
                     {
                         if (cadena.Contains("/"))
                         {
-                            String[] cadenas2 = cadena.Split(new char[] { '/' });
-                            String Archivo_Imagen2 = cadenas2[cadenas2.Length - 1]; 
-                            Archivos_rutaIMG = Archivos_rutaIMG + "|" + Archivo_Imagen2;
+                            String[] segmentos = cadena.Split(new char[] { '/' });
+                            String nombre_archivo = segmentos[segmentos.Length - 1]; 
+                            Archivos_rutaIMG = Archivos_rutaIMG + "|" + nombre_archivo;
                         }
                         else
                         {
@@ -309,7 +309,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -321,7 +321,6 @@ namespace zallaza.DataBase
         }
         public Boolean Eliminar(Acceso entrada, int pId)
         {
-            List<Activo> resp_Activos = new List<Activo>(); 
             RequestWebApi wa_opera = new RequestWebApi();
             Reply resp_reply = new Reply();
             EntradaRequest entBase = new EntradaRequest();
@@ -361,7 +360,7 @@ namespace zallaza.DataBase
                 var datos = resp_reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
 

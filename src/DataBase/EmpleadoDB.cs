@@ -4,7 +4,6 @@ using zallaza.Clases;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Configuration;
 using Newtonsoft.Json;
 
@@ -62,7 +61,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.StartsWith("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 DataSet Registros = JsonConvert.DeserializeObject<DataSet>(Cuerpo);
 
@@ -76,20 +75,20 @@ namespace zallaza.DataBase
                     string Archivo = string.Empty;
                     string Archivos_IMG_add = string.Empty;
 
-                    bool VR = true;
-                    foreach (DataRow Fila2 in Registros.Tables[1].Rows)
+                    bool Primero = true;
+                    foreach (DataRow Fila_Archivo in Registros.Tables[1].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila2["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Archivo["Id_Empleado"]))
                         {
-                            Archivos_IMG_add = Archivos_IMG_add + "|" + Ruta_Imagen + Fila2["Ruta_Archivo"].ToString();
+                            Archivos_IMG_add = Archivos_IMG_add + "|" + Ruta_Imagen + Fila_Archivo["Ruta_Archivo"].ToString();
                         }
                     }
-                    foreach (DataRow Fila3 in Registros.Tables[2].Rows)
+                    foreach (DataRow Fila_Foto in Registros.Tables[2].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila3["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Foto["Id_Empleado"]))
                         {
-                            foto_IMG_add = foto_IMG_add + "|" + Ruta_Imagen + Fila3["Ruta_Archivo"].ToString();
-                            if (VR) { Foto = Ruta_Imagen + Fila3["Ruta_Archivo"].ToString(); VR = false; }
+                            foto_IMG_add = foto_IMG_add + "|" + Ruta_Imagen + Fila_Foto["Ruta_Archivo"].ToString();
+                            if (Primero) { Foto = Ruta_Imagen + Fila_Foto["Ruta_Archivo"].ToString(); Primero = false; }
                         }
                     }
                     if (Foto.Length == 0)
@@ -97,12 +96,12 @@ namespace zallaza.DataBase
                         string foto = "No_Foto_256.png";
                         Foto = Ruta_Imagen + foto;
                     }
-                    VR = true;
-                    foreach (DataRow Fila4 in Registros.Tables[3].Rows)
+                    Primero = true;
+                    foreach (DataRow Fila_Gafete in Registros.Tables[3].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila4["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Gafete["Id_Empleado"]))
                         {
-                            if (VR) { Archivo = Ruta_Imagen + Fila4["Ruta_Archivo"].ToString(); VR = false; }
+                            if (Primero) { Archivo = Ruta_Imagen + Fila_Gafete["Ruta_Archivo"].ToString(); Primero = false; }
                         }
                     }
                     Empleado reg = new Empleado
@@ -200,7 +199,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.StartsWith("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 DataSet Registros = JsonConvert.DeserializeObject<DataSet>(Cuerpo);
 
@@ -214,20 +213,20 @@ namespace zallaza.DataBase
                     string Archivo = string.Empty;
                     string Archivos_IMG_add = string.Empty;
 
-                    bool VR = true;
-                    foreach (DataRow Fila2 in Registros.Tables[1].Rows)
+                    bool Primero = true;
+                    foreach (DataRow Fila_Archivo in Registros.Tables[1].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila2["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Archivo["Id_Empleado"]))
                         {
-                            Archivos_IMG_add = Archivos_IMG_add + "|" + Ruta_Imagen + Fila2["Ruta_Archivo"].ToString();
+                            Archivos_IMG_add = Archivos_IMG_add + "|" + Ruta_Imagen + Fila_Archivo["Ruta_Archivo"].ToString();
                         }
                     }
-                    foreach (DataRow Fila3 in Registros.Tables[2].Rows)
+                    foreach (DataRow Fila_Foto in Registros.Tables[2].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila3["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Foto["Id_Empleado"]))
                         {
-                            foto_IMG_add = foto_IMG_add + "|" + Ruta_Imagen + Fila3["Ruta_Archivo"].ToString();
-                            if (VR) { Foto = Ruta_Imagen + Fila3["Ruta_Archivo"].ToString(); VR = false; }
+                            foto_IMG_add = foto_IMG_add + "|" + Ruta_Imagen + Fila_Foto["Ruta_Archivo"].ToString();
+                            if (Primero) { Foto = Ruta_Imagen + Fila_Foto["Ruta_Archivo"].ToString(); Primero = false; }
                         }
                     }
                     if (Foto.Length == 0)
@@ -235,12 +234,12 @@ namespace zallaza.DataBase
                         string foto = "No_Foto_256.png";
                         Foto = Ruta_Imagen + foto;
                     }
-                    VR = true;
-                    foreach (DataRow Fila4 in Registros.Tables[3].Rows)
+                    Primero = true;
+                    foreach (DataRow Fila_Gafete in Registros.Tables[3].Rows)
                     {
-                        if (Id_Empleado == Convert.ToInt32(Fila4["Id_Empleado"]))
+                        if (Id_Empleado == Convert.ToInt32(Fila_Gafete["Id_Empleado"]))
                         {
-                            if (VR) { Archivo = Ruta_Imagen + Fila4["Ruta_Archivo"].ToString(); VR = false; }
+                            if (Primero) { Archivo = Ruta_Imagen + Fila_Gafete["Ruta_Archivo"].ToString(); Primero = false; }
                         }
                     }
                     Empleado reg = new Empleado
@@ -405,12 +404,12 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 DataSet Registros = JsonConvert.DeserializeObject<DataSet>(Cuerpo);
                 Id_Empleado = Convert.ToInt32(Registros.Tables[0].Rows[0]["Id_Empleado"]);
 
-                bool Valor = Foto_Archivo(entrada, Id_Empleado, foto_IMG_add);
+                Foto_Archivo(entrada, Id_Empleado, foto_IMG_add);
 
                 return true;
             }
@@ -528,9 +527,9 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
-                bool Valor = Foto_Archivo(entrada, empleado.Id_Empleado_mod, foto_IMG_mod);
+                Foto_Archivo(entrada, empleado.Id_Empleado_mod, foto_IMG_mod);
                 return true;
             }
             catch (Exception ex)
@@ -540,7 +539,6 @@ namespace zallaza.DataBase
         }
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Empleado> lista = new List<Empleado>();
             RequestWebApi method = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest request = new EntradaRequest();
@@ -588,7 +586,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 return true;
             }
@@ -599,7 +597,6 @@ namespace zallaza.DataBase
         }
         public bool Gafete_Archivo(Acceso entrada, int pId_Empleado, string Archivo)
         {
-            List<Empleado> lista = new List<Empleado>();
             RequestWebApi method = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest request = new EntradaRequest();
@@ -647,7 +644,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 return true;
             }
@@ -658,7 +655,6 @@ namespace zallaza.DataBase
         }
         public bool Foto_Archivo(Acceso entrada, int pId_Empleado, string Archivo)
         {
-            List<Empleado> lista = new List<Empleado>();
             RequestWebApi method = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest request = new EntradaRequest();
@@ -706,7 +702,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 return true;
             }
@@ -715,9 +711,8 @@ namespace zallaza.DataBase
                 throw new Exception(ex.Message);
             }
         }
-        public string Entrada_Salida_Comlejo(Acceso entrada, int pId_Empleado)
+        public string Entrada_Salida_Complejo(Acceso entrada, int pId_Empleado)
         {
-            List<Empleado> lista = new List<Empleado>();
             RequestWebApi method = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest request = new EntradaRequest();
@@ -765,7 +760,7 @@ namespace zallaza.DataBase
                 string Cuerpo = result.data.ToString();
                 if (Cuerpo.Contains("ERROR"))
                 {
-                    throw new Exception(Cuerpo.ToString());
+                    throw new Exception(Cuerpo);
                 }
                 DataSet Registros = JsonConvert.DeserializeObject<DataSet>(Cuerpo);
                 string Mensaje = Registros.Tables[0].Rows[0]["Mensaje"].ToString();

@@ -63,7 +63,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -132,7 +132,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -258,7 +258,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -334,7 +334,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -407,7 +407,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -462,7 +462,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -545,7 +545,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -603,7 +603,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -648,7 +648,7 @@ namespace zallaza.DataBase
                 DateTime nFec_Cita = new DateTime(año, mes, dia);
                 DateTime nHora_Cita = new DateTime(año, mes, dia, hora, minutos, 0);
 
-                int Id_Cita = 0; // Para gvarlo como nuevo
+                int Id_Cita = 0; // Para guardarlo como nuevo
 
                 //Convertimos el Desc_TipoCita a entero (Id_TipoCita)
                 int Id_TipoCita = GetIdTipoCita(entrada, pDesc_TipoCita);
@@ -686,7 +686,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 
@@ -744,7 +744,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -801,7 +801,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -857,7 +857,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -910,7 +910,7 @@ namespace zallaza.DataBase
                 string datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
 

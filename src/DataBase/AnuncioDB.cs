@@ -14,7 +14,7 @@ namespace zallaza.DataBase
         public List<Anuncio> Listar(Acceso entrada)
         {
             List<Anuncio> lista = new List<Anuncio>();
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -47,7 +47,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = 0;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -57,7 +57,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.StartsWith("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -113,7 +113,7 @@ namespace zallaza.DataBase
         public List<Anuncio> Dato_Anuncio(Acceso entrada, int pId)
         {
             List<Anuncio> lista = new List<Anuncio>();
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -146,7 +146,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = 0;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -156,7 +156,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.StartsWith("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -210,7 +210,7 @@ namespace zallaza.DataBase
         public List<Anuncio> Dato_Anuncio_Consulta(Acceso entrada, int pId)
         {
             List<Anuncio> lista = new List<Anuncio>();
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -243,7 +243,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = 0;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -253,7 +253,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.StartsWith("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -319,7 +319,7 @@ namespace zallaza.DataBase
 
         public bool Registrar(Acceso entrada, Anuncio anuncio)
         {
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -338,9 +338,9 @@ namespace zallaza.DataBase
                     {
                         if (laImg.Contains("/"))
                         {
-                            string[] pImgA = laImg.Split('/');
-                            string pImg = pImgA[pImgA.Length - 1];
-                            archivoImagen = archivoImagen + "|" + pImg;
+                            string[] rutaImg = laImg.Split('/');
+                            string nombreImg = rutaImg[rutaImg.Length - 1];
+                            archivoImagen = archivoImagen + "|" + nombreImg;
                         }
                         else
                         {
@@ -381,7 +381,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = idcategoria;
                 oAnuncio.Archivos_IMG = archivoImagen;
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -391,7 +391,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -405,7 +405,7 @@ namespace zallaza.DataBase
 
         public bool Actualizar(Acceso entrada, Anuncio anuncio)
         {
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -424,9 +424,9 @@ namespace zallaza.DataBase
                     {
                         if (laImg.Contains("/"))
                         {
-                            string[] pImgA = laImg.Split('/');
-                            string pImg = pImgA[pImgA.Length - 1];
-                            archivoImagen = archivoImagen + "|" + pImg;
+                            string[] rutaImg = laImg.Split('/');
+                            string nombreImg = rutaImg[rutaImg.Length - 1];
+                            archivoImagen = archivoImagen + "|" + nombreImg;
                         }
                         else
                         {
@@ -465,7 +465,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = idcategoria;
                 oAnuncio.Archivos_IMG = archivoImagen;
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -475,7 +475,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -488,8 +488,7 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Anuncio> lista = new List<Anuncio>();
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
@@ -522,7 +521,7 @@ namespace zallaza.DataBase
                 oAnuncio.Id_Categoria = 0;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/Anuncio_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -532,7 +531,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -545,13 +544,12 @@ namespace zallaza.DataBase
 
         public bool MarcaAnuncioVisto(Acceso entrada, int Id_Anuncio)
         {
-            RequestWebApi oDllWebApi = new RequestWebApi();
+            RequestWebApi oRequestWebApi = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
             AnuncioRequest oAnuncio = new AnuncioRequest();
             try
             {
-                int id_colonia = entrada.Id_Colonia;
                 string direccion = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 oEntrada.Id_Ambiente = 1;
@@ -572,10 +570,10 @@ namespace zallaza.DataBase
                 oAnuncio.PiePagina_Anuncio = "";
                 oAnuncio.FEV_Anuncio = DateTime.Now;
                 oAnuncio.FSV_Anuncio = DateTime.Now;
-                oAnuncio.Id_Colonia = id_colonia;
+                oAnuncio.Id_Colonia = entrada.Id_Colonia;
                 oAnuncio.Archivos_IMG = "";
 
-                result = oDllWebApi.Send(direccion + "api/Anuncio/AnuncioVisto_pUP", oAnuncio, "POST");
+                result = oRequestWebApi.Send(direccion + "api/Anuncio/AnuncioVisto_pUP", oAnuncio, "POST");
 
                 if (result.result == 0)
                 {
@@ -585,7 +583,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;

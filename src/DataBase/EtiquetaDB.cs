@@ -48,24 +48,24 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.StartsWith("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos);
                 }
 
-                DataSet ds = JsonConvert.DeserializeObject<DataSet>(groupingResult);
+                DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
                 String url_imagen = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
                 foreach (DataRow row in ds.Tables[0].Rows)
                 {
-                    int etiqueta = Convert.ToInt32(row["Id_Etiqueta"]);
+                    int idEtiqueta = Convert.ToInt32(row["Id_Etiqueta"]);
 
                     String url = String.Empty;
 
                     foreach (DataRow img in ds.Tables[1].Rows)
                     {
-                        if (etiqueta == Convert.ToInt32(img["Id_Etiqueta"]))
+                        if (idEtiqueta == Convert.ToInt32(img["Id_Etiqueta"]))
                         {
                             url = url + "|" + url_imagen + img["Ruta_Archivo"].ToString();
                         }
@@ -130,24 +130,24 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.StartsWith("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.StartsWith("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos);
                 }
 
-                DataSet ds = JsonConvert.DeserializeObject<DataSet>(groupingResult);
+                DataSet ds = JsonConvert.DeserializeObject<DataSet>(datos);
                 String url_imagen = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
                 foreach (DataRow row in ds.Tables[0].Rows)
                 {
-                    int etiqueta = Convert.ToInt32(row["Id_Etiqueta"]);
+                    int idEtiqueta = Convert.ToInt32(row["Id_Etiqueta"]);
 
                     String url = String.Empty;
 
                     foreach (DataRow img in ds.Tables[1].Rows)
                     {
-                        if (etiqueta == Convert.ToInt32(img["Id_Etiqueta"]))
+                        if (idEtiqueta == Convert.ToInt32(img["Id_Etiqueta"]))
                         {
                             url = url + "|" + url_imagen + img["Ruta_Archivo"].ToString();
                         }
@@ -211,8 +211,8 @@ namespace zallaza.DataBase
                     {
                         if (item.Contains("/"))
                         {
-                            String[] filename = item.Split('/');
-                            String file = filename[filename.Length - 1];
+                            String[] segments = item.Split('/');
+                            String file = segments[segments.Length - 1];
                             Archivos_IMG = Archivos_IMG + "|" + file;
                         }
                         else
@@ -251,10 +251,10 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.Contains("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
@@ -289,8 +289,8 @@ namespace zallaza.DataBase
                     {
                         if (item.Contains("/"))
                         {
-                            String[] filename = item.Split('/');
-                            String file = filename[filename.Length - 1];
+                            String[] segments = item.Split('/');
+                            String file = segments[segments.Length - 1];
                             Archivos_IMG = Archivos_IMG + "|" + file;
                         }
                         else
@@ -327,10 +327,10 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.Contains("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos);
                 }
 
                 return true;
@@ -342,7 +342,6 @@ namespace zallaza.DataBase
         }
         public Boolean Eliminar(Acceso entrada, int pId)
         {
-            List<Etiqueta> data = new List<Etiqueta>();
             RequestWebApi request = new RequestWebApi();
             Reply response = new Reply();
 
@@ -378,10 +377,10 @@ namespace zallaza.DataBase
                     throw new Exception(response.message);
                 }
 
-                var groupingResult = response.data.ToString();
-                if (groupingResult.Contains("ERROR"))
+                var datos = response.data.ToString();
+                if (datos.Contains("ERROR"))
                 {
-                    throw new Exception(groupingResult.ToString());
+                    throw new Exception(datos);
                 }
                 
                 return true;
