@@ -604,12 +604,12 @@ namespace zallaza.Controllers {
 
         [HttpPost]
         public ActionResult FileUpload(HttpPostedFileBase[] file) {
-            string pathCambio = "~" + ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
+            string rutaImagenes = "~" + ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
             string ln_file = "";
 
             try {
                 foreach (var f in file) {
-                    var dir = Server.MapPath(pathCambio);
+                    var dir = Server.MapPath(rutaImagenes);
                     if (!System.IO.Directory.Exists(dir)) { System.IO.Directory.CreateDirectory(dir); }
 
                     ln_file = ToolsHelper.NombreArchivo("Abono_", f.FileName);

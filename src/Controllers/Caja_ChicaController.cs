@@ -97,20 +97,20 @@ namespace zallaza.Controllers
             Acceso oAcceso = SessionHelper.DatosEntrada();
             int estado = 0;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
-            bool Opcion = false;
+            bool Realizado = false;
             try
             {
-                Opcion = oCBL.Registrar(oAcceso, oCaja_Chica);
+                Realizado = oCBL.Registrar(oAcceso, oCaja_Chica);
             }
             catch (Exception ex)
             {
                 return Json(new Response { IsSuccess = false, Message = ex.Message, Id = estado }, JsonRequestBehavior.AllowGet);
             }
-            if (Opcion)
+            if (Realizado)
             {
                 mensaje = "Se ingreso la información";
             }
-            return Json(new Response { IsSuccess = Opcion, Message = mensaje, Id = estado }, JsonRequestBehavior.AllowGet);
+            return Json(new Response { IsSuccess = Realizado, Message = mensaje, Id = estado }, JsonRequestBehavior.AllowGet);
         }
 
         public ActionResult Modify()
@@ -124,20 +124,20 @@ namespace zallaza.Controllers
             Acceso oAcceso = SessionHelper.DatosEntrada();
             int estado = 0;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
-            bool Opcion = false;
+            bool Realizado = false;
             try
             {
-                Opcion = oCBL.Actualizar(oAcceso, oCaja_Chica);
+                Realizado = oCBL.Actualizar(oAcceso, oCaja_Chica);
             }
             catch (Exception ex)
             {
                 return Json(new Response { IsSuccess = false, Message = ex.Message, Id = estado }, JsonRequestBehavior.AllowGet);
             }
-            if (Opcion)
+            if (Realizado)
             {
                 mensaje = "Se actualizó la información";
             }
-            return Json(new Response { IsSuccess = Opcion, Message = mensaje, Id = estado }, JsonRequestBehavior.AllowGet);
+            return Json(new Response { IsSuccess = Realizado, Message = mensaje, Id = estado }, JsonRequestBehavior.AllowGet);
         }
 
         public ActionResult Delete()
@@ -151,14 +151,14 @@ namespace zallaza.Controllers
             Acceso oAcceso = SessionHelper.DatosEntrada();
             int estado = 0;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
-            bool Opcion = false;
+            bool Realizado = false;
             try
             {
                 int IDCC = Convert.ToInt32(ID);
                 if(IDCC > 0)
                 {
-                    Opcion = oCBL.Eliminar(oAcceso,IDCC);
-                    if (Opcion)
+                    Realizado = oCBL.Eliminar(oAcceso,IDCC);
+                    if (Realizado)
                     {
                         mensaje = "Se actualizó la información";
                     }
@@ -172,7 +172,7 @@ namespace zallaza.Controllers
             {
                 return Json(new Response { IsSuccess = false, Message = ex.Message, Id = estado }, JsonRequestBehavior.AllowGet);
             }
-            return Json(new Response { IsSuccess = Opcion, Message = mensaje, Id = estado }, JsonRequestBehavior.AllowGet);
+            return Json(new Response { IsSuccess = Realizado, Message = mensaje, Id = estado }, JsonRequestBehavior.AllowGet);
         }
 
     }

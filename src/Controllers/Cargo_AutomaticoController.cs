@@ -36,21 +36,21 @@ namespace zallaza.Controllers
             DateTime Maniana = DateTime.Now.AddDays(1);
 
             Cargo_AutomaticoBL oCargo_AutomaticoBL = new Cargo_AutomaticoBL();
-            List<Cargo_Automatico> lstCargo_AutomaticoBL = new List<Cargo_Automatico>();
+            List<Cargo_Automatico> lstCargo_Automatico = new List<Cargo_Automatico>();
 
             Acceso oAcceso = SessionHelper.DatosEntrada();
             if (oAcceso == null) return RedirectToAction("Index", "Acceso");
 
             try
             {
-                lstCargo_AutomaticoBL = oCargo_AutomaticoBL.Listar(oAcceso, ref Bit_Actual, ref Bit_Futura);
+                lstCargo_Automatico = oCargo_AutomaticoBL.Listar(oAcceso, ref Bit_Actual, ref Bit_Futura);
 
                 ViewBag.Bit_Actual = Bit_Actual;
                 ViewBag.Bit_Futura = Bit_Futura;
 
                 ViewBag.Manana = Maniana.ToString("dd-MMMM-yyyy");
 
-                return PartialView(lstCargo_AutomaticoBL);
+                return PartialView(lstCargo_Automatico);
             }
             catch (Exception ex)
             {
@@ -65,9 +65,9 @@ namespace zallaza.Controllers
             {
                 Acceso oAcceso = SessionHelper.DatosEntrada();
 
-                List<Combo> llstGeneral = oComboBL.Listar_Tipo_Cargo(oAcceso);
+                List<Combo> lstCombo = oComboBL.Listar_Tipo_Cargo(oAcceso);
 
-                return Json(llstGeneral, JsonRequestBehavior.AllowGet);
+                return Json(lstCombo, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
@@ -82,9 +82,9 @@ namespace zallaza.Controllers
             {
                 Acceso oAcceso = SessionHelper.DatosEntrada();
 
-                List<Combo> llstGeneral = oComboBL.Listar_Calendario(oAcceso);
+                List<Combo> lstCombo = oComboBL.Listar_Calendario(oAcceso);
 
-                return Json(llstGeneral, JsonRequestBehavior.AllowGet);
+                return Json(lstCombo, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
@@ -96,17 +96,17 @@ namespace zallaza.Controllers
             int Bit_Actual = 0;
             int Bit_Futura = 0;
             Cargo_AutomaticoBL oCargo_AutomaticoBL = new Cargo_AutomaticoBL();
-            List<Cargo_Automatico> lstCargo_AutomaticoBL = new List<Cargo_Automatico>();
+            List<Cargo_Automatico> lstCargo_Automatico = new List<Cargo_Automatico>();
             try
             {
                 Acceso oAcceso = SessionHelper.DatosEntrada();
                 int id = Convert.ToInt32(ID);
-                lstCargo_AutomaticoBL = oCargo_AutomaticoBL.Dato_Cargo_Automatico(oAcceso, id, ref Bit_Actual, ref Bit_Futura);
+                lstCargo_Automatico = oCargo_AutomaticoBL.Dato_Cargo_Automatico(oAcceso, id, ref Bit_Actual, ref Bit_Futura);
 
                 ViewBag.Bit_Actual = Bit_Actual;
                 ViewBag.Bit_Futura = Bit_Futura;
 
-                return Json(lstCargo_AutomaticoBL, JsonRequestBehavior.AllowGet);
+                return Json(lstCargo_Automatico, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {

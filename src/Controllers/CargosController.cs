@@ -99,8 +99,8 @@ namespace zallaza.Controllers
                 
                 Acceso oAcceso = new Acceso();
                 oAcceso = SessionHelper.DatosEntrada();
-                int IdEstado = Convert.ToInt32(ID);
-                oLista = oBL.Dato_Cargos(oAcceso, IdEstado);
+                int IdCargos = Convert.ToInt32(ID);
+                oLista = oBL.Dato_Cargos(oAcceso, IdCargos);
                 return Json(oLista, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -188,10 +188,10 @@ namespace zallaza.Controllers
             oAcceso = SessionHelper.DatosEntrada();
             try
             {
-                int IdEstado = Convert.ToInt32(ID);
-                if (IdEstado > 0)
+                int IdCargos = Convert.ToInt32(ID);
+                if (IdCargos > 0)
                 {
-                    Realizado = oBL.Eliminar(oAcceso, IdEstado);
+                    Realizado = oBL.Eliminar(oAcceso, IdCargos);
                     if (Realizado)
                     {
                         Mensaje = "Se actualizó la información";
@@ -545,13 +545,13 @@ namespace zallaza.Controllers
         public ActionResult FileUpload(HttpPostedFileBase[] file)
         {
 
-            String Comentario = string.Concat("~", ConfigurationManager.AppSettings["Archivo_Imagen"].ToString());
+            String RutaImagenes = string.Concat("~", ConfigurationManager.AppSettings["Archivo_Imagen"].ToString());
             String imag = "";
             try
             {
                 foreach (HttpPostedFileBase post in file)
                 {
-                    String Direccion = Server.MapPath(Comentario);
+                    String Direccion = Server.MapPath(RutaImagenes);
 
                     if (!Directory.Exists(Direccion))
                     {
