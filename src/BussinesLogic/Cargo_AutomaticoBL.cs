@@ -7,13 +7,13 @@ namespace zallaza.BussinesLogic
 {
     public class Cargo_AutomaticoBL
     {
-        private Cargo_AutomaticoDB Cargo_Automaticodb = new Cargo_AutomaticoDB();
+        private Cargo_AutomaticoDB cargo_automaticodb = new Cargo_AutomaticoDB();
 
         public List<Cargo_Automatico> Listar(Acceso pentrada, ref int Bit_Actual, ref int Bit_Futura)
         {
             try
             {
-                return Cargo_Automaticodb.Listar(pentrada, ref Bit_Actual, ref Bit_Futura);
+                return cargo_automaticodb.Listar(pentrada, ref Bit_Actual, ref Bit_Futura);
             }
             catch (Exception e)
             {
@@ -25,7 +25,7 @@ namespace zallaza.BussinesLogic
         {
             try
             {
-                return Cargo_Automaticodb.Dato_Cargo_Automatico(pentrada, Id, ref Bit_Actual, ref Bit_Futura);
+                return cargo_automaticodb.Dato_Cargo_Automatico(pentrada, Id, ref Bit_Actual, ref Bit_Futura);
             }
             catch (Exception e)
             {
@@ -34,11 +34,11 @@ namespace zallaza.BussinesLogic
 
         }
 
-        public Boolean Registrar(Acceso pentrada, Cargo_Automatico Cargo_Automatico)
+        public Boolean Registrar(Acceso pentrada, Cargo_Automatico cargo_automatico)
         {
             try
             {
-                return Cargo_Automaticodb.Registrar(pentrada, Cargo_Automatico);
+                return cargo_automaticodb.Registrar(pentrada, cargo_automatico);
             }
             catch (Exception e)
             {
@@ -46,11 +46,11 @@ namespace zallaza.BussinesLogic
             }
         }
 
-        public Boolean Actualizar(Acceso pentrada, Cargo_Automatico Cargo_Automatico)
+        public Boolean Actualizar(Acceso pentrada, Cargo_Automatico cargo_automatico)
         {
             try
             {
-                return Cargo_Automaticodb.Actualizar(pentrada, Cargo_Automatico);
+                return cargo_automaticodb.Actualizar(pentrada, cargo_automatico);
             }
             catch (Exception e)
             {
@@ -62,7 +62,7 @@ namespace zallaza.BussinesLogic
         {
             try
             {
-                return Cargo_Automaticodb.Eliminar(pentrada, pId);
+                return cargo_automaticodb.Eliminar(pentrada, pId);
             }
             catch (Exception e)
             {

@@ -65,7 +65,7 @@ namespace zallaza.DataBase
                     Bit_Actual = Convert.ToInt32(item["Bit_Actual"]);
                     Bit_Futura = Convert.ToInt32(item["Bit_Futura"]);
 
-                    var Caja_Chica = new Caja_Chica
+                    var caja_chica = new Caja_Chica
                     {
                         Id_CajaChica = Convert.ToInt32(item["Id_CajaChica"]),
                         Id_FEV = Convert.ToDateTime(item["Id_FEV"]),
@@ -79,7 +79,7 @@ namespace zallaza.DataBase
                         Bit_Editable = Convert.ToInt32(item["Bit_Editable"])
                     };
 
-                    lista.Add(Caja_Chica);
+                    lista.Add(caja_chica);
                 }
 
                 return lista;
@@ -142,7 +142,7 @@ namespace zallaza.DataBase
                     Bit_Actual = Convert.ToInt32(item["Bit_Actual"]);
                     Bit_Futura = Convert.ToInt32(item["Bit_Futura"]);
 
-                    var Caja_Chica = new Caja_Chica
+                    var caja_chica = new Caja_Chica
                     {
                         Id_CajaChica = Convert.ToInt32(item["Id_CajaChica"]),
                         Id_CajaChica_mod = Convert.ToInt32(item["Id_CajaChica"]),
@@ -157,7 +157,7 @@ namespace zallaza.DataBase
                         Bit_Editable = Convert.ToInt32(item["Bit_Editable"])
                     };
 
-                    lista.Add(Caja_Chica);
+                    lista.Add(caja_chica);
                 }
 
                 return lista;
@@ -170,8 +170,8 @@ namespace zallaza.DataBase
 
         private int GetIdPeriodo(Models.Acceso entrada, string Desc_Periodo)
         {
-            ComboDB ComboDB = new ComboDB();
-            var lista = ComboDB.Listar_Periodo(entrada);
+            ComboDB comboDB = new ComboDB();
+            var lista = comboDB.Listar_Periodo(entrada);
             var item = lista.Find(x => x.DescCombo == Desc_Periodo);
             if (item != null)
             {

@@ -176,11 +176,11 @@ namespace zallaza.DataBase
         //===============================================================================================
         private int GetIdTipoCargoAut(Acceso entrada, string Desc_TipoCargo)
         {
-            ComboDB combo1 = new ComboDB();
-            List<Combo> Lista1 = combo1.Listar_Tipo_Cargo(entrada);
-            Combo data1 = Lista1.Find(x => x.DescCombo == Desc_TipoCargo);
-            if (data1 != null)
-            { return Convert.ToInt32(data1.IdCombo); }
+            ComboDB comboDB = new ComboDB();
+            List<Combo> lista = comboDB.Listar_Tipo_Cargo(entrada);
+            Combo dato = lista.Find(x => x.DescCombo == Desc_TipoCargo);
+            if (dato != null)
+            { return Convert.ToInt32(dato.IdCombo); }
             else
             { return 0; }
         }
@@ -189,18 +189,18 @@ namespace zallaza.DataBase
         //===============================================================================================
         private int GetIdCalendario(Acceso entrada, string Desc_Calendario)
         {
-            ComboDB combo2 = new ComboDB();
-            List<Combo> Lista2 = combo2.Listar_Calendario(entrada);
-            Combo data2 = Lista2.Find(x => x.DescCombo == Desc_Calendario);
-            if (data2 != null)
-            { return Convert.ToInt32(data2.IdCombo); }
+            ComboDB comboDB = new ComboDB();
+            List<Combo> lista = comboDB.Listar_Calendario(entrada);
+            Combo dato = lista.Find(x => x.DescCombo == Desc_Calendario);
+            if (dato != null)
+            { return Convert.ToInt32(dato.IdCombo); }
             else
             { return 0; }
         }
         //==============================================================================================
         // << REGISTRAR | Cargo_Automatico >>
         //===============================================================================================
-        public bool Registrar(Acceso entrada, Cargo_Automatico Cargo_Automatico)
+        public bool Registrar(Acceso entrada, Cargo_Automatico cargo_automatico)
         {
             RequestWebApi REQ = new RequestWebApi();
             Reply reply = new Reply();
@@ -208,8 +208,8 @@ namespace zallaza.DataBase
             Cargo_AutomaticoRequest Parametros = new Cargo_AutomaticoRequest();
             try
             {
-                int iIdTipoCargo  = GetIdTipoCargoAut(entrada, Cargo_Automatico.cbTipoCargoadd);
-                int iIdCalendario = GetIdCalendario(entrada, Cargo_Automatico.cbCalendarioadd);
+                int iIdTipoCargo  = GetIdTipoCargoAut(entrada, cargo_automatico.cbTipoCargoadd);
+                int iIdCalendario = GetIdCalendario(entrada, cargo_automatico.cbCalendarioadd);
                 //============================================================
                 var oApi = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
@@ -231,7 +231,7 @@ namespace zallaza.DataBase
                 Parametros.Id_FEV_Cargo = DateTime.Now.AddDays(1);
                 Parametros.FSV_Cargo = new DateTime(2100, 1, 1);
                 Parametros.Id_Calendario =iIdCalendario;
-                Parametros.Imp_Cargo = Cargo_Automatico.Imp_Cargo;
+                Parametros.Imp_Cargo = cargo_automatico.Imp_Cargo;
                 Parametros.Id_CargoAuto = 0;
 
                 //==========================================================================
@@ -253,7 +253,7 @@ namespace zallaza.DataBase
         //==============================================================================================
         // << ACTUALIZAR | Cargo_Automatico >>
         //===============================================================================================
-        public bool Actualizar(Acceso entrada, Cargo_Automatico Cargo_Automatico)
+        public bool Actualizar(Acceso entrada, Cargo_Automatico cargo_automatico)
         {
             RequestWebApi REQ = new RequestWebApi();
             Reply reply = new Reply();
@@ -261,8 +261,8 @@ namespace zallaza.DataBase
             Cargo_AutomaticoRequest Parametros = new Cargo_AutomaticoRequest();
             try
             {
-                int iIdTipoCargo = GetIdTipoCargoAut(entrada, Cargo_Automatico.cbTipoCargomod);
-                int iIdCalendario = GetIdCalendario(entrada, Cargo_Automatico.cbCalendariomod);
+                int iIdTipoCargo = GetIdTipoCargoAut(entrada, cargo_automatico.cbTipoCargomod);
+                int iIdCalendario = GetIdCalendario(entrada, cargo_automatico.cbCalendariomod);
                 //============================================================
                 var oApi = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
@@ -284,8 +284,8 @@ namespace zallaza.DataBase
                 Parametros.Id_FEV_Cargo = DateTime.Now;
                 Parametros.FSV_Cargo = DateTime.Now;
                 Parametros.Id_Calendario = iIdCalendario;
-                Parametros.Imp_Cargo = Cargo_Automatico.Imp_Cargo;
-                Parametros.Id_CargoAuto = Cargo_Automatico.Id_CargoAuto_mod;
+                Parametros.Imp_Cargo = cargo_automatico.Imp_Cargo;
+                Parametros.Id_CargoAuto = cargo_automatico.Id_CargoAuto_mod;
 
                 //==========================================================================
                 reply = REQ.Send(oApi + "api/Cargo_Automatico/Cargo_Automatico_pUP", Parametros, "POST");

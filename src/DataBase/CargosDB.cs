@@ -19,7 +19,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -51,14 +51,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  
                 oCargosRequest.Archivos_IMG = "";  
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
@@ -105,7 +105,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -137,14 +137,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  
                 oCargosRequest.Archivos_IMG = "";  
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
@@ -242,7 +242,7 @@ namespace zallaza.DataBase
         public bool Registrar(Acceso entrada, Cargos cargos)
         {
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -282,14 +282,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
@@ -309,7 +309,7 @@ namespace zallaza.DataBase
         public bool Actualizar(Acceso entrada, Cargos cargos)
         {
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -349,14 +349,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
@@ -375,7 +375,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -408,14 +408,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
@@ -440,7 +440,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -472,14 +472,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
@@ -549,7 +549,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -581,14 +581,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
@@ -650,7 +650,7 @@ namespace zallaza.DataBase
         public bool Registrar_Colonia(Acceso entrada, bool CajaChica, Cargos cargos)
         {
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -719,14 +719,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = archdoctxt;  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
@@ -744,7 +744,7 @@ namespace zallaza.DataBase
         public bool Actualizar_Colonia(Acceso entrada, bool CajaChica, Cargos cargos)
         {
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -813,14 +813,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = archdoctxt;  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
@@ -841,7 +841,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -874,14 +874,14 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
