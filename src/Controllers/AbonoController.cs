@@ -122,7 +122,7 @@ namespace zallaza.Controllers {
                                                             Id_Cnsc_Cargo = item.Id_Cnsc_Cargo ,
                                                             cbResidenciaadd = item.cbResidenciaadd ,
                                                             cbTipo_Cargoadd = item.cbTipo_Cargoadd ,
-                                                            Imp_Saldo = (decimal)item.Imp_Saldo,
+                                                            Imp_Saldo = item.Imp_Saldo,
                                                             Estatus = item.Estatus ,
                                                             Con_Abonos = item.Con_Abonos
                                                         };
@@ -348,9 +348,9 @@ namespace zallaza.Controllers {
             bool bResultado = false;
 
             try {
-                int ?jId = Convert.ToInt32(ID);
+                int jId = Convert.ToInt32(ID);
                 if (jId > 0) {
-                    bResultado = oAbonoBL.Rechazar_Captura_Abono(entrada,(int)jId);
+                    bResultado = oAbonoBL.Rechazar_Captura_Abono(entrada, jId);
                     if (bResultado) {
                         Correo_Parametro parametro = new Correo_Parametro();
                         parametro.entrada = entrada;
@@ -362,7 +362,7 @@ namespace zallaza.Controllers {
                         parametro.Fecha = DateTime.Now;
 
                         Correo oCorreo = new Correo(parametro);
-                        String Mensaje = oCorreo.NetSendMail();
+                        oCorreo.NetSendMail();
 
                         strMensaje = "Se actualizó la información";
                     }
@@ -389,9 +389,9 @@ namespace zallaza.Controllers {
             bool bResultado = false;
 
             try {
-                int? jId = Convert.ToInt32(ID);
+                int jId = Convert.ToInt32(ID);
                 if (jId > 0) {
-                    bResultado = oAbonoBL.Autorizar_Captura_Abono(entrada, (int)jId);
+                    bResultado = oAbonoBL.Autorizar_Captura_Abono(entrada, jId);
                     if (bResultado) {
                         Correo_Parametro parametro = new Correo_Parametro();
                         parametro.entrada = entrada;
@@ -403,7 +403,7 @@ namespace zallaza.Controllers {
                         parametro.Fecha = DateTime.Now;
 
                         Correo oCorreo = new Correo(parametro);
-                        String Mensaje = oCorreo.NetSendMail();
+                        oCorreo.NetSendMail();
 
                         strMensaje = "Se actualizó la información";
                     }
@@ -518,7 +518,7 @@ namespace zallaza.Controllers {
                 if (bResultado && oAbono.Estatus != "1") {
                     Correo_Parametro parametro = new Correo_Parametro();
                     parametro.entrada = entrada;
-                    parametro.TipoCorreo = (int)TipoCorreo.Confirmacion_Pago_Capturado; ;
+                    parametro.TipoCorreo = (int)TipoCorreo.Confirmacion_Pago_Capturado;
                     parametro.Id = 0;
                     parametro.Id_Residencia = oAbono.Id_Residencia;
                     parametro.Importe = oAbono.Imp_Abono;
@@ -585,9 +585,9 @@ namespace zallaza.Controllers {
             bool bResultado = false;
 
             try {
-                int? jId = Convert.ToInt32(ID);
+                int jId = Convert.ToInt32(ID);
                 if (jId > 0) {
-                    bResultado = oAbonoBL.Eliminar(entrada, (Int32)jId);
+                    bResultado = oAbonoBL.Eliminar(entrada, jId);
                     if (bResultado) {
                         strMensaje = "Se actualizó la información";
                     }

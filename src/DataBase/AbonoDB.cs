@@ -48,7 +48,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
 
@@ -104,7 +104,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
 
@@ -166,7 +166,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
 
@@ -240,7 +240,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
                 String ruta_img = System.Configuration.ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
@@ -352,7 +352,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
                 foreach (System.Data.DataRow rows in tablaGlobal.Tables[0].Rows)
@@ -438,7 +438,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
                 String ruta_img = System.Configuration.ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
@@ -527,7 +527,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
                 foreach (System.Data.DataRow rows in tablaGlobal.Tables[0].Rows)
@@ -613,7 +613,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
                 String ruta_img = System.Configuration.ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
@@ -713,7 +713,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
                 String ruta_img = System.Configuration.ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
@@ -812,7 +812,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 DataSet tablaGlobal = JsonConvert.DeserializeObject<System.Data.DataSet>(datos);
                 String ruta_img = System.Configuration.ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
@@ -968,7 +968,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 return true;
             }
@@ -1042,7 +1042,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 return true;
             }
@@ -1053,7 +1053,6 @@ namespace zallaza.DataBase
         }
         public bool Eliminar(zallaza.Models.Acceso entrada, int pId)
         {
-            List<zallaza.Models.Abono> lista = new List<zallaza.Models.Abono>();
             RequestWebApi request = new RequestWebApi();
             Reply reply = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -1094,7 +1093,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 return true;
             }
@@ -1105,7 +1104,6 @@ namespace zallaza.DataBase
         }
         public bool Rechazar_Captura_Abono(zallaza.Models.Acceso entrada, int pId)
         {
-            List<zallaza.Models.Abono> lista = new List<zallaza.Models.Abono>();
             RequestWebApi request = new RequestWebApi();
             Reply reply = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -1146,7 +1144,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 return true;
             }
@@ -1157,7 +1155,6 @@ namespace zallaza.DataBase
         }
         public bool Autorizar_Captura_Abono(zallaza.Models.Acceso entrada, int pId)
         {
-            List<zallaza.Models.Abono> lista = new List<zallaza.Models.Abono>();
             RequestWebApi request = new RequestWebApi();
             Reply reply = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -1198,7 +1195,7 @@ namespace zallaza.DataBase
                 String datos = reply.data.ToString();
                 if (datos.Contains("ERROR"))
                 {// Messaje de SQL Server
-                    throw new Exception(datos.ToString());
+                    throw new Exception(datos);
                 }
                 return true;
             }

@@ -55,7 +55,7 @@ namespace zallaza.DataBase
 
                 if (js_Body.Contains("ERROR"))
                 {
-                    throw new Exception(js_Body.ToString());
+                    throw new Exception(js_Body);
                 }
 
                 var jsonRpta = JsonConvert.DeserializeObject<DataSet>(js_Body);
@@ -132,7 +132,7 @@ namespace zallaza.DataBase
 
                 if (js_Body.Contains("ERROR"))
                 {
-                    throw new Exception(js_Body.ToString());
+                    throw new Exception(js_Body);
                 }
 
                 var jsonRpta = JsonConvert.DeserializeObject<DataSet>(js_Body);
@@ -220,7 +220,7 @@ namespace zallaza.DataBase
 
                 if (js_Body.Contains("ERROR"))
                 {
-                    throw new Exception(js_Body.ToString());
+                    throw new Exception(js_Body);
                 }
 
                 return true;
@@ -272,7 +272,7 @@ namespace zallaza.DataBase
 
                 if (js_Body.Contains("ERROR"))
                 {
-                    throw new Exception(js_Body.ToString());
+                    throw new Exception(js_Body);
                 }
 
                 return true;
@@ -286,7 +286,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Models.Acceso entrada, int pId)
         {
-            List<Models.Caja_Chica> lista = new List<Models.Caja_Chica>();
 
             var request = new RequestWebApi();
             var response = new Reply();
@@ -325,7 +324,7 @@ namespace zallaza.DataBase
 
                 if (js_Body.Contains("ERROR"))
                 {
-                    throw new Exception(js_Body.ToString());
+                    throw new Exception(js_Body);
                 }
 
                 return true;

@@ -54,7 +54,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                    { throw new Exception(sRpt.ToString()); }
+                    { throw new Exception(sRpt); }
                 //==========================================================================
                 var oJsonDs = JsonConvert.DeserializeObject<DataSet>(sRpt);
 
@@ -81,7 +81,7 @@ namespace zallaza.DataBase
                         cbCalendarioadd = dr["Nom_Calendario"].ToString(),
                         cbCalendariomod = dr["Nom_Calendario"].ToString(),
                         Bit_Editable = Convert.ToInt32(dr["Bit_Editable"])
-                    }); ;
+                    });
                 }
                 return lst;
             }
@@ -133,7 +133,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 var oJsonDs = JsonConvert.DeserializeObject<DataSet>(sRpt);
 
@@ -161,7 +161,7 @@ namespace zallaza.DataBase
                         cbCalendarioadd = dr["Nom_Calendario"].ToString(),
                         cbCalendariomod = dr["Nom_Calendario"].ToString(),
                         Bit_Editable = Convert.ToInt32(dr["Bit_Editable"])
-                    }); ;
+                    });
                 }
                 return lst;
             }
@@ -241,7 +241,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 return true;
             }
@@ -294,7 +294,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 return true;
             }
@@ -345,7 +345,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 return true;
             }

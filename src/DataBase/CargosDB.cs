@@ -62,7 +62,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(resultjson);
@@ -148,7 +148,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(resultjson);
@@ -293,7 +293,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -360,7 +360,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -373,7 +373,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
             Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
@@ -419,7 +418,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -483,7 +482,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(resultjson);
@@ -592,7 +591,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(resultjson);
@@ -730,7 +729,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -824,7 +823,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -839,7 +838,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar_Colonia(Acceso entrada, bool CajaChica, int pId)
         {
-            List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
             Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
@@ -885,7 +883,7 @@ namespace zallaza.DataBase
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
