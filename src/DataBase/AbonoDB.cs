@@ -54,15 +54,15 @@ namespace zallaza.DataBase
 
                 foreach (System.Data.DataRow rows in tablaGlobal.Tables[0].Rows)
                 {
-                    zallaza.Models.Pago datosCG = new zallaza.Models.Pago();
-                    datosCG.Desc_TipoCargo = rows["Desc_TipoCargo"].ToString();
-                    datosCG.Fecha = rows["Fecha"].ToString();
-                    datosCG.Id_Cnsc_Cargo = Convert.ToInt32(rows["Id_Cnsc_Cargo"]);
-                    datosCG.Imp_Cargo = Convert.ToInt32(rows["Imp_Cargo"]);
-                    datosCG.Imp_Pago = Convert.ToInt32(rows["Imp_Pago"]);
-                    datosCG.Imp_Saldo = Convert.ToInt32(rows["Imp_Saldo"]);
-                    datosCG.Id_Residencia = rows["Id_Residencia"].ToString();
-                    lista.Add(datosCG);
+                    zallaza.Models.Pago datosPago = new zallaza.Models.Pago();
+                    datosPago.Desc_TipoCargo = rows["Desc_TipoCargo"].ToString();
+                    datosPago.Fecha = rows["Fecha"].ToString();
+                    datosPago.Id_Cnsc_Cargo = Convert.ToInt32(rows["Id_Cnsc_Cargo"]);
+                    datosPago.Imp_Cargo = Convert.ToInt32(rows["Imp_Cargo"]);
+                    datosPago.Imp_Pago = Convert.ToInt32(rows["Imp_Pago"]);
+                    datosPago.Imp_Saldo = Convert.ToInt32(rows["Imp_Saldo"]);
+                    datosPago.Id_Residencia = rows["Id_Residencia"].ToString();
+                    lista.Add(datosPago);
                 }
                 return lista;
             }
@@ -110,21 +110,21 @@ namespace zallaza.DataBase
 
                 foreach (System.Data.DataRow rows in tablaGlobal.Tables[0].Rows)
                 {
-                    zallaza.Models.Pago datosCG = new zallaza.Models.Pago();
-                    datosCG.Desc_TipoCargo = rows["Desc_TipoCargo"].ToString();
-                    datosCG.Fecha = rows["Fecha"].ToString();
-                    datosCG.Id_Cnsc_Cargo = Convert.ToInt32(rows["Id_Cnsc_Cargo"]);
-                    datosCG.Imp_Cargo = Convert.ToInt32(rows["Imp_Cargo"]);
-                    datosCG.Imp_Pago = Convert.ToInt32(rows["Imp_Pago"]);
-                    datosCG.Imp_Saldo = Convert.ToInt32(rows["Imp_Saldo"]);
-                    datosCG.Id_Cnsc_Abono = Convert.ToInt32(rows["Id_Cnsc_Abono"]);
-                    datosCG.Desc_AbonoStat = rows["Desc_AbonoStat"].ToString();
-                    datosCG.Imp_Abono = Convert.ToInt32(rows["Imp_Abono"]);
-                    datosCG.Desc_TipoAbono = rows["Desc_TipoAbono"].ToString();
-                    datosCG.Fec_Abono = rows["Fec_Abono"].ToString();
-                    datosCG.Referencia = rows["Referencia"].ToString();
-                    datosCG.Observaciones = rows["Observaciones"].ToString();
-                    lista.Add(datosCG);
+                    zallaza.Models.Pago datosPago = new zallaza.Models.Pago();
+                    datosPago.Desc_TipoCargo = rows["Desc_TipoCargo"].ToString();
+                    datosPago.Fecha = rows["Fecha"].ToString();
+                    datosPago.Id_Cnsc_Cargo = Convert.ToInt32(rows["Id_Cnsc_Cargo"]);
+                    datosPago.Imp_Cargo = Convert.ToInt32(rows["Imp_Cargo"]);
+                    datosPago.Imp_Pago = Convert.ToInt32(rows["Imp_Pago"]);
+                    datosPago.Imp_Saldo = Convert.ToInt32(rows["Imp_Saldo"]);
+                    datosPago.Id_Cnsc_Abono = Convert.ToInt32(rows["Id_Cnsc_Abono"]);
+                    datosPago.Desc_AbonoStat = rows["Desc_AbonoStat"].ToString();
+                    datosPago.Imp_Abono = Convert.ToInt32(rows["Imp_Abono"]);
+                    datosPago.Desc_TipoAbono = rows["Desc_TipoAbono"].ToString();
+                    datosPago.Fec_Abono = rows["Fec_Abono"].ToString();
+                    datosPago.Referencia = rows["Referencia"].ToString();
+                    datosPago.Observaciones = rows["Observaciones"].ToString();
+                    lista.Add(datosPago);
                 }
                 return lista;
             }
@@ -172,21 +172,21 @@ namespace zallaza.DataBase
 
                 foreach (System.Data.DataRow rows in tablaGlobal.Tables[0].Rows)
                 {
-                    zallaza.Models.Pago datosCG = new zallaza.Models.Pago();
-                    datosCG.Desc_TipoCargo = rows["Desc_TipoCargo"].ToString();
-                    datosCG.Fecha = rows["Fecha"].ToString();
-                    datosCG.Id_Cnsc_Cargo = Convert.ToInt32(rows["Id_Cnsc_Cargo"]);
-                    datosCG.Imp_Cargo = Convert.ToInt32(rows["Imp_Cargo"]);
-                    datosCG.Imp_Pago = Convert.ToInt32(rows["Imp_Pago"]);
-                    datosCG.Imp_Saldo = Convert.ToInt32(rows["Imp_Saldo"]);
-                    datosCG.Id_Cnsc_Abono = Convert.ToInt32(rows["Id_Cnsc_Abono"]);
-                    datosCG.Desc_AbonoStat = rows["Desc_AbonoStat"].ToString();
-                    datosCG.Imp_Abono = Convert.ToInt32(rows["Imp_Abono"]);
-                    datosCG.Desc_TipoAbono = rows["Desc_TipoAbono"].ToString();
-                    datosCG.Fec_Abono = rows["Fec_Abono"].ToString();
-                    datosCG.Referencia = rows["Referencia"].ToString();
-                    datosCG.Observaciones = rows["Observaciones"].ToString();
-                    lista.Add(datosCG);
+                    zallaza.Models.Pago datosPago = new zallaza.Models.Pago();
+                    datosPago.Desc_TipoCargo = rows["Desc_TipoCargo"].ToString();
+                    datosPago.Fecha = rows["Fecha"].ToString();
+                    datosPago.Id_Cnsc_Cargo = Convert.ToInt32(rows["Id_Cnsc_Cargo"]);
+                    datosPago.Imp_Cargo = Convert.ToInt32(rows["Imp_Cargo"]);
+                    datosPago.Imp_Pago = Convert.ToInt32(rows["Imp_Pago"]);
+                    datosPago.Imp_Saldo = Convert.ToInt32(rows["Imp_Saldo"]);
+                    datosPago.Id_Cnsc_Abono = Convert.ToInt32(rows["Id_Cnsc_Abono"]);
+                    datosPago.Desc_AbonoStat = rows["Desc_AbonoStat"].ToString();
+                    datosPago.Imp_Abono = Convert.ToInt32(rows["Imp_Abono"]);
+                    datosPago.Desc_TipoAbono = rows["Desc_TipoAbono"].ToString();
+                    datosPago.Fec_Abono = rows["Fec_Abono"].ToString();
+                    datosPago.Referencia = rows["Referencia"].ToString();
+                    datosPago.Observaciones = rows["Observaciones"].ToString();
+                    lista.Add(datosPago);
                 }
                 return lista;
             }
@@ -250,15 +250,15 @@ namespace zallaza.DataBase
                     String fotoP = String.Empty;
                     String file_imagenP = String.Empty;
                     bool primerP = true;
-                    foreach (System.Data.DataRow rows1 in tablaGlobal.Tables[1].Rows)
+                    foreach (System.Data.DataRow rowsArchivo in tablaGlobal.Tables[1].Rows)
                     {
-                        int idCnscCargoS = Convert.ToInt32(rows1["Id_Cnsc_Cargo"]);
-                        if (idCnscCargoP == idCnscCargoS)
+                        int idCnscCargoArchivo = Convert.ToInt32(rowsArchivo["Id_Cnsc_Cargo"]);
+                        if (idCnscCargoP == idCnscCargoArchivo)
                         {
-                            file_imagenP = file_imagenP + "|" + ruta_img + rows1["Ruta_Archivo"].ToString();
+                            file_imagenP = file_imagenP + "|" + ruta_img + rowsArchivo["Ruta_Archivo"].ToString();
                             if (primerP)
                             {
-                                fotoP = ruta_img + rows1["Ruta_Archivo"].ToString();
+                                fotoP = ruta_img + rowsArchivo["Ruta_Archivo"].ToString();
                                 primerP = false;
                             }
                         }
@@ -622,14 +622,14 @@ namespace zallaza.DataBase
                     int idCnscAbono = Convert.ToInt32(rows["Id_Cnsc_Abono"]);
                     int idCnscCargo = Convert.ToInt32(rows["Id_Cnsc_Cargo"]);
                     String file_imagenP = String.Empty;
-                    foreach (System.Data.DataRow rows1 in tablaGlobal.Tables[1].Rows)
+                    foreach (System.Data.DataRow rowsArchivo in tablaGlobal.Tables[1].Rows)
                     {
-                        int idCnscAbonoA1 = Convert.ToInt32(rows1["Id_Cnsc_Abono"]);
-                        int idCnscCargoA1 = Convert.ToInt32(rows1["Id_Cnsc_Cargo"]);
-                        if ((idCnscAbono == idCnscAbonoA1)
-                         && (idCnscCargo == idCnscCargoA1))
+                        int idCnscAbonoArchivo = Convert.ToInt32(rowsArchivo["Id_Cnsc_Abono"]);
+                        int idCnscCargoArchivo = Convert.ToInt32(rowsArchivo["Id_Cnsc_Cargo"]);
+                        if ((idCnscAbono == idCnscAbonoArchivo)
+                         && (idCnscCargo == idCnscCargoArchivo))
                         {
-                            file_imagenP = file_imagenP + "|" + ruta_img + rows1["Ruta_Archivo"].ToString();
+                            file_imagenP = file_imagenP + "|" + ruta_img + rowsArchivo["Ruta_Archivo"].ToString();
                         }
                     }
                     zallaza.Models.Abono datosAbono = new zallaza.Models.Abono
@@ -722,14 +722,14 @@ namespace zallaza.DataBase
                     int idCnscAbono = Convert.ToInt32(rows["Id_Cnsc_Abono"]);
                     int idCnscCargo = Convert.ToInt32(rows["Id_Cnsc_Cargo"]);
                     String file_imagenP = String.Empty;
-                    foreach (System.Data.DataRow rows1 in tablaGlobal.Tables[1].Rows)
+                    foreach (System.Data.DataRow rowsArchivo in tablaGlobal.Tables[1].Rows)
                     {
-                        int idCnscAbonoA1 = Convert.ToInt32(rows1["Id_Cnsc_Abono"]);
-                        int idCnscCargoA1 = Convert.ToInt32(rows1["Id_Cnsc_Cargo"]);
-                        if ((idCnscAbono == idCnscAbonoA1)
-                         && (idCnscCargo == idCnscCargoA1))
+                        int idCnscAbonoArchivo = Convert.ToInt32(rowsArchivo["Id_Cnsc_Abono"]);
+                        int idCnscCargoArchivo = Convert.ToInt32(rowsArchivo["Id_Cnsc_Cargo"]);
+                        if ((idCnscAbono == idCnscAbonoArchivo)
+                         && (idCnscCargo == idCnscCargoArchivo))
                         {
-                            file_imagenP = file_imagenP + "|" + ruta_img + rows1["Ruta_Archivo"].ToString();
+                            file_imagenP = file_imagenP + "|" + ruta_img + rowsArchivo["Ruta_Archivo"].ToString();
                         }
                     }
                     zallaza.Models.Abono datosAbono = new zallaza.Models.Abono
@@ -821,14 +821,14 @@ namespace zallaza.DataBase
                     int idCnscAbono = Convert.ToInt32(rows["Id_Cnsc_Abono"]);
                     int idCnscCargo = Convert.ToInt32(rows["Id_Cnsc_Cargo"]);
                     String file_imagenP = String.Empty;
-                    foreach (System.Data.DataRow rows1 in tablaGlobal.Tables[1].Rows)
+                    foreach (System.Data.DataRow rowsArchivo in tablaGlobal.Tables[1].Rows)
                     {
-                        int idCnscAbonoA1 = Convert.ToInt32(rows1["Id_Cnsc_Abono"]);
-                        int idCnscCargoA1 = Convert.ToInt32(rows1["Id_Cnsc_Cargo"]);
-                        if ((idCnscAbono == idCnscAbonoA1)
-                         && (idCnscCargo == idCnscCargoA1))
+                        int idCnscAbonoArchivo = Convert.ToInt32(rowsArchivo["Id_Cnsc_Abono"]);
+                        int idCnscCargoArchivo = Convert.ToInt32(rowsArchivo["Id_Cnsc_Cargo"]);
+                        if ((idCnscAbono == idCnscAbonoArchivo)
+                         && (idCnscCargo == idCnscCargoArchivo))
                         {
-                            file_imagenP = file_imagenP + "|" + ruta_img + rows1["Ruta_Archivo"].ToString();
+                            file_imagenP = file_imagenP + "|" + ruta_img + rowsArchivo["Ruta_Archivo"].ToString();
                         }
                     }
                     zallaza.Models.Abono datosAbono = new zallaza.Models.Abono
