@@ -673,10 +673,10 @@ namespace zallaza.DataBase
                     {
                         if (str.Contains("/"))
                         {
-                            string[] Ifichero = str.Split('/');
-                            string Ilargo_fichero = Ifichero[Ifichero.Length - 1];
+                            string[] partes_ruta = str.Split('/');
+                            string nombre_fichero = partes_ruta[partes_ruta.Length - 1];
 
-                            archdoctxt = archdoctxt + "|" + Ilargo_fichero;
+                            archdoctxt = archdoctxt + "|" + nombre_fichero;
                         }
                         else
                         {
@@ -767,10 +767,10 @@ namespace zallaza.DataBase
                     {
                         if (str.Contains("/"))
                         {
-                            string[] Ifichero = str.Split('/');
-                            string Ilargo_fichero = Ifichero[Ifichero.Length - 1];
+                            string[] partes_ruta = str.Split('/');
+                            string nombre_fichero = partes_ruta[partes_ruta.Length - 1];
 
-                            archdoctxt = archdoctxt + "|" + Ilargo_fichero;
+                            archdoctxt = archdoctxt + "|" + nombre_fichero;
                         }
                         else
                         {
