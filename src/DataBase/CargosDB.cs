@@ -19,7 +19,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -51,18 +51,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  
                 oCargosRequest.Archivos_IMG = "";  
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(resultjson);
@@ -105,7 +105,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -137,18 +137,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  
                 oCargosRequest.Archivos_IMG = "";  
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(resultjson);
@@ -242,7 +242,7 @@ namespace zallaza.DataBase
         public bool Registrar(Acceso entrada, Cargos cargos)
         {
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -282,18 +282,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -309,7 +309,7 @@ namespace zallaza.DataBase
         public bool Actualizar(Acceso entrada, Cargos cargos)
         {
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -349,18 +349,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -373,9 +373,8 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -408,18 +407,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -440,7 +439,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -472,18 +471,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(resultjson);
@@ -549,7 +548,7 @@ namespace zallaza.DataBase
         {
             List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -581,18 +580,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(resultjson);
@@ -650,7 +649,7 @@ namespace zallaza.DataBase
         public bool Registrar_Colonia(Acceso entrada, bool CajaChica, Cargos cargos)
         {
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -674,10 +673,10 @@ namespace zallaza.DataBase
                     {
                         if (str.Contains("/"))
                         {
-                            string[] Ifichero = str.Split('/');
-                            string Ilargo_fichero = Ifichero[Ifichero.Length - 1];
+                            string[] partes_ruta = str.Split('/');
+                            string nombre_fichero = partes_ruta[partes_ruta.Length - 1];
 
-                            archdoctxt = archdoctxt + "|" + Ilargo_fichero;
+                            archdoctxt = archdoctxt + "|" + nombre_fichero;
                         }
                         else
                         {
@@ -719,18 +718,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = archdoctxt;  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -744,7 +743,7 @@ namespace zallaza.DataBase
         public bool Actualizar_Colonia(Acceso entrada, bool CajaChica, Cargos cargos)
         {
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -768,10 +767,10 @@ namespace zallaza.DataBase
                     {
                         if (str.Contains("/"))
                         {
-                            string[] Ifichero = str.Split('/');
-                            string Ilargo_fichero = Ifichero[Ifichero.Length - 1];
+                            string[] partes_ruta = str.Split('/');
+                            string nombre_fichero = partes_ruta[partes_ruta.Length - 1];
 
-                            archdoctxt = archdoctxt + "|" + Ilargo_fichero;
+                            archdoctxt = archdoctxt + "|" + nombre_fichero;
                         }
                         else
                         {
@@ -813,18 +812,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = archdoctxt;  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
@@ -839,9 +838,8 @@ namespace zallaza.DataBase
 
         public bool Eliminar_Colonia(Acceso entrada, bool CajaChica, int pId)
         {
-            List<Cargos> olista = new List<Cargos>();
             RequestWebApi oRequestWA = new RequestWebApi();
-            Reply oReplyerror = new Reply();
+            Reply oReply = new Reply();
             EntradaRequest oEntradaRequest = new EntradaRequest();
             CargosRequest oCargosRequest = new CargosRequest();
 
@@ -874,18 +872,18 @@ namespace zallaza.DataBase
                 oCargosRequest.Observaciones = "";  //operacion especial
                 oCargosRequest.Archivos_IMG = "";  //operacion especial
 
-                oReplyerror = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
+                oReply = oRequestWA.Send(strDireccion_wa + "api/Cargos/Cargos_pUP", oCargosRequest, "POST");
 
-                if (oReplyerror.result == 0)
+                if (oReply.result == 0)
                 {
-                    throw new Exception(oReplyerror.message);
+                    throw new Exception(oReply.message);
                 }
 
-                string resultjson = oReplyerror.data.ToString();
+                string resultjson = oReply.data.ToString();
 
                 if (resultjson.Contains("ERROR"))
                 {
-                    throw new Exception(resultjson.ToString());
+                    throw new Exception(resultjson);
                 }
 
                 return true;
