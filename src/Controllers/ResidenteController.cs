@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using zallaza.Models;
 using zallaza.BussinesLogic;
-using ClosedXML;
 using System.Configuration;
 using zallaza.Helpers;
 using zallaza.Clases;
@@ -311,8 +309,7 @@ namespace zallaza.Controllers
                         OCorreo_Parametro.Id_Residencia = 0;
                         OCorreo_Parametro.Fecha = DateTime.Now;
                         Correo OCorreo = new Correo(OCorreo_Parametro);
-                        var resultado = OCorreo.NetSendMail();
-                        mensaje = resultado;
+                        OCorreo.NetSendMail();
                         mensaje = "Se actualizó la información";
                     }
                 }

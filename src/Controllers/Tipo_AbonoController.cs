@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using zallaza.Models;
 using zallaza.BussinesLogic;
-using ClosedXML;
 using zallaza.Helpers;
 
 namespace zallaza.Controllers

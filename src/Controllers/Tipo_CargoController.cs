@@ -71,8 +71,7 @@ namespace zallaza.Controllers
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int registredId = 0;
-            string message = string.Empty;
-            message = "No se pudo actualizar la información, intentelo más tarde";
+            string message = "No se pudo actualizar la información, intentelo más tarde";
             bool isSuccess = false;
 
             try
@@ -105,8 +104,7 @@ namespace zallaza.Controllers
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int registredId = 0;
-            string message = string.Empty;
-            message = "No se pudo actualizar la información, intentelo más tarde";
+            string message = "No se pudo actualizar la información, intentelo más tarde";
             bool isSuccess = false;
             try
             {
@@ -138,9 +136,7 @@ namespace zallaza.Controllers
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int registredId = 0;
-            string message = string.Empty;
-
-            message = "No se pudo actualizar la información, intentelo más tarde";
+            string message = "No se pudo actualizar la información, intentelo más tarde";
             bool isSuccess = false;
 
             try

@@ -77,8 +77,7 @@ namespace zallaza.Controllers
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int registredId = 0;
-            string message = string.Empty;
-            message = "No se pudo actualizar la información, intentelo más tarde";
+            string message = "No se pudo actualizar la información, intentelo más tarde";
             bool isSuccess = false;
 
             try
@@ -111,8 +110,7 @@ namespace zallaza.Controllers
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int registredId = 0;
-            string message = string.Empty;
-            message = "No se pudo actualizar la información, intentelo más tarde";
+            string message = "No se pudo actualizar la información, intentelo más tarde";
             bool isSuccess = false;
             try
             {
@@ -144,9 +142,7 @@ namespace zallaza.Controllers
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int registredId = 0;
-            string message = string.Empty;
-
-            message = "No se pudo actualizar la información, intentelo más tarde";
+            string message = "No se pudo actualizar la información, intentelo más tarde";
             bool isSuccess = false;
 
             try

@@ -52,7 +52,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.StartsWith("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 var oJsonDs = JsonConvert.DeserializeObject<DataSet>(sRpt);
                 var sUrl_Archivo = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
@@ -79,7 +79,7 @@ namespace zallaza.DataBase
                         Abrev_Categoria = dr["Abrev_Categoria"].ToString(),
                         Archivos_IMG_add = sFotos,
                         Archivos_IMG_mod = sFotos
-                    }); ;
+                    });
                 }
                 return lst;
             }
@@ -129,7 +129,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.StartsWith("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 var oJsonDs = JsonConvert.DeserializeObject<DataSet>(sRpt);
                 var sUrl_Archivo = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
@@ -157,7 +157,7 @@ namespace zallaza.DataBase
                         Abrev_Categoria = dr["Abrev_Categoria"].ToString(),
                         Archivos_IMG_add = sFotos,
                         Archivos_IMG_mod = sFotos
-                    }); ;
+                    });
                 }
                 return lst;
             }
@@ -227,7 +227,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 return true;
             }
@@ -297,7 +297,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 return true;
             }
@@ -345,7 +345,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 return true;
             }

@@ -55,7 +55,7 @@ namespace zallaza.DataBase
 
                 if (sResultado.Contains("ERROR"))
                 {
-                    throw new Exception(sResultado.ToString());
+                    throw new Exception(sResultado);
                 }
 
                 DataSet oDataSet = new DataSet();
@@ -68,7 +68,6 @@ namespace zallaza.DataBase
                     int iIdColonia = Convert.ToInt32(oReg["Id_Colonia"]);
                     String Foto = string.Empty;
                     String Archivos_IMG_add = string.Empty;
-                    String Archivos_IMG_mod = string.Empty;
                     String Foto_IMG_add = string.Empty;
                     bool Portada = true;
                     foreach (DataRow oRegAdj in oDataSet.Tables[1].Rows)
@@ -175,7 +174,7 @@ namespace zallaza.DataBase
 
                 if (sResultado.Contains("ERROR"))
                 {
-                    throw new Exception(sResultado.ToString());
+                    throw new Exception(sResultado);
                 }
 
                 DataSet oDataSet = new DataSet();
@@ -188,7 +187,6 @@ namespace zallaza.DataBase
                     int iIdColonia = Convert.ToInt32(oReg["Id_Colonia"]);
                     String Foto = string.Empty;
                     String Archivos_IMG_add = string.Empty;
-                    String Archivos_IMG_mod = string.Empty;
                     String Foto_IMG_add = string.Empty;
                     bool Portada = true;
                     foreach (DataRow oRegAdj in oDataSet.Tables[1].Rows)
@@ -364,7 +362,7 @@ namespace zallaza.DataBase
 
                 if (sResultado.Contains("ERROR"))
                 {
-                    throw new Exception(sResultado.ToString());
+                    throw new Exception(sResultado);
                 }
 
                 DataSet oDataSet = new DataSet();
@@ -372,7 +370,7 @@ namespace zallaza.DataBase
 
                 int Id_Colonia = Convert.ToInt32(oDataSet.Tables[0].Rows[0]["Id_Colonia"]);
 
-                bool FotoResultado = Foto_Archivo(entrada, Id_Colonia, Fotografias);
+                Foto_Archivo(entrada, Id_Colonia, Fotografias);
 
                 return true;
             }
@@ -479,11 +477,11 @@ namespace zallaza.DataBase
 
                 if (sResultado.Contains("ERROR"))
                 {
-                    throw new Exception(sResultado.ToString());
+                    throw new Exception(sResultado);
                 }
 
 
-                bool FotoResultado = Foto_Archivo(entrada, colonia.Id_Colonia_mod, Fotografias);
+                Foto_Archivo(entrada, colonia.Id_Colonia_mod, Fotografias);
 
                 return true;
             }
@@ -536,7 +534,7 @@ namespace zallaza.DataBase
 
                 if (sResultado.Contains("ERROR"))
                 {
-                    throw new Exception(sResultado.ToString());
+                    throw new Exception(sResultado);
                 }
 
                 return true;
@@ -589,7 +587,7 @@ namespace zallaza.DataBase
 
                 if (sResultado.Contains("ERROR"))
                 {
-                    throw new Exception(sResultado.ToString());
+                    throw new Exception(sResultado);
                 }
 
                 DataSet oDataSet = new DataSet();
@@ -626,7 +624,6 @@ namespace zallaza.DataBase
 
         public Boolean Foto_Archivo(Acceso entrada, int pId_Colonia, String Archivo)
         {
-            List<Directorio> lista = new List<Directorio>();
             RequestWebApi webservice = new RequestWebApi();
             Reply respuesta = new Reply();
             zallaza.Models.Request.EntradaRequest oEntrada = new zallaza.Models.Request.EntradaRequest();
@@ -666,7 +663,7 @@ namespace zallaza.DataBase
 
                 if (sResultado.Contains("ERROR"))
                 {
-                    throw new Exception(sResultado.ToString());
+                    throw new Exception(sResultado);
                 }
 
 

@@ -1,4 +1,3 @@
-using ClosedXML.Excel;
 using zallaza.Clases;
 using zallaza.Models;
 using zallaza.Models.Request;
@@ -66,7 +65,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 DataSet resultado = JsonConvert.DeserializeObject<DataSet>(Contenido);
@@ -166,7 +165,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 DataSet resultado = JsonConvert.DeserializeObject<DataSet>(Contenido);
@@ -299,7 +298,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 return true;
@@ -381,7 +380,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 return true;
@@ -394,7 +393,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Mesa_Directiva> tabladatos = new List<Mesa_Directiva>();
             RequestWebApi objws = new RequestWebApi();
             zallaza.Clases.Reply ObjRespuesta = new zallaza.Clases.Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -444,7 +442,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 return true;

@@ -1,4 +1,3 @@
-using ClosedXML.Excel;
 using zallaza.Clases;
 using zallaza.Models;
 using zallaza.Models.Request;
@@ -54,7 +53,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 DataSet resultado = JsonConvert.DeserializeObject<DataSet>(Contenido);
@@ -125,7 +124,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 DataSet resultado = JsonConvert.DeserializeObject<DataSet>(Contenido);
@@ -196,7 +195,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 return true;
@@ -243,7 +242,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 return true;
@@ -256,7 +255,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Puesto_Directivo> tabladatos = new List<Puesto_Directivo>();
             RequestWebApi objws = new RequestWebApi();
             zallaza.Clases.Reply ObjRespuesta = new zallaza.Clases.Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -293,7 +291,7 @@ namespace zallaza.DataBase
 
                 if (Contenido.Contains("ERROR"))
                 {
-                    throw new Exception(Contenido.ToString());
+                    throw new Exception(Contenido);
                 }
 
                 return true;

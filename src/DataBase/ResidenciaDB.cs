@@ -58,7 +58,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet tabla = JsonConvert.DeserializeObject<DataSet>(data);
@@ -134,7 +134,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet tabla = JsonConvert.DeserializeObject<DataSet>(data);
@@ -223,7 +223,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -291,7 +291,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -304,7 +304,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Residencia> lista_residencia = new List<Residencia>();
             RequestWebApi cliente = new RequestWebApi();
             Reply respuesta = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -346,7 +345,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -396,7 +395,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;

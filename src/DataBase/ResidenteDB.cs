@@ -16,7 +16,6 @@ namespace zallaza.DataBase
     {
         public int Cantidad_Pendientes(Acceso entrada)
         {
-            List<Residente> lista = new List<Residente>();
             RequestWebApi requestWebApi = new RequestWebApi();
             Reply reply = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -66,7 +65,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -131,7 +130,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -266,12 +265,11 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);            
 
-                string direccion_archivo = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
                 foreach (DataRow dtrow in ds.Tables[0].Rows)
                 {
@@ -353,7 +351,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -557,7 +555,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -566,7 +564,7 @@ namespace zallaza.DataBase
 
 
                 // Guardar foto de la residencia
-                bool Guar_File = Foto_Archivo(entrada, Id_Residente, foto);
+                Foto_Archivo(entrada, Id_Residente, foto);
 
                 return true;
             }
@@ -701,7 +699,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -710,7 +708,7 @@ namespace zallaza.DataBase
 
 
                 // Guardar foto de la residencia
-                bool Guar_File = Foto_Archivo(entrada, Id_Residente, foto);
+                Foto_Archivo(entrada, Id_Residente, foto);
 
                 return true;
             }
@@ -842,12 +840,12 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
 
                 // Guardar foto de la residencia
-                bool Guar_File = Foto_Archivo(entrada, residente.Id_Residente_mod, foto);
+                Foto_Archivo(entrada, residente.Id_Residente_mod, foto);
 
                 return true;
             }
@@ -859,7 +857,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Residente> lista = new List<Residente>();
             RequestWebApi requestWebApi = new RequestWebApi();
             Reply reply = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -909,7 +906,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -922,7 +919,6 @@ namespace zallaza.DataBase
 
         public bool Autorizar(Acceso entrada, int pId)
         {
-            List<Residente> lista = new List<Residente>();
             RequestWebApi requestWebApi = new RequestWebApi();
             Reply reply = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -972,7 +968,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -985,7 +981,6 @@ namespace zallaza.DataBase
 
         public bool Rechazar(Acceso entrada, int pId)
         {
-            List<Residente> lista = new List<Residente>();
             RequestWebApi requestWebApi = new RequestWebApi();
             Reply reply = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -1035,7 +1030,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;
@@ -1098,7 +1093,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds = JsonConvert.DeserializeObject<DataSet>(data);
@@ -1113,7 +1108,6 @@ namespace zallaza.DataBase
 
         public bool Foto_Archivo(Acceso entrada, int pId_Residente, string Archivo)
         {
-            List<Empleado> lista = new List<Empleado>();
             RequestWebApi requestWebApi = new RequestWebApi();
             Reply reply = new Reply();
             EntradaRequest oEntrada = new EntradaRequest();
@@ -1161,7 +1155,7 @@ namespace zallaza.DataBase
 
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 return true;

@@ -22,7 +22,7 @@ namespace zallaza.DataBase
 
             try
             {
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -49,7 +49,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
                 var _objLista = JsonConvert.DeserializeObject<DataSet>(_body);
@@ -87,7 +87,7 @@ namespace zallaza.DataBase
 
             try
             {
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -114,7 +114,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
                 var _objLista = JsonConvert.DeserializeObject<DataSet>(_body);
@@ -151,7 +151,7 @@ namespace zallaza.DataBase
 
             try
             {
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -178,7 +178,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
 
@@ -203,7 +203,7 @@ namespace zallaza.DataBase
 
             try
             {
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -230,7 +230,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
 
@@ -245,7 +245,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Tipo_Abono> olist = new List<Tipo_Abono>();
 
             RequestWebApi rsenvio = new RequestWebApi();
             Reply outreply = new Reply();
@@ -254,7 +253,7 @@ namespace zallaza.DataBase
 
             try
             {
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -281,7 +280,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
 

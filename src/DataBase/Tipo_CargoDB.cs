@@ -22,7 +22,7 @@ namespace zallaza.DataBase
 
             try
             {
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -50,7 +50,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
                 var _objLista = JsonConvert.DeserializeObject<DataSet>(_body);
@@ -96,7 +96,7 @@ namespace zallaza.DataBase
 
             try
             {
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -124,7 +124,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
                 var _objLista = JsonConvert.DeserializeObject<DataSet>(_body);
@@ -174,7 +174,7 @@ namespace zallaza.DataBase
                 if (tipo_cargo.chkBit_Aut_add =="1")
                     tipo_cargo.Bit_Aut_add = true;
 
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -202,7 +202,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
 
@@ -230,7 +230,7 @@ namespace zallaza.DataBase
                 if (tipo_cargo.chkBit_Aut_mod =="1")
                     tipo_cargo.Bit_Aut_mod = true;
 
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -258,7 +258,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
 
@@ -273,7 +273,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Tipo_Cargo> olist = new List<Tipo_Cargo>();
 
             RequestWebApi rsenvio = new RequestWebApi();
             Reply outreply = new Reply();
@@ -282,7 +281,7 @@ namespace zallaza.DataBase
 
             try
             {
-                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();;
+                string direccionIp = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
 
                 Entrada.Id_Ambiente = 1;
                 Entrada.Usuario = entrada.Usuario;
@@ -310,7 +309,7 @@ namespace zallaza.DataBase
                 string _body = outreply.data.ToString();
                 if (_body.Contains("ERROR"))
                 {
-                    throw new Exception(_body.ToString());
+                    throw new Exception(_body);
                 }
 
 

@@ -51,7 +51,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds_consulta = JsonConvert.DeserializeObject<DataSet>(data);
@@ -113,7 +113,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds_consulta = JsonConvert.DeserializeObject<DataSet>(data);
@@ -175,7 +175,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }
@@ -221,7 +221,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }
@@ -232,7 +232,6 @@ namespace zallaza.DataBase
         }
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Tipo_Cita> lOpcion = new List<Tipo_Cita>();
 
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
@@ -268,7 +267,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }
