@@ -69,7 +69,7 @@ namespace zallaza.BussinesLogic
             }
         }
 
-        public List<Directorio> Direcorio(Acceso pentrada)
+        public List<Directorio> Directorio(Acceso pentrada)
         {
             try
             {

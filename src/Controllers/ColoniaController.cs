@@ -95,7 +95,7 @@ namespace zallaza.Controllers
             ViewBag.CurrentSort = val;
             ViewBag.Buscar = valSearch;
             ColoniaBL oColoniaBL = new ColoniaBL();
-            List<Directorio> lstColonia = new List<Directorio>();
+            List<Directorio> lstDirectorio = new List<Directorio>();
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
             if (oAcceso == null)
@@ -112,17 +112,17 @@ namespace zallaza.Controllers
 
             try
             {
-                lstColonia = oColoniaBL.Direcorio(oAcceso);
+                lstDirectorio = oColoniaBL.Directorio(oAcceso);
 
 
                 if (!String.IsNullOrEmpty(valSearch))
                 {
-                    List<Directorio> lst = lstColonia.FindAll(x => x.Nombre.Contains(valSearch)
+                    List<Directorio> lst = lstDirectorio.FindAll(x => x.Nombre.Contains(valSearch)
                                           || x.No_Externo.ToString().Contains(valSearch)
                                           || x.No_Dpto.ToString().Contains(valSearch)
                                           || x.Calle.ToString().Contains(valSearch)
                                          );
-                    lstColonia = lst;
+                    lstDirectorio = lst;
                 }
 
                 if (val == "Id" || string.IsNullOrEmpty(val))
@@ -135,36 +135,36 @@ namespace zallaza.Controllers
                 {
                     case "Nombre":
                         //                Ascending order
-                        lstColonia = (lstColonia.OrderBy(c => c.Nombre)).ToList();
+                        lstDirectorio = (lstDirectorio.OrderBy(c => c.Nombre)).ToList();
                         break;
                     case "NombreDesc":
                         //                Descending order
-                        lstColonia = (lstColonia.OrderByDescending(c => c.Nombre)).ToList();
+                        lstDirectorio = (lstDirectorio.OrderByDescending(c => c.Nombre)).ToList();
                         break;
                     case "Ubicacion":
                         if (oAcceso.Id_TipoColonia== 1)
-                            lstColonia = (lstColonia.OrderBy(c => c.No_Externo)).ToList();
+                            lstDirectorio = (lstDirectorio.OrderBy(c => c.No_Externo)).ToList();
                         if (oAcceso.Id_TipoColonia == 2)
-                            lstColonia = (lstColonia.OrderBy(c => c.No_Dpto)).ToList();
+                            lstDirectorio = (lstDirectorio.OrderBy(c => c.No_Dpto)).ToList();
                         break;
                     case "UbicacionDesc":
                         if (oAcceso.Id_TipoColonia == 1)
-                            lstColonia = (lstColonia.OrderByDescending(c => c.No_Externo)).ToList();
+                            lstDirectorio = (lstDirectorio.OrderByDescending(c => c.No_Externo)).ToList();
                         if (oAcceso.Id_TipoColonia == 2)
-                            lstColonia = (lstColonia.OrderByDescending(c => c.No_Dpto)).ToList();
+                            lstDirectorio = (lstDirectorio.OrderByDescending(c => c.No_Dpto)).ToList();
                         break;
                     case "Calle":
                         if (oAcceso.Id_TipoColonia == 1)
-                            lstColonia = (lstColonia.OrderBy(c => c.Calle)).ToList();
+                            lstDirectorio = (lstDirectorio.OrderBy(c => c.Calle)).ToList();
                         if (oAcceso.Id_TipoColonia == 2)
-                            lstColonia = (lstColonia.OrderBy(c => c.No_Piso)).ToList();
+                            lstDirectorio = (lstDirectorio.OrderBy(c => c.No_Piso)).ToList();
                         break;
                     case "CalleDesc":
                         //                Descending order
                         if (oAcceso.Id_TipoColonia == 1)
-                            lstColonia = (lstColonia.OrderByDescending(c => c.Calle)).ToList();
+                            lstDirectorio = (lstDirectorio.OrderByDescending(c => c.Calle)).ToList();
                         if (oAcceso.Id_TipoColonia == 2)
-                            lstColonia = (lstColonia.OrderByDescending(c => c.No_Piso)).ToList();
+                            lstDirectorio = (lstDirectorio.OrderByDescending(c => c.No_Piso)).ToList();
                         break;
                     default:
                         break;
@@ -173,7 +173,7 @@ namespace zallaza.Controllers
 
 
                 ViewBag.Order = val;
-                return PartialView(lstColonia);
+                return PartialView(lstDirectorio);
             }
             catch (System.Exception ex)
             {
@@ -333,7 +333,7 @@ namespace zallaza.Controllers
             ColoniaBL oColoniaBL = new ColoniaBL();
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
-            int idcat = -1;
+            int id = -1;
             string Mensaje = "No se pudo actualizar la información, intentelo más tarde";
             Boolean Ok = false;
             try
@@ -351,21 +351,21 @@ namespace zallaza.Controllers
                 {
                     IsSuccess = false,
                     Message = ex.Message,
-                    Id = idcat
+                    Id = id
                 }, JsonRequestBehavior.AllowGet);
 
             }
             if (Ok)
             {
                 Mensaje = "Se ingreso la información";
-                idcat = 0;
+                id = 0;
             }
 
             return Json(new Response()
             {
                 IsSuccess = Ok,
                 Message = Mensaje,
-                Id = idcat
+                Id = id
             }, JsonRequestBehavior.AllowGet);
 
 
@@ -384,7 +384,7 @@ namespace zallaza.Controllers
             ColoniaBL oColoniaBL = new ColoniaBL();
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
-            int idcat = -1;
+            int id = -1;
             string Mensaje = "No se pudo actualizar la información, intentelo más tarde";
             Boolean Ok = false;
             try
@@ -401,7 +401,7 @@ namespace zallaza.Controllers
                 {
                     IsSuccess = false,
                     Message = ex.Message,
-                    Id = idcat
+                    Id = id
                 }, JsonRequestBehavior.AllowGet);
 
             }
@@ -409,14 +409,14 @@ namespace zallaza.Controllers
             if (Ok)
             {
                 Mensaje = "Se actualizó la información";
-                idcat = 0;
+                id = 0;
             }
 
             return Json(new Response()
             {
                 IsSuccess = Ok,
                 Message = Mensaje,
-                Id = idcat
+                Id = id
             }, JsonRequestBehavior.AllowGet);
         }
 
@@ -432,7 +432,7 @@ namespace zallaza.Controllers
             ColoniaBL oColoniaBL = new ColoniaBL();
             Acceso oAcceso = SessionHelper.DatosEntrada();
 
-            int idcat = -1;
+            int id = -1;
             string Mensaje = "No se pudo actualizar la información, intentelo más tarde";
             Boolean Ok = false;
             try
@@ -444,7 +444,7 @@ namespace zallaza.Controllers
                     if (Ok)
                     {
                         Mensaje = "Se actualizó la información";
-                        idcat = 0;
+                        id = 0;
                     }
                 }
                 else
@@ -461,7 +461,7 @@ namespace zallaza.Controllers
                 {
                     IsSuccess = false,
                     Message = ex.Message,
-                    Id = idcat
+                    Id = id
                 }, JsonRequestBehavior.AllowGet);
 
             }
@@ -470,7 +470,7 @@ namespace zallaza.Controllers
             {
                 IsSuccess = Ok,
                 Message = Mensaje,
-                Id = idcat
+                Id = id
             }, JsonRequestBehavior.AllowGet);
         }
     }

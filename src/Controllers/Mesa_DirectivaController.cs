@@ -15,13 +15,13 @@ namespace zallaza.Controllers
 
         public ActionResult Pantalla_Mesa_Directiva()
         {
-            Acceso item = SessionHelper.DatosEntrada();
-            if (item == null)
+            Acceso oAcceso = SessionHelper.DatosEntrada();
+            if (oAcceso == null)
                 return RedirectToAction("Index", "Acceso");
             else
             {
-                //****** Usuario Adminsitrador
-                if (item.Bit_Admin_Col)
+                //****** Usuario Administrador
+                if (oAcceso.Bit_Admin_Col)
                     ViewBag.Administrador = 1;
                 else
                     ViewBag.Administrador = 0;
@@ -35,20 +35,20 @@ namespace zallaza.Controllers
 
             Mesa_DirectivaBL oMesa_DirectivaBL = new Mesa_DirectivaBL();
             List<Mesa_Directiva> lstMesa_Directiva = new List<Mesa_Directiva>();
-            Acceso item = SessionHelper.DatosEntrada();
-            if (item == null)
+            Acceso oAcceso = SessionHelper.DatosEntrada();
+            if (oAcceso == null)
                 return RedirectToAction("Index", "Acceso");
             else
             {
-                //****** Usuario Adminsitrador
-                if (item.Bit_Admin_Col)
+                //****** Usuario Administrador
+                if (oAcceso.Bit_Admin_Col)
                     ViewBag.Administrador = 1;
                 else
                     ViewBag.Administrador = 0;
 
                 try
                 {
-                    lstMesa_Directiva = oMesa_DirectivaBL.Listar(item);
+                    lstMesa_Directiva = oMesa_DirectivaBL.Listar(oAcceso);
                     return PartialView(lstMesa_Directiva);
                 }
                 catch (Exception ex)
@@ -63,8 +63,8 @@ namespace zallaza.Controllers
             ComboBL comboBL = new ComboBL();
             try
             {
-                Acceso item = SessionHelper.DatosEntrada();
-                List<Combo> lstComboPuesto_Directivo = comboBL.Listar_Puesto_Directivo(item);
+                Acceso oAcceso = SessionHelper.DatosEntrada();
+                List<Combo> lstComboPuesto_Directivo = comboBL.Listar_Puesto_Directivo(oAcceso);
 
                 return Json(lstComboPuesto_Directivo, JsonRequestBehavior.AllowGet);
             }
@@ -86,10 +86,10 @@ namespace zallaza.Controllers
 
             try
             {
-                Acceso item = SessionHelper.DatosEntrada();
+                Acceso oAcceso = SessionHelper.DatosEntrada();
                 Int32 iID_Mesa_Directiva = Convert.ToInt32(ID);
 
-                lstMesa_Directiva = oMesa_DirectivaBL.Dato_Mesa_Directiva(item, iID_Mesa_Directiva);
+                lstMesa_Directiva = oMesa_DirectivaBL.Dato_Mesa_Directiva(oAcceso, iID_Mesa_Directiva);
 
                 return Json(lstMesa_Directiva, JsonRequestBehavior.AllowGet);
             }
@@ -112,14 +112,14 @@ namespace zallaza.Controllers
         public ActionResult Add(Mesa_Directiva oMesa_Directiva)
         {
             Mesa_DirectivaBL oMesa_DirectivaBL = new Mesa_DirectivaBL();
-            Acceso item = SessionHelper.DatosEntrada();
+            Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int id = 0;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
             bool status = false;
             try
             {
-                status = oMesa_DirectivaBL.Registrar(item, oMesa_Directiva);
+                status = oMesa_DirectivaBL.Registrar(oAcceso, oMesa_Directiva);
             }
             catch (Exception ex)
             {
@@ -152,14 +152,14 @@ namespace zallaza.Controllers
         public ActionResult Modify(Mesa_Directiva oMesa_Directiva)
         {
             Mesa_DirectivaBL oMesa_DirectivaBL = new Mesa_DirectivaBL();
-            Acceso item = SessionHelper.DatosEntrada();
+            Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int id = 0;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
             bool status = false;
             try
             {
-                status = oMesa_DirectivaBL.Actualizar(item, oMesa_Directiva);
+                status = oMesa_DirectivaBL.Actualizar(oAcceso, oMesa_Directiva);
             }
             catch (Exception ex)
             {
@@ -192,7 +192,7 @@ namespace zallaza.Controllers
         public ActionResult Delete(String ID)
         {
             Mesa_DirectivaBL oMesa_DirectivaBL = new Mesa_DirectivaBL();
-            Acceso item = SessionHelper.DatosEntrada();
+            Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int id = 0;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
@@ -202,7 +202,7 @@ namespace zallaza.Controllers
                 int iID_Mesa_Directiva = Convert.ToInt32(ID);
                 if (iID_Mesa_Directiva > 0)
                 {
-                    status = oMesa_DirectivaBL.Eliminar(item, iID_Mesa_Directiva);
+                    status = oMesa_DirectivaBL.Eliminar(oAcceso, iID_Mesa_Directiva);
                     if (status)
                     {
                         mensaje = "Se actualizó la información";

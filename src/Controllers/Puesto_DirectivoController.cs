@@ -12,8 +12,8 @@ namespace zallaza.Controllers
 
         public ActionResult Pantalla_Puesto_Directivo()
         {
-            Acceso item = SessionHelper.DatosEntrada();
-            if (item == null)
+            Acceso oAcceso = SessionHelper.DatosEntrada();
+            if (oAcceso == null)
                 return RedirectToAction("Index", "Acceso");
             else
                 return View();
@@ -25,15 +25,15 @@ namespace zallaza.Controllers
 
             Puesto_DirectivoBL oPuesto_DirectivoBL = new Puesto_DirectivoBL();
             List<Puesto_Directivo> lstPuesto_Directivo = new List<Puesto_Directivo>();
-            Acceso item = SessionHelper.DatosEntrada();
-            if (item == null)
+            Acceso oAcceso = SessionHelper.DatosEntrada();
+            if (oAcceso == null)
                 return RedirectToAction("Index", "Acceso");
             else
             {
 
                 try
                 {
-                    lstPuesto_Directivo = oPuesto_DirectivoBL.Listar(item);
+                    lstPuesto_Directivo = oPuesto_DirectivoBL.Listar(oAcceso);
                     return PartialView(lstPuesto_Directivo);
                 }
                 catch (Exception ex)
@@ -50,10 +50,10 @@ namespace zallaza.Controllers
 
             try
             {
-                Acceso item = SessionHelper.DatosEntrada();
+                Acceso oAcceso = SessionHelper.DatosEntrada();
                 Int32 iID_Puesto_Directivo = Convert.ToInt32(ID);
 
-                lstPuesto_Directivo = oPuesto_DirectivoBL.Dato_Puesto_Directivo(item, iID_Puesto_Directivo);
+                lstPuesto_Directivo = oPuesto_DirectivoBL.Dato_Puesto_Directivo(oAcceso, iID_Puesto_Directivo);
 
                 return Json(lstPuesto_Directivo, JsonRequestBehavior.AllowGet);
             }
@@ -76,14 +76,14 @@ namespace zallaza.Controllers
         public ActionResult Add(Puesto_Directivo oPuesto_Directivo)
         {
             Puesto_DirectivoBL oPuesto_DirectivoBL = new Puesto_DirectivoBL();
-            Acceso item = SessionHelper.DatosEntrada();
+            Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int id = 0;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
             bool status = false;
             try
             {
-                status = oPuesto_DirectivoBL.Registrar(item, oPuesto_Directivo);
+                status = oPuesto_DirectivoBL.Registrar(oAcceso, oPuesto_Directivo);
             }
             catch (Exception ex)
             {
@@ -116,14 +116,14 @@ namespace zallaza.Controllers
         public ActionResult Modify(Puesto_Directivo oPuesto_Directivo)
         {
             Puesto_DirectivoBL oPuesto_DirectivoBL = new Puesto_DirectivoBL();
-            Acceso item = SessionHelper.DatosEntrada();
+            Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int id = 0;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
             bool status = false;
             try
             {
-                status = oPuesto_DirectivoBL.Actualizar(item, oPuesto_Directivo);
+                status = oPuesto_DirectivoBL.Actualizar(oAcceso, oPuesto_Directivo);
             }
             catch (Exception ex)
             {
@@ -156,7 +156,7 @@ namespace zallaza.Controllers
         public ActionResult Delete(String ID)
         {
             Puesto_DirectivoBL oPuesto_DirectivoBL = new Puesto_DirectivoBL();
-            Acceso item = SessionHelper.DatosEntrada();
+            Acceso oAcceso = SessionHelper.DatosEntrada();
 
             int id = 0;
             string mensaje = "No se pudo actualizar la información, intentelo más tarde";
@@ -166,7 +166,7 @@ namespace zallaza.Controllers
                 int iID_Puesto_Directivo = Convert.ToInt32(ID);
                 if (iID_Puesto_Directivo > 0)
                 {
-                    status = oPuesto_DirectivoBL.Eliminar(item, iID_Puesto_Directivo);
+                    status = oPuesto_DirectivoBL.Eliminar(oAcceso, iID_Puesto_Directivo);
                     if (status)
                     {
                         mensaje = "Se actualizó la información";

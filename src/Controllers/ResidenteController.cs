@@ -110,8 +110,8 @@ namespace zallaza.Controllers
             ComboBL comboBL = new ComboBL();
             try
             {
-                Acceso Oacceso = SessionHelper.DatosEntrada();
-                List<Combo> lst = comboBL.Listar_Residencia(Oacceso);
+                Acceso oAcceso = SessionHelper.DatosEntrada();
+                List<Combo> lst = comboBL.Listar_Residencia(oAcceso);
                 return Json(lst, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -124,14 +124,14 @@ namespace zallaza.Controllers
         public JsonResult Datos_Residente(string ID)
         {
             ResidenteBL residenteBL = new ResidenteBL();
-            List<Residente> Residente = new List<Residente>();
+            List<Residente> lstResidente = new List<Residente>();
 
             try
             {
                 Acceso oAcceso = SessionHelper.DatosEntrada();
                 int id = Convert.ToInt32(ID);
-                Residente = residenteBL.Dato_Residente(oAcceso, id);
-                return Json(Residente,
+                lstResidente = residenteBL.Dato_Residente(oAcceso, id);
+                return Json(lstResidente,
                           JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)

@@ -17,7 +17,7 @@ namespace zallaza.Controllers
 
         public ActionResult Lista_Tipo_Abono()
         {
-            Tipo_AbonoBL Tipo_AbonoBL = new Tipo_AbonoBL();
+            Tipo_AbonoBL oTipo_AbonoBL = new Tipo_AbonoBL();
             List<Tipo_Abono> lst = new List<Tipo_Abono>();
 
             Acceso oAcceso = SessionHelper.DatosEntrada();
@@ -26,7 +26,7 @@ namespace zallaza.Controllers
 
             try
             {
-                lst = Tipo_AbonoBL.Listar(oAcceso);
+                lst = oTipo_AbonoBL.Listar(oAcceso);
                 return PartialView(lst);
             }
             catch (Exception ex)
@@ -38,15 +38,15 @@ namespace zallaza.Controllers
 
         public JsonResult Datos_Tipo_Abono(string ID)
         {
-            Tipo_AbonoBL Tipo_AbonoBL = new Tipo_AbonoBL();
-            List<Tipo_Abono> Tipo_Abono = new List<Tipo_Abono>();
+            Tipo_AbonoBL oTipo_AbonoBL = new Tipo_AbonoBL();
+            List<Tipo_Abono> lstTipo_Abono = new List<Tipo_Abono>();
 
             try
             {
                 Acceso oAcceso = SessionHelper.DatosEntrada();
                 int id = Convert.ToInt32(ID);
-                Tipo_Abono = Tipo_AbonoBL.Dato_Tipo_Abono(oAcceso, id);
-                return Json(Tipo_Abono,
+                lstTipo_Abono = oTipo_AbonoBL.Dato_Tipo_Abono(oAcceso, id);
+                return Json(lstTipo_Abono,
                           JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -63,14 +63,14 @@ namespace zallaza.Controllers
         [HttpPost]
         public ActionResult Add(Tipo_Abono oTipo_Abono)
         {
-            Tipo_AbonoBL Tipo_AbonoBL = new Tipo_AbonoBL();
+            Tipo_AbonoBL oTipo_AbonoBL = new Tipo_AbonoBL();
             Acceso oAcceso = SessionHelper.DatosEntrada();
             int Id = 0;
             String mensaje = "No se pudo actualizar la información, intentelo más tarde";
             bool Resultado = false;
             try
             {
-                Resultado = Tipo_AbonoBL.Registrar(oAcceso, oTipo_Abono);
+                Resultado = oTipo_AbonoBL.Registrar(oAcceso, oTipo_Abono);
             }
             catch (Exception ex)
             {
@@ -92,14 +92,14 @@ namespace zallaza.Controllers
         [HttpPost]
         public ActionResult Modify(Tipo_Abono oTipo_Abono)
         {
-            Tipo_AbonoBL Tipo_AbonoBL = new Tipo_AbonoBL();
+            Tipo_AbonoBL oTipo_AbonoBL = new Tipo_AbonoBL();
             Acceso oAcceso = SessionHelper.DatosEntrada();
             int Id = 0;
             String mensaje = "No se pudo actualizar la información, intentelo más tarde";
             bool Resultado = false;
             try
             {
-                Resultado = Tipo_AbonoBL.Actualizar(oAcceso, oTipo_Abono);
+                Resultado = oTipo_AbonoBL.Actualizar(oAcceso, oTipo_Abono);
             }
             catch (Exception ex)
             {
@@ -120,7 +120,7 @@ namespace zallaza.Controllers
         [HttpPost]
         public ActionResult Delete(string ID)
         {
-            Tipo_AbonoBL Tipo_AbonoBL = new Tipo_AbonoBL();
+            Tipo_AbonoBL oTipo_AbonoBL = new Tipo_AbonoBL();
             Acceso oAcceso = SessionHelper.DatosEntrada();
             int Id = 0;
             String mensaje = "No se pudo actualizar la información, intentelo más tarde";
@@ -130,7 +130,7 @@ namespace zallaza.Controllers
                 int id = Convert.ToInt32(ID);
                 if (id > 0)
                 {
-                    Resultado = Tipo_AbonoBL.Eliminar(oAcceso, id);
+                    Resultado = oTipo_AbonoBL.Eliminar(oAcceso, id);
                     if (Resultado)
                     {
                         mensaje = "Se actualizó la información";

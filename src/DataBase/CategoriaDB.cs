@@ -59,13 +59,13 @@ namespace zallaza.DataBase
 
                 foreach (DataRow dr in oJsonDs.Tables[0].Rows)
                 {
-                    int iide = Convert.ToInt32(dr["Id_Categoria"]);
+                    int iIdCategoria = Convert.ToInt32(dr["Id_Categoria"]);
                     string sFotos = string.Empty;
                     //== Recorrer imagenes
 
                     foreach (DataRow dr2 in oJsonDs.Tables[1].Rows)
                     {
-                        if (iide == Convert.ToInt32(dr2["Id_Categoria"]))
+                        if (iIdCategoria == Convert.ToInt32(dr2["Id_Categoria"]))
                         {
                             sFotos = sFotos + "|" + sUrl_Archivo + dr2["Ruta_Archivo"].ToString();
                         }
@@ -136,13 +136,13 @@ namespace zallaza.DataBase
 
                 foreach (DataRow dr in oJsonDs.Tables[0].Rows)
                 {
-                    int iide = Convert.ToInt32(dr["Id_Categoria"]);
+                    int iIdCategoria = Convert.ToInt32(dr["Id_Categoria"]);
                     string sFotos = string.Empty;
                     //== Recorrer imagenes
 
                     foreach (DataRow dr2 in oJsonDs.Tables[1].Rows)
                     {
-                        if (iide == Convert.ToInt32(dr2["Id_Categoria"]))
+                        if (iIdCategoria == Convert.ToInt32(dr2["Id_Categoria"]))
                         {
                             sFotos = sFotos + "|" + sUrl_Archivo + dr2["Ruta_Archivo"].ToString();
                         }
@@ -188,9 +188,9 @@ namespace zallaza.DataBase
                     {
                         if (item.Contains("/"))
                         {
-                            var arriba = item.Split('/');
-                            var arch = arriba[arriba.Length - 1];
-                            sIMG_Add = sIMG_Add + "|" + arch;
+                            var partes = item.Split('/');
+                            var nomArchivo = partes[partes.Length - 1];
+                            sIMG_Add = sIMG_Add + "|" + nomArchivo;
                         }
                         else
                         {
@@ -258,9 +258,9 @@ namespace zallaza.DataBase
                     {
                         if (item.Contains("/"))
                         {
-                            var arriba = item.Split('/');
-                            var arch = arriba[arriba.Length - 1];
-                            sIMG_Mod = sIMG_Mod + "|" + arch;
+                            var partes = item.Split('/');
+                            var nomArchivo = partes[partes.Length - 1];
+                            sIMG_Mod = sIMG_Mod + "|" + nomArchivo;
                         }
                         else
                         {
