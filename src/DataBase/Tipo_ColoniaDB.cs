@@ -12,77 +12,16 @@ using System.Data;
 
 namespace zallaza.DataBase
 {
-    public class Tipo_CitaDB
+    public class Tipo_ColoniaDB
     {
-        public List<Tipo_Cita> Listar(Acceso entrada)
+        public List<Tipo_Colonia> Listar(Acceso entrada)
         {
-            List<Tipo_Cita> lOpcion = new List<Tipo_Cita>();
+            List<Tipo_Colonia> lOpcion = new List<Tipo_Colonia>();
 
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
-
-            try
-            {
-                String url = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
-                req_entrada.Id_Ambiente = 1;
-                req_entrada.Clave = entrada.Clave;
-                req_entrada.Aplicacion = 1;
-                req_entrada.Equipo = "WEB";
-                req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_CitaDB.Listar";
-
-                request_T_Cita.oEntrada = req_entrada;
-                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
-                request_T_Cita.Cve_Operacion = "L";
-                request_T_Cita.Id_TipoCita = 0;
-                request_T_Cita.Desc_TipoCita = "";
-                request_T_Cita.Abrev_TipoCita = "";
-                request_T_Cita.Cant_Dias_Vig = 0;
-
-                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
-
-                if (result.result == 0)
-                {
-                    throw new Exception(result.message);
-                }
-
-                string data = result.data.ToString();
-                if (data.Contains("ERROR"))
-                {
-                    throw new Exception(data.ToString());
-                }
-
-                DataSet ds_consulta = JsonConvert.DeserializeObject<DataSet>(data);
-
-                foreach (DataRow row in ds_consulta.Tables[0].Rows)
-                {
-                    Tipo_Cita tipo_cita = new Tipo_Cita()
-                    {
-                        Id_TipoCita = Convert.ToInt32(row["Id_TipoCita"]),
-                        Desc_TipoCita = row["Desc_TipoCita"].ToString(),
-                        Abrev_TipoCita = row["Abrev_TipoCita"].ToString(),
-                        Cant_Dias_Vig = Convert.ToInt32(row["Cant_Dias_Vig"])
-                    };
-                    lOpcion.Add(tipo_cita);
-                }
-                return lOpcion;
-            }
-            catch (System.Exception ex)
-            {
-                throw new Exception(ex.Message);
-            }
-
-        }
-        public List<Tipo_Cita> Dato_Tipo_Cita(Acceso entrada, int pId)
-        {
-            List<Tipo_Cita> lOpcion = new List<Tipo_Cita>();
-
-            RequestWebApi wa = new RequestWebApi();
-            Reply result = new Reply();
-            EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
+            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
 
             try
             {
@@ -93,17 +32,16 @@ namespace zallaza.DataBase
                 req_entrada.Aplicacion = 1;
                 req_entrada.Equipo = "WEB";
                 req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_CitaDB.Dato_Tipo_Cita";
+                req_entrada.Pantalla = "Tipo_ColoniaDB.Listar";
 
-                request_T_Cita.oEntrada = req_entrada;
-                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
-                request_T_Cita.Cve_Operacion = "LP";
-                request_T_Cita.Id_TipoCita = pId;
-                request_T_Cita.Desc_TipoCita = "";
-                request_T_Cita.Abrev_TipoCita = "";
-                request_T_Cita.Cant_Dias_Vig = 0;
+                request_T_Colonia.oEntrada = req_entrada;
+                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
+                request_T_Colonia.Cve_Operacion = "L";
+                request_T_Colonia.Id_TipoColonia = 0;
+                request_T_Colonia.Desc_TipoColonia = "";
+                request_T_Colonia.Abrev_TipoColonia = "";
 
-                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
+                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
 
                 if (result.result == 0)
                 {
@@ -113,22 +51,20 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds_consulta = JsonConvert.DeserializeObject<DataSet>(data);
 
                 foreach (DataRow row in ds_consulta.Tables[0].Rows)
                 {
-                    Tipo_Cita tipo_cita = new Tipo_Cita()
+                    Tipo_Colonia tipo_colonia = new Tipo_Colonia()
                     {
-                        Id_TipoCita = Convert.ToInt32(row["Id_TipoCita"]),
-                        Id_TipoCita_mod = Convert.ToInt32(row["Id_TipoCita"]),
-                        Desc_TipoCita = row["Desc_TipoCita"].ToString(),
-                        Abrev_TipoCita = row["Abrev_TipoCita"].ToString(),
-                        Cant_Dias_Vig = Convert.ToInt32(row["Cant_Dias_Vig"])
+                        Id_TipoColonia = Convert.ToInt32(row["Id_TipoColonia"]),
+                        Desc_TipoColonia = row["Desc_TipoColonia"].ToString(),
+                        Abrev_TipoColonia = row["Abrev_TipoColonia"].ToString()                     
                     };
-                    lOpcion.Add(tipo_cita);
+                    lOpcion.Add(tipo_colonia);
                 }
                 return lOpcion;
             }
@@ -138,12 +74,14 @@ namespace zallaza.DataBase
             }
 
         }
-        public bool Registrar(Acceso entrada, Tipo_Cita tipo_cita)
+        public List<Tipo_Colonia> Dato_Tipo_Colonia(Acceso entrada, int pId)
         {
+            List<Tipo_Colonia> lOpcion = new List<Tipo_Colonia>();
+
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
+            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
 
             try
             {
@@ -154,18 +92,16 @@ namespace zallaza.DataBase
                 req_entrada.Aplicacion = 1;
                 req_entrada.Equipo = "WEB";
                 req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_CitaDB.Registrar";
+                req_entrada.Pantalla = "Tipo_ColoniaDB.Dato_Tipo_Colonia";
 
-                request_T_Cita.oEntrada = req_entrada;
-                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
-                request_T_Cita.Cve_Operacion = "I";
-                request_T_Cita.Id_TipoCita = 0;
+                request_T_Colonia.oEntrada = req_entrada;
+                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
+                request_T_Colonia.Cve_Operacion = "LP";
+                request_T_Colonia.Id_TipoColonia = pId;
+                request_T_Colonia.Desc_TipoColonia = "";
+                request_T_Colonia.Abrev_TipoColonia = "";
 
-                request_T_Cita.Desc_TipoCita = tipo_cita.Desc_TipoCita;
-                request_T_Cita.Abrev_TipoCita = tipo_cita.Abrev_TipoCita;
-                request_T_Cita.Cant_Dias_Vig = tipo_cita.Cant_Dias_Vig;
-
-                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
+                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
 
                 if (result.result == 0)
                 {
@@ -175,7 +111,66 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
+                }
+
+                DataSet ds_consulta = JsonConvert.DeserializeObject<DataSet>(data);
+
+                foreach (DataRow row in ds_consulta.Tables[0].Rows)
+                {
+                    Tipo_Colonia tipo_colonia = new Tipo_Colonia()
+                    {
+                        Id_TipoColonia = Convert.ToInt32(row["Id_TipoColonia"]),
+                        Id_TipoColonia_mod = Convert.ToInt32(row["Id_TipoColonia"]),
+                        Desc_TipoColonia = row["Desc_TipoColonia"].ToString(),
+                        Abrev_TipoColonia = row["Abrev_TipoColonia"].ToString()
+                    };
+                    lOpcion.Add(tipo_colonia);
+                }
+                return lOpcion;
+            }
+            catch (System.Exception ex)
+            {
+                throw new Exception(ex.Message);
+            }
+
+        }
+        public bool Registrar(Acceso entrada, Tipo_Colonia tipo_colonia)
+        {
+            RequestWebApi wa = new RequestWebApi();
+            Reply result = new Reply();
+            EntradaRequest req_entrada = new EntradaRequest();
+            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
+
+            try
+            {
+                String url = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
+                req_entrada.Id_Ambiente = 1;
+                req_entrada.Usuario = entrada.Usuario;
+                req_entrada.Clave = entrada.Clave;
+                req_entrada.Aplicacion = 1;
+                req_entrada.Equipo = "WEB";
+                req_entrada.Sesion = entrada.Id_Num_cnxSesion;
+                req_entrada.Pantalla = "Tipo_ColoniaDB.Registrar";
+
+                request_T_Colonia.oEntrada = req_entrada;
+                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
+                request_T_Colonia.Cve_Operacion = "I";
+                request_T_Colonia.Id_TipoColonia = 0;                
+                request_T_Colonia.Desc_TipoColonia = tipo_colonia.Desc_TipoColonia;
+                request_T_Colonia.Abrev_TipoColonia = tipo_colonia.Abrev_TipoColonia;
+
+                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
+
+                if (result.result == 0)
+                {
+                    throw new Exception(result.message);
+                }
+
+                string data = result.data.ToString();
+                if (data.Contains("ERROR"))
+                {
+                    throw new Exception(data);
                 }
                 return true;
             }
@@ -185,12 +180,12 @@ namespace zallaza.DataBase
             }
 
         }
-        public bool Actualizar(Acceso entrada, Tipo_Cita tipo_cita)
+        public bool Actualizar(Acceso entrada, Tipo_Colonia tipo_colonia)
         {
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
+            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
 
             try
             {
@@ -201,17 +196,17 @@ namespace zallaza.DataBase
                 req_entrada.Aplicacion = 1;
                 req_entrada.Equipo = "WEB";
                 req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_CitaDB.Actualizar";
+                req_entrada.Pantalla = "Tipo_ColoniaDB.Actualizar";
 
-                request_T_Cita.oEntrada = req_entrada;
-                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
-                request_T_Cita.Cve_Operacion = "U";
-                request_T_Cita.Id_TipoCita = tipo_cita.Id_TipoCita_mod;
-                request_T_Cita.Desc_TipoCita = tipo_cita.Desc_TipoCita;
-                request_T_Cita.Abrev_TipoCita = tipo_cita.Abrev_TipoCita;
-                request_T_Cita.Cant_Dias_Vig = tipo_cita.Cant_Dias_Vig;
+                request_T_Colonia.oEntrada = req_entrada;
+                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
+                request_T_Colonia.Cve_Operacion = "U";
+                request_T_Colonia.Id_TipoColonia = tipo_colonia.Id_TipoColonia_mod;
+                request_T_Colonia.Desc_TipoColonia = tipo_colonia.Desc_TipoColonia;
+                request_T_Colonia.Abrev_TipoColonia = tipo_colonia.Abrev_TipoColonia;
+                
 
-                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
+                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
 
                 if (result.result == 0)
                 {
@@ -221,7 +216,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }
@@ -232,12 +227,11 @@ namespace zallaza.DataBase
         }
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Tipo_Cita> lOpcion = new List<Tipo_Cita>();
 
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
+            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
 
             try
             {
@@ -248,17 +242,16 @@ namespace zallaza.DataBase
                 req_entrada.Aplicacion = 1;
                 req_entrada.Equipo = "WEB";
                 req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_CitaDB.Eliminar";
+                req_entrada.Pantalla = "Tipo_ColoniaDB.Eliminar";
 
-                request_T_Cita.oEntrada = req_entrada;
-                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
-                request_T_Cita.Cve_Operacion = "D";
-                request_T_Cita.Id_TipoCita = pId;
-                request_T_Cita.Desc_TipoCita = "";
-                request_T_Cita.Abrev_TipoCita = "";
-                request_T_Cita.Cant_Dias_Vig = 0;
+                request_T_Colonia.oEntrada = req_entrada;
+                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
+                request_T_Colonia.Cve_Operacion = "D";
+                request_T_Colonia.Id_TipoColonia = pId;
+                request_T_Colonia.Desc_TipoColonia = "";
+                request_T_Colonia.Abrev_TipoColonia = "";
 
-                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
+                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
 
                 if (result.result == 0)
                 {
@@ -268,7 +261,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }

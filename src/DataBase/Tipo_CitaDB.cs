@@ -12,36 +12,36 @@ using System.Data;
 
 namespace zallaza.DataBase
 {
-    public class Tipo_ColoniaDB
+    public class Tipo_CitaDB
     {
-        public List<Tipo_Colonia> Listar(Acceso entrada)
+        public List<Tipo_Cita> Listar(Acceso entrada)
         {
-            List<Tipo_Colonia> lOpcion = new List<Tipo_Colonia>();
+            List<Tipo_Cita> lOpcion = new List<Tipo_Cita>();
 
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
+            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
 
             try
             {
                 String url = ConfigurationManager.AppSettings["Direccion_wa"].ToString();
                 req_entrada.Id_Ambiente = 1;
-                req_entrada.Usuario = entrada.Usuario;
                 req_entrada.Clave = entrada.Clave;
                 req_entrada.Aplicacion = 1;
                 req_entrada.Equipo = "WEB";
                 req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_ColoniaDB.Listar";
+                req_entrada.Pantalla = "Tipo_CitaDB.Listar";
 
-                request_T_Colonia.oEntrada = req_entrada;
-                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
-                request_T_Colonia.Cve_Operacion = "L";
-                request_T_Colonia.Id_TipoColonia = 0;
-                request_T_Colonia.Desc_TipoColonia = "";
-                request_T_Colonia.Abrev_TipoColonia = "";
+                request_T_Cita.oEntrada = req_entrada;
+                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
+                request_T_Cita.Cve_Operacion = "L";
+                request_T_Cita.Id_TipoCita = 0;
+                request_T_Cita.Desc_TipoCita = "";
+                request_T_Cita.Abrev_TipoCita = "";
+                request_T_Cita.Cant_Dias_Vig = 0;
 
-                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
+                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
 
                 if (result.result == 0)
                 {
@@ -51,20 +51,21 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds_consulta = JsonConvert.DeserializeObject<DataSet>(data);
 
                 foreach (DataRow row in ds_consulta.Tables[0].Rows)
                 {
-                    Tipo_Colonia tipo_colonia = new Tipo_Colonia()
+                    Tipo_Cita tipo_cita = new Tipo_Cita()
                     {
-                        Id_TipoColonia = Convert.ToInt32(row["Id_TipoColonia"]),
-                        Desc_TipoColonia = row["Desc_TipoColonia"].ToString(),
-                        Abrev_TipoColonia = row["Abrev_TipoColonia"].ToString()                     
+                        Id_TipoCita = Convert.ToInt32(row["Id_TipoCita"]),
+                        Desc_TipoCita = row["Desc_TipoCita"].ToString(),
+                        Abrev_TipoCita = row["Abrev_TipoCita"].ToString(),
+                        Cant_Dias_Vig = Convert.ToInt32(row["Cant_Dias_Vig"])
                     };
-                    lOpcion.Add(tipo_colonia);
+                    lOpcion.Add(tipo_cita);
                 }
                 return lOpcion;
             }
@@ -74,14 +75,14 @@ namespace zallaza.DataBase
             }
 
         }
-        public List<Tipo_Colonia> Dato_Tipo_Colonia(Acceso entrada, int pId)
+        public List<Tipo_Cita> Dato_Tipo_Cita(Acceso entrada, int pId)
         {
-            List<Tipo_Colonia> lOpcion = new List<Tipo_Colonia>();
+            List<Tipo_Cita> lOpcion = new List<Tipo_Cita>();
 
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
+            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
 
             try
             {
@@ -92,16 +93,17 @@ namespace zallaza.DataBase
                 req_entrada.Aplicacion = 1;
                 req_entrada.Equipo = "WEB";
                 req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_ColoniaDB.Dato_Tipo_Colonia";
+                req_entrada.Pantalla = "Tipo_CitaDB.Dato_Tipo_Cita";
 
-                request_T_Colonia.oEntrada = req_entrada;
-                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
-                request_T_Colonia.Cve_Operacion = "LP";
-                request_T_Colonia.Id_TipoColonia = pId;
-                request_T_Colonia.Desc_TipoColonia = "";
-                request_T_Colonia.Abrev_TipoColonia = "";
+                request_T_Cita.oEntrada = req_entrada;
+                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
+                request_T_Cita.Cve_Operacion = "LP";
+                request_T_Cita.Id_TipoCita = pId;
+                request_T_Cita.Desc_TipoCita = "";
+                request_T_Cita.Abrev_TipoCita = "";
+                request_T_Cita.Cant_Dias_Vig = 0;
 
-                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
+                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
 
                 if (result.result == 0)
                 {
@@ -111,21 +113,22 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
 
                 DataSet ds_consulta = JsonConvert.DeserializeObject<DataSet>(data);
 
                 foreach (DataRow row in ds_consulta.Tables[0].Rows)
                 {
-                    Tipo_Colonia tipo_colonia = new Tipo_Colonia()
+                    Tipo_Cita tipo_cita = new Tipo_Cita()
                     {
-                        Id_TipoColonia = Convert.ToInt32(row["Id_TipoColonia"]),
-                        Id_TipoColonia_mod = Convert.ToInt32(row["Id_TipoColonia"]),
-                        Desc_TipoColonia = row["Desc_TipoColonia"].ToString(),
-                        Abrev_TipoColonia = row["Abrev_TipoColonia"].ToString()
+                        Id_TipoCita = Convert.ToInt32(row["Id_TipoCita"]),
+                        Id_TipoCita_mod = Convert.ToInt32(row["Id_TipoCita"]),
+                        Desc_TipoCita = row["Desc_TipoCita"].ToString(),
+                        Abrev_TipoCita = row["Abrev_TipoCita"].ToString(),
+                        Cant_Dias_Vig = Convert.ToInt32(row["Cant_Dias_Vig"])
                     };
-                    lOpcion.Add(tipo_colonia);
+                    lOpcion.Add(tipo_cita);
                 }
                 return lOpcion;
             }
@@ -135,12 +138,12 @@ namespace zallaza.DataBase
             }
 
         }
-        public bool Registrar(Acceso entrada, Tipo_Colonia tipo_colonia)
+        public bool Registrar(Acceso entrada, Tipo_Cita tipo_cita)
         {
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
+            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
 
             try
             {
@@ -151,16 +154,18 @@ namespace zallaza.DataBase
                 req_entrada.Aplicacion = 1;
                 req_entrada.Equipo = "WEB";
                 req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_ColoniaDB.Registrar";
+                req_entrada.Pantalla = "Tipo_CitaDB.Registrar";
 
-                request_T_Colonia.oEntrada = req_entrada;
-                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
-                request_T_Colonia.Cve_Operacion = "I";
-                request_T_Colonia.Id_TipoColonia = 0;                
-                request_T_Colonia.Desc_TipoColonia = tipo_colonia.Desc_TipoColonia;
-                request_T_Colonia.Abrev_TipoColonia = tipo_colonia.Abrev_TipoColonia;
+                request_T_Cita.oEntrada = req_entrada;
+                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
+                request_T_Cita.Cve_Operacion = "I";
+                request_T_Cita.Id_TipoCita = 0;
 
-                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
+                request_T_Cita.Desc_TipoCita = tipo_cita.Desc_TipoCita;
+                request_T_Cita.Abrev_TipoCita = tipo_cita.Abrev_TipoCita;
+                request_T_Cita.Cant_Dias_Vig = tipo_cita.Cant_Dias_Vig;
+
+                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
 
                 if (result.result == 0)
                 {
@@ -170,7 +175,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }
@@ -180,12 +185,12 @@ namespace zallaza.DataBase
             }
 
         }
-        public bool Actualizar(Acceso entrada, Tipo_Colonia tipo_colonia)
+        public bool Actualizar(Acceso entrada, Tipo_Cita tipo_cita)
         {
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
+            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
 
             try
             {
@@ -196,17 +201,17 @@ namespace zallaza.DataBase
                 req_entrada.Aplicacion = 1;
                 req_entrada.Equipo = "WEB";
                 req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_ColoniaDB.Actualizar";
+                req_entrada.Pantalla = "Tipo_CitaDB.Actualizar";
 
-                request_T_Colonia.oEntrada = req_entrada;
-                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
-                request_T_Colonia.Cve_Operacion = "U";
-                request_T_Colonia.Id_TipoColonia = tipo_colonia.Id_TipoColonia_mod;
-                request_T_Colonia.Desc_TipoColonia = tipo_colonia.Desc_TipoColonia;
-                request_T_Colonia.Abrev_TipoColonia = tipo_colonia.Abrev_TipoColonia;
-                
+                request_T_Cita.oEntrada = req_entrada;
+                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
+                request_T_Cita.Cve_Operacion = "U";
+                request_T_Cita.Id_TipoCita = tipo_cita.Id_TipoCita_mod;
+                request_T_Cita.Desc_TipoCita = tipo_cita.Desc_TipoCita;
+                request_T_Cita.Abrev_TipoCita = tipo_cita.Abrev_TipoCita;
+                request_T_Cita.Cant_Dias_Vig = tipo_cita.Cant_Dias_Vig;
 
-                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
+                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
 
                 if (result.result == 0)
                 {
@@ -216,7 +221,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }
@@ -227,12 +232,11 @@ namespace zallaza.DataBase
         }
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Tipo_Colonia> lOpcion = new List<Tipo_Colonia>();
 
             RequestWebApi wa = new RequestWebApi();
             Reply result = new Reply();
             EntradaRequest req_entrada = new EntradaRequest();
-            Tipo_ColoniaRequest request_T_Colonia = new Tipo_ColoniaRequest();
+            Tipo_CitaRequest request_T_Cita = new Tipo_CitaRequest();
 
             try
             {
@@ -243,16 +247,17 @@ namespace zallaza.DataBase
                 req_entrada.Aplicacion = 1;
                 req_entrada.Equipo = "WEB";
                 req_entrada.Sesion = entrada.Id_Num_cnxSesion;
-                req_entrada.Pantalla = "Tipo_ColoniaDB.Eliminar";
+                req_entrada.Pantalla = "Tipo_CitaDB.Eliminar";
 
-                request_T_Colonia.oEntrada = req_entrada;
-                request_T_Colonia.Id_Usuario = entrada.Id_Usuario;
-                request_T_Colonia.Cve_Operacion = "D";
-                request_T_Colonia.Id_TipoColonia = pId;
-                request_T_Colonia.Desc_TipoColonia = "";
-                request_T_Colonia.Abrev_TipoColonia = "";
+                request_T_Cita.oEntrada = req_entrada;
+                request_T_Cita.Id_Usuario = entrada.Id_Usuario;
+                request_T_Cita.Cve_Operacion = "D";
+                request_T_Cita.Id_TipoCita = pId;
+                request_T_Cita.Desc_TipoCita = "";
+                request_T_Cita.Abrev_TipoCita = "";
+                request_T_Cita.Cant_Dias_Vig = 0;
 
-                result = wa.Send<Tipo_ColoniaRequest>(url + "api/Tipo_Colonia/Tipo_Colonia_pUP", request_T_Colonia, "POST");
+                result = wa.Send<Tipo_CitaRequest>(url + "api/Tipo_Cita/Tipo_Cita_pUP", request_T_Cita, "POST");
 
                 if (result.result == 0)
                 {
@@ -262,7 +267,7 @@ namespace zallaza.DataBase
                 string data = result.data.ToString();
                 if (data.Contains("ERROR"))
                 {
-                    throw new Exception(data.ToString());
+                    throw new Exception(data);
                 }
                 return true;
             }

@@ -52,20 +52,20 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.StartsWith("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 var oJsonDs = JsonConvert.DeserializeObject<DataSet>(sRpt);
                 var sUrl_Archivo = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
                 foreach (DataRow dr in oJsonDs.Tables[0].Rows)
                 {
-                    int iide = Convert.ToInt32(dr["Id_Categoria"]);
+                    int iIdCategoria = Convert.ToInt32(dr["Id_Categoria"]);
                     string sFotos = string.Empty;
                     //== Recorrer imagenes
 
                     foreach (DataRow dr2 in oJsonDs.Tables[1].Rows)
                     {
-                        if (iide == Convert.ToInt32(dr2["Id_Categoria"]))
+                        if (iIdCategoria == Convert.ToInt32(dr2["Id_Categoria"]))
                         {
                             sFotos = sFotos + "|" + sUrl_Archivo + dr2["Ruta_Archivo"].ToString();
                         }
@@ -79,7 +79,7 @@ namespace zallaza.DataBase
                         Abrev_Categoria = dr["Abrev_Categoria"].ToString(),
                         Archivos_IMG_add = sFotos,
                         Archivos_IMG_mod = sFotos
-                    }); ;
+                    });
                 }
                 return lst;
             }
@@ -129,20 +129,20 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.StartsWith("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 var oJsonDs = JsonConvert.DeserializeObject<DataSet>(sRpt);
                 var sUrl_Archivo = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
 
                 foreach (DataRow dr in oJsonDs.Tables[0].Rows)
                 {
-                    int iide = Convert.ToInt32(dr["Id_Categoria"]);
+                    int iIdCategoria = Convert.ToInt32(dr["Id_Categoria"]);
                     string sFotos = string.Empty;
                     //== Recorrer imagenes
 
                     foreach (DataRow dr2 in oJsonDs.Tables[1].Rows)
                     {
-                        if (iide == Convert.ToInt32(dr2["Id_Categoria"]))
+                        if (iIdCategoria == Convert.ToInt32(dr2["Id_Categoria"]))
                         {
                             sFotos = sFotos + "|" + sUrl_Archivo + dr2["Ruta_Archivo"].ToString();
                         }
@@ -157,7 +157,7 @@ namespace zallaza.DataBase
                         Abrev_Categoria = dr["Abrev_Categoria"].ToString(),
                         Archivos_IMG_add = sFotos,
                         Archivos_IMG_mod = sFotos
-                    }); ;
+                    });
                 }
                 return lst;
             }
@@ -188,9 +188,9 @@ namespace zallaza.DataBase
                     {
                         if (item.Contains("/"))
                         {
-                            var arriba = item.Split('/');
-                            var arch = arriba[arriba.Length - 1];
-                            sIMG_Add = sIMG_Add + "|" + arch;
+                            var partes = item.Split('/');
+                            var nomArchivo = partes[partes.Length - 1];
+                            sIMG_Add = sIMG_Add + "|" + nomArchivo;
                         }
                         else
                         {
@@ -227,7 +227,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 return true;
             }
@@ -258,9 +258,9 @@ namespace zallaza.DataBase
                     {
                         if (item.Contains("/"))
                         {
-                            var arriba = item.Split('/');
-                            var arch = arriba[arriba.Length - 1];
-                            sIMG_Mod = sIMG_Mod + "|" + arch;
+                            var partes = item.Split('/');
+                            var nomArchivo = partes[partes.Length - 1];
+                            sIMG_Mod = sIMG_Mod + "|" + nomArchivo;
                         }
                         else
                         {
@@ -297,7 +297,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 return true;
             }
@@ -345,7 +345,7 @@ namespace zallaza.DataBase
 
                 string sRpt = reply.data.ToString();
                 if (sRpt.Contains("ERROR"))
-                { throw new Exception(sRpt.ToString()); }
+                { throw new Exception(sRpt); }
                 //==========================================================================
                 return true;
             }

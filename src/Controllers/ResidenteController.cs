@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
 using zallaza.Models;
 using zallaza.BussinesLogic;
-using ClosedXML;
 using System.Configuration;
 using zallaza.Helpers;
 using zallaza.Clases;
@@ -112,8 +110,8 @@ namespace zallaza.Controllers
             ComboBL comboBL = new ComboBL();
             try
             {
-                Acceso Oacceso = SessionHelper.DatosEntrada();
-                List<Combo> lst = comboBL.Listar_Residencia(Oacceso);
+                Acceso oAcceso = SessionHelper.DatosEntrada();
+                List<Combo> lst = comboBL.Listar_Residencia(oAcceso);
                 return Json(lst, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -126,14 +124,14 @@ namespace zallaza.Controllers
         public JsonResult Datos_Residente(string ID)
         {
             ResidenteBL residenteBL = new ResidenteBL();
-            List<Residente> Residente = new List<Residente>();
+            List<Residente> lstResidente = new List<Residente>();
 
             try
             {
                 Acceso oAcceso = SessionHelper.DatosEntrada();
                 int id = Convert.ToInt32(ID);
-                Residente = residenteBL.Dato_Residente(oAcceso, id);
-                return Json(Residente,
+                lstResidente = residenteBL.Dato_Residente(oAcceso, id);
+                return Json(lstResidente,
                           JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -311,8 +309,7 @@ namespace zallaza.Controllers
                         OCorreo_Parametro.Id_Residencia = 0;
                         OCorreo_Parametro.Fecha = DateTime.Now;
                         Correo OCorreo = new Correo(OCorreo_Parametro);
-                        var resultado = OCorreo.NetSendMail();
-                        mensaje = resultado;
+                        OCorreo.NetSendMail();
                         mensaje = "Se actualizó la información";
                     }
                 }
