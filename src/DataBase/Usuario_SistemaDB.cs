@@ -66,9 +66,9 @@ namespace zallaza.DataBase
                 string rs = RespuestaWebApi.data.ToString();
                 if (rs.Contains("ERROR"))
                 {
-                    throw new Exception(rs.ToString());
+                    throw new Exception(rs);
                 }
-                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs.ToString());
+                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs);
                 //
                 string path = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
                 //
@@ -224,9 +224,9 @@ namespace zallaza.DataBase
                 string rs = RespuestaWebApi.data.ToString();
                 if (rs.Contains("ERROR"))
                 {
-                    throw new Exception(rs.ToString());
+                    throw new Exception(rs);
                 }
-                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs.ToString());
+                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs);
                 //
                 string path = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
                 //
@@ -375,9 +375,9 @@ namespace zallaza.DataBase
                 string rs = RespuestaWebApi.data.ToString();
                 if (rs.Contains("ERROR"))
                 {
-                    throw new Exception(rs.ToString());
+                    throw new Exception(rs);
                 }
-                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs.ToString());
+                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs);
                 //
                 string path = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
                 //
@@ -529,9 +529,9 @@ namespace zallaza.DataBase
                 string rs = RespuestaWebApi.data.ToString();
                 if (rs.Contains("ERROR"))
                 {
-                    throw new Exception(rs.ToString());
+                    throw new Exception(rs);
                 }
-                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs.ToString());
+                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs);
                 //
                 string path = ConfigurationManager.AppSettings["Archivo_Imagen"].ToString();
                 //
@@ -629,8 +629,7 @@ namespace zallaza.DataBase
         private int GetIdPuesto(Acceso entrada, string Nom_Puesto)
         {
             ComboDB _ComboDB = new ComboDB();
-            List<Combo> _ListCombo = new List<Combo>();
-            _ListCombo = _ComboDB.Listar_Puesto(entrada);
+            List<Combo> _ListCombo = _ComboDB.Listar_Puesto(entrada);
             Combo p = _ListCombo.Find(x => x.DescCombo == Nom_Puesto);
 
             if (p != null)
@@ -642,8 +641,7 @@ namespace zallaza.DataBase
         private int GetIdColonia(Acceso entrada, string Nom_Colonia)
         {
             ComboDB _ComboDB = new ComboDB();
-            List<Combo> _ListCombo = new List<Combo>();
-            _ListCombo = _ComboDB.Listar_Colonia(entrada);
+            List<Combo> _ListCombo = _ComboDB.Listar_Colonia(entrada);
             Combo p = _ListCombo.Find(x => x.DescCombo == Nom_Colonia);
 
             if (p != null)
@@ -666,7 +664,7 @@ namespace zallaza.DataBase
             try
             {
                 //TESTIGO
-                bool bTestigo = _LogClaseObjeto.TestigoObjeto(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Registrar");
+                _LogClaseObjeto.TestigoObjeto(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Registrar");
 
                 //Archivos
 
@@ -787,9 +785,9 @@ namespace zallaza.DataBase
                 string rs = RespuestaWebApi.data.ToString();
                 if (rs.Contains("ERROR"))
                 {
-                    throw new Exception(rs.ToString());
+                    throw new Exception(rs);
                 }
-                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs.ToString());
+                DataSet dataSet = JsonConvert.DeserializeObject<DataSet>(rs);
                 //
                 Id_Usuario = Convert.ToInt32(dataSet.Tables[0].Rows[0]["Id_Usuario"]);
 
@@ -816,7 +814,7 @@ namespace zallaza.DataBase
             try
             {
                 //TESTIGO
-                bool bTestigo = _LogClaseObjeto.TestigoObjeto(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Actualizar");
+                _LogClaseObjeto.TestigoObjeto(usuario_sistema, entrada.Usuario, "EI : Usuario_SistemaDB/Actualizar");
 
 
                 //Archivos
@@ -936,7 +934,7 @@ namespace zallaza.DataBase
                 string rs = RespuestaWebApi.data.ToString();
                 if (rs.Contains("ERROR"))
                 {
-                    throw new Exception(rs.ToString());
+                    throw new Exception(rs);
                 }
 
                 bool result = Foto_Archivo(entrada, usuario_sistema.uId_Usuario_mod, foto_IMG_add);
@@ -951,7 +949,6 @@ namespace zallaza.DataBase
 
         public bool Eliminar(Acceso entrada, int pId)
         {
-            List<Usuario_Sistema> Usuario_Sistema_Devuelto = new List<Usuario_Sistema>();
             RequestWebApi wa = new RequestWebApi();
             Reply RespuestaWebApi = new Reply();
             EntradaRequest req = new EntradaRequest();
@@ -1000,7 +997,7 @@ namespace zallaza.DataBase
                 string rs = RespuestaWebApi.data.ToString();
                 if (rs.Contains("ERROR"))
                 {
-                    throw new Exception(rs.ToString());
+                    throw new Exception(rs);
                 }
                 //
                 return true;
@@ -1014,7 +1011,6 @@ namespace zallaza.DataBase
 
         public bool Foto_Archivo(Acceso entrada, int pId_Usuario, string Archivo)
         {
-            List<Usuario_Sistema> Usuario_Sistema_Devuelto = new List<Usuario_Sistema>();
             RequestWebApi wa = new RequestWebApi();
             Reply RespuestaWebApi = new Reply();
             EntradaRequest req = new EntradaRequest();
@@ -1063,7 +1059,7 @@ namespace zallaza.DataBase
                 string rs = RespuestaWebApi.data.ToString();
                 if (rs.Contains("ERROR"))
                 {
-                    throw new Exception(rs.ToString());
+                    throw new Exception(rs);
                 }
                 //
                 return true;
@@ -1077,7 +1073,6 @@ namespace zallaza.DataBase
         }
         public bool Gafete_Archivo(Acceso entrada, int pId_Usuario, string Archivo)
         {
-            List<Usuario_Sistema> Usuario_Sistema_Devuelto = new List<Usuario_Sistema>();
             RequestWebApi wa = new RequestWebApi();
             Reply RespuestaWebApi = new Reply();
             EntradaRequest req = new EntradaRequest();
@@ -1126,7 +1121,7 @@ namespace zallaza.DataBase
                 string rs = RespuestaWebApi.data.ToString();
                 if (rs.Contains("ERROR"))
                 {
-                    throw new Exception(rs.ToString());
+                    throw new Exception(rs);
                 }
                 //
                 return true;
